@@ -1,0 +1,54 @@
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Resources;
+using System.Threading;
+
+
+namespace Selvotia.Core {
+	public class StringResource {
+		private string _resourceName;
+		private ResourceManager _resMan;
+		private Assembly _asm;
+
+
+		public StringResource(string name, Assembly asm)
+		{
+			Init(name, asm, true);
+		}
+
+		public StringResource(string name, Assembly asm, bool register_enumdesc)
+		{
+			Init(name, asm, register_enumdesc);
+		}
+
+		private void Init(string name, Assembly asm, bool register_enumdesc)
+		{
+			_resourceName = name;
+			_asm = asm;
+
+			LoadResourceManager();
+		}
+
+        public string GetString(string id)
+		{
+			return _resMan.GetString(id);
+		}
+
+		private void LoadResourceManager() {
+			var culture = Thread.CurrentThread.CurrentUICulture;
+			OnCultureChanged(culture);
+		}
+		
+		
+		public void OnCultureChanged(CultureInfo newculture) {
+			if(newculture.Name.StartsWith("ja")) {
+				_resMan = new ResourceManager(_resourceName+"_ja", _asm);
+			}
+			else {
+				_resMan = new ResourceManager(_resourceName, _asm);
+			}
+		}
+
+	}
+}

@@ -1,0 +1,12 @@
+using Selvotia;
+
+namespace Selvotia.OSX {
+	internal class OSXPlatformEvents : ISelvotiaPlatformEvents {
+		public OSXPlatformEvents()
+		{
+	
+		}
+
+		public void RefereshMRUWindow() {}
+	}
+}

@@ -1,0 +1,13 @@
+using System.Net.Sockets;
+
+using Selvotia.ConnectionParam;
+using Selvotia.Terminal;
+
+namespace Selvotia.Protocols {
+    /// <summary>
+    /// <speirv>通信を行うコードで便利に使えるクラスです</speirv>
+    /// <speirv lang="en">Class that can be conveniently used by the communications code</speirv>
+    /// </summary>
+    public class CommunicationUtil {
+    }
+}

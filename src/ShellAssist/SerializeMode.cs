@@ -1,0 +1,10 @@
+/*
+ * Chooses between text and binary serialization.
+ */
+namespace Selvotia.ShellAssist
+{
+	public enum SerializeMode {
+		Text,
+		Binary,
+	}
+}
