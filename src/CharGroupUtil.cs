@@ -2,7 +2,6 @@
  * Maps character groups to screen cells: full-width CJK takes two columns and every other group
  * one, while IsCJK accepts both CJK widths.
  */
-using Selvotia.Sessions;
 using Selvotia.Document;
 
 namespace Selvotia {

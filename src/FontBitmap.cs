@@ -5,7 +5,8 @@ namespace Selvotia {
     public class FontKey {
         public enum FontType {
             Resource,
-            SystemInstalled
+            SystemInstalled,
+            BuiltIn = Resource, ASCII = Resource
         }
         public string ID;
         public float size; //by pixel

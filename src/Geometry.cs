@@ -114,6 +114,10 @@ namespace Selvotia{
         public static explicit operator SizeD(Size s) {
             return new SizeD(s.Width, s.Height);
         }
+
+        public static Size Round(double w, double h) {
+            return new Size((int)Math.Round(w), (int)Math.Round(h));
+        }
     }
 
 	public class GeometryUtil {

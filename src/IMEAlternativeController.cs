@@ -3,6 +3,7 @@ using System;
 using Foundation;
 using AppKit;
 using Selvotia.TerminalEmulator;
+using Selvotia.OSX;
 
 namespace Selvotia
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Selvotia.Application;
 using Selvotia.Core;
-using Selvotia.Sessions;
 using Selvotia.Document;
 using Selvotia.TerminalEmulator;
 

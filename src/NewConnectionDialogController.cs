@@ -1,9 +1,6 @@
 using System;
 using Foundation;
 using AppKit;
-using Selvotia.Commands;
-using Selvotia.Forms;
-using Selvotia.ConnectionParam;
 using Selvotia.Protocols;
 
 namespace Selvotia {

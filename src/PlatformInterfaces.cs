@@ -154,6 +154,7 @@ namespace Selvotia
 		ButtonRight,
 		ButtonMiddle,
 		Touch,
+		Unknown = None, MouseLeftButton = ButtonLeft, MouseRightButton = ButtonRight, MouseOtherButton = ButtonMiddle,
 	}
 
 	/// <summary>

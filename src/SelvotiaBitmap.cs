@@ -21,5 +21,10 @@ namespace Selvotia {
         /// <returns>テクスチャID</returns>
         public abstract int ToGLTexture();
 
+        /// <summary>
+        /// BGRA pixels, Width*Height*4 bytes; null for a bitmap that keeps none
+        /// </summary>
+        public virtual byte[] PixelBuf { get { return null; } }
+
     }
 }

@@ -6,8 +6,6 @@ using System.Threading;
 using Travis.IO;
 using Selvotia.Core;
 using Selvotia.Protocols;
-using Selvotia.ConnectionParam;
-using Selvotia.Terminal;
 using Selvotia.TerminalEmulator;
 using Selvotia.OSX;
 

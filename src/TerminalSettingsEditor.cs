@@ -7,7 +7,6 @@ using Foundation;
 using Selvotia.OSX;
 using Selvotia.Application;
 using Selvotia.Protocols;
-using Selvotia.Util;
 using Selvotia.TerminalEmulator;
 using Tag = Selvotia.OSX.RenderingResource.Tag;
 using Kind = Selvotia.OSX.RenderingResource.Kind;

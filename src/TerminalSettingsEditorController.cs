@@ -1,7 +1,6 @@
 using System;
 using Selvotia.OSX;
 using Selvotia.Protocols;
-using Selvotia.Util;
 using Selvotia.TerminalEmulator;
 
 using Foundation;

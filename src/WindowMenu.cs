@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 
 using Selvotia.Application;
-using Selvotia.Sessions;
 using Selvotia.Document;
 using Selvotia.TerminalEmulator;
 

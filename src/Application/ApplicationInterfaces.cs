@@ -54,6 +54,9 @@ namespace Selvotia.Application
 		IInputPassphraseDialog CreateInputPassphraseDialog(ISelvotiaForm owner, Granados.AuthenticationType auth, string keyfilename, string account);
 	}
 
+	public interface ISelvotiaPreferenceEditor : ISelvotiaDialog, ISelvotiaForm, ISelvotiaControl, ICommandTarget {
+	}
+
 	public interface ISelvotiaIMEDialog : ISelvotiaDialog, ISelvotiaForm, ISelvotiaControl, ICommandTarget {
 		void AdjustLocation(IPlatformTerminalControl control);
 		void Activate();

@@ -10,21 +10,13 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 
-using Selvotia.Util;
 using Selvotia.Core;
 using Selvotia.TerminalEmulator;
-using Selvotia.ConnectionParam;
-using Selvotia.Commands;
-using Selvotia.Terminal;
-using Selvotia.Forms;
 using Selvotia.Protocols;
 using Granados;
 using Granados.SSH;
 using Granados.SSH2;
-using Selvotia.Plugins;
-using Selvotia.Sessions;
 using Selvotia.ShellAssist;
-using Selvotia.Messaging;
 
 namespace Selvotia.Application {
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Selvotia.Protocols;
 using Selvotia.Core;
-using Selvotia.Sessions;
 using Selvotia.TerminalEmulator;
 
 namespace Selvotia.Application {

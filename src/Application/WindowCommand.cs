@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Selvotia.Sessions;
 using Selvotia.Protocols;
-using Selvotia.Terminal;
 using Selvotia.Core;
 using System.IO;
 

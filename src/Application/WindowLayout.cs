@@ -7,7 +7,6 @@
  * WriteTo/Load chain down to RowInfo. FillBy and WriteTo lock on the instance; the other list
  * methods do not.
  */
-using Selvotia.Util;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +26,8 @@ namespace Selvotia.Application {
             Top,
             Bottom,
             Left,
-            Right
+            Right,
+            NotSplit = None
         }
 
         //個々のウィンドウを復元するための情報の一まとまり

@@ -7,8 +7,6 @@
  */
 using System;
 using System.Drawing;
-using Selvotia.Sessions;
-using Selvotia.Util.Drawing;
 
 namespace Selvotia.Core
 {

@@ -10,12 +10,8 @@ using System;
 using System.Collections.Generic;
 
 using Selvotia.Protocols;
-using Selvotia.Util;
-using Selvotia.Forms;
-using Selvotia.View;
 using Travis.IO;
 using Selvotia.TerminalEmulator;
-using Selvotia.Plugins;
 
 namespace Selvotia.Core {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using Selvotia.TerminalEmulator;
 using Selvotia.Core;
-using Selvotia.Session;
 using Selvotia.Application;
 
 namespace Selvotia.OSX {

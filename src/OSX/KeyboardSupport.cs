@@ -1,6 +1,4 @@
 using AppKit;
-using Selvotia.Forms;
-using Selvotia.Commands;
 
 namespace Selvotia.OSX {
     public static class KeyboardSupport {

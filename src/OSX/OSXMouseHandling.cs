@@ -7,22 +7,10 @@ using Foundation;
 using ObjCRuntime;
 using CoreGraphics;
 
-using Selvotia.Forms;
-using Selvotia.FileViewer;
-using Selvotia.Sessions;
-using Selvotia.Util;
-using Selvotia.Util.Drawing;
 using Selvotia.Core;
 using Selvotia.Document;
-using Selvotia.Serializing;
-using Selvotia.Plugins;
 using Selvotia.Protocols;
-using Selvotia.Commands;
-using Selvotia.ConnectionParam;
-using Selvotia.Communication;
 using Selvotia.TerminalEmulator;
-using Selvotia.TerminalSessions;
-using Selvotia.View;
 
 namespace Selvotia.OSX
 {

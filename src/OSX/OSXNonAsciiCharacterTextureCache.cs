@@ -2,7 +2,6 @@ using System;
 
 using Selvotia.Document;
 using Selvotia;
-using Selvotia.Sessions;
 
 using AppKit;
 using CoreGraphics;

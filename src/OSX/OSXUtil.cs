@@ -7,7 +7,6 @@ using Foundation;
 using CoreGraphics;
 
 using Selvotia.Core;
-using Selvotia.Forms;
 
 namespace Selvotia.OSX
 {
@@ -19,7 +18,7 @@ namespace Selvotia.OSX
         }
 
         //internal由来の「_」を削除する
-        public static string WPFLabelTextToOSX(string src) {
+        public static string WPFLabelTextToOSX(this string src) {
             if(SelvotiaRoot.Preferences.Fixed.OSLang == "ja") {
                 int p = src.IndexOf("(_");
                 if(p != -1 && src[p + 3] == ')')

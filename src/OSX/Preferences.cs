@@ -1,16 +1,10 @@
 using Selvotia.Application;
 using System.Collections.Generic;
-using Selvotia.Plugins;
 using Selvotia.Core;
 using System.IO;
-using Selvotia.Terminal;
-using Selvotia.Forms;
 using Travis.IO;
 using Selvotia.TerminalEmulator;
-using Selvotia.Util;
-using Selvotia.Communication;
 using AppKit;
-using Selvotia.RemoteCliClients;
 using System;
 using System.Globalization;
 using System.Text;
@@ -259,7 +253,7 @@ namespace Selvotia.OSX
         {
             try
             {
-                System.Net.IPAddress[] addr = GEnv.Platform.OS.ResolveDns(h);
+                IPAddress[] addr = GEnv.Platform.OS.ResolveDns(h);
                 return addr != null && addr.Length >= 1;
             }
             catch (Exception)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Travis.IO;
-using Selvotia.Toolkit;
 using Selvotia.TerminalEmulator;
 
 namespace Selvotia.OSX

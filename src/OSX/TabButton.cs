@@ -5,8 +5,7 @@ using AppKit;
 using Foundation;
 using Selvotia.TerminalEmulator;
 using Selvotia.Core;
-using Selvotia.Plugins;
-using Selvotia.Application.WindowLayout;
+using static Selvotia.Application.WindowLayout;
 
 namespace Selvotia.OSX {
     public class TabButton : NSView {

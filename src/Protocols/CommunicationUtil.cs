@@ -1,7 +1,5 @@
 using System.Net.Sockets;
 
-using Selvotia.ConnectionParam;
-using Selvotia.Terminal;
 
 namespace Selvotia.Protocols {
     /// <summary>

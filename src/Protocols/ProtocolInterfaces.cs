@@ -130,6 +130,7 @@ namespace Selvotia.Protocols
 	public enum ProxyType {
 		Http,
 		Socks,
+		HTTP = Http,
 	}
 
 	public enum RetainPassphraseType {
@@ -167,5 +168,6 @@ namespace Selvotia.Protocols
 		OK,
 		PassphraseRequired,
 		FileError,
+		Sucess = OK,
 	}
 }

@@ -15,8 +15,6 @@ using Granados;
 using Granados.SSHC;
 
 using Travis;
-using Travis.Net;
-using Travis.Collections;
 
 namespace Selvotia.Protocols
 {

@@ -3,7 +3,6 @@
  * ignored.
  */
 using Granados;
-using Selvotia.ConnectionParam;
 
 namespace Selvotia.Protocols {
     internal class SSHDebugTracer : ISSHEventTracer {

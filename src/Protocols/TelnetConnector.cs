@@ -5,8 +5,6 @@
  */
 using System.Net.Sockets;
 
-using Selvotia.Terminal;
-using Selvotia.ConnectionParam;
 
 namespace Selvotia.Protocols {
     /// <summary>

@@ -6,5 +6,6 @@ namespace Selvotia.ShellAssist
 	public enum SerializeMode {
 		Text,
 		Binary,
+		Compact,
 	}
 }

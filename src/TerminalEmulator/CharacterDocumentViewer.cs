@@ -7,21 +7,12 @@
  * decorations come from the transient document list, which may shift rows during line-feed
  * animation, so the caret is corrected to follow shifted rows.
  */
-using Selvotia.Commands;
 using Selvotia.Document;
-using Selvotia.Util;
-using Selvotia.Util.Drawing;
-using Selvotia.Util.Geometry;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
-using Selvotia.View;
 using Selvotia.Protocols;
-using Selvotia.Util.Collections;
-using Selvotia.UI;
-using Selvotia.Sessions;
-using Selvotia.Terminal;
 using Selvotia.Core;
 
 

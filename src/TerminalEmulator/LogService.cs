@@ -45,7 +45,7 @@ namespace Selvotia.TerminalEmulator {
         }
 
         public void TimeStamp() {
-            if (_logSettings.LogType == LogType.XML) {
+            if (_charLogger != null && _logSettings.LogType == LogType.XML) {
                 DateTime now = DateTime.Now;
                 _charLogger.Write("<timestamp value=\"{0:D2}/{1:D2} {2:D2}:{3:D2}:{4:D2}.{5:D3}\"/>", now.Month, now.Day, now.Hour, now.Minute, now.Second, now.Millisecond);
             }
@@ -55,7 +55,7 @@ namespace Selvotia.TerminalEmulator {
                 _binaryLogger.Write(d.Buffer, d.Offset, d.Length);
         }
         public void LogChar(char ch) {
-            if (_logSettings.LogType == LogType.XML) {
+            if (_charLogger != null && _logSettings.LogType == LogType.XML) {
                 if (ch == 0)
                     return;
                 else if (ch < 0x20 || ch >= 0x7f && ch < 0x100) {
@@ -72,7 +72,7 @@ namespace Selvotia.TerminalEmulator {
             }
         }
         public void LogNotEscapingChar(char ch) {
-            if (_logSettings.LogType == LogType.Char) {
+            if (_charLogger != null && _logSettings.LogType == LogType.Char) {
                 if (ch == '\r')
                     return;
                 else if (ch == '\n')

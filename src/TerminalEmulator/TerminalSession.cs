@@ -15,27 +15,10 @@ using System.IO;
 
 using Selvotia.Core;
 using Selvotia.Protocols;
-using Selvotia.Util;
 using Selvotia.Application;
-using Selvotia.Util.Collections;
 using Selvotia.ShellAssist;
 
 namespace Selvotia.TerminalEmulator {
-    /// <summary>
-    /// Forward path: Standby, OpeningStage1, OpeningStage2, Running, then ClosingStage1,
-    /// ClosingStage2 and back to Standby. Terminated comes first, so it is also the default of an
-    /// unset status field.
-    /// </summary>
-    public enum SessionStatus {
-        Terminated,
-        Standby,
-        OpeningStage1,
-        OpeningStage2,
-        Running,
-        ClosingStage1,
-        ClosingStage2
-    };
-
     public class TerminalSession :
         IAbstractTerminalHost, ITerminalControlHost, ISession {
 

@@ -32,6 +32,7 @@ namespace Selvotia.TerminalEmulator
 		Telnet,
 		SSH1,
 		SSH2,
+		LOCAL,
 	}
 
 	/// <summary>
@@ -132,6 +133,7 @@ namespace Selvotia.TerminalEmulator
 		None,
 		ContextMenu,
 		Paste,
+		Nothing = None,
 	}
 
 	public enum MouseButtons {
@@ -175,7 +177,8 @@ namespace Selvotia.TerminalEmulator
 
 	/// <summary>
 	/// Members run in lifecycle order, from Standby through two opening stages, Running, and two
-	/// closing stages to Terminated.
+	/// closing stages to Terminated. Standby comes first, so it is also the default of an unset
+	/// status field; NoConnection is another name for it.
 	/// </summary>
 	public enum SessionStatus {
 		Standby,
@@ -185,6 +188,8 @@ namespace Selvotia.TerminalEmulator
 		ClosingStage1,
 		ClosingStage2,
 		Terminated,
+		Error,
+		NoConnection = Standby,
 	}
 
 	public enum TerminalMode {

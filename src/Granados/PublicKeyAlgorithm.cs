@@ -1,0 +1,7 @@
+namespace Granados.PKI {
+    public enum PublicKeyAlgorithm {
+        RSA,
+        ECDSA,
+        ED25519
+    }
+}

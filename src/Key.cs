@@ -1,0 +1,40 @@
+namespace Selvotia {
+	/// <summary>
+	/// Platform-neutral keys. Values stay below 256 (KeyboardInfo tables), F1 to F12 are contiguous,
+	/// and the touch bar candidate keys come last, counted from Touch1.
+	/// </summary>
+	public enum Key {
+		None = 0,
+		Unknown = None,
+		Back,
+		Tab,
+		Enter,
+		Escape,
+		Space,
+		PageUp,
+		PageDown,
+		End,
+		Home,
+		Left,
+		Up,
+		Right,
+		Down,
+		UpArrow = Up,
+		DownArrow = Down,
+		Insert,
+		Delete,
+		F1,
+		F2,
+		F3,
+		F4,
+		F5,
+		F6,
+		F7,
+		F8,
+		F9,
+		F10,
+		F11,
+		F12,
+		Touch1,
+	}
+}
