@@ -55,7 +55,7 @@ namespace Selvotia.TerminalEmulator {
         private bool _closing; //PrepareClose以降、切断の通知でCleanupを呼ばない
 
         protected CharAttributes _attributes;
-        private TextDecoration _decoration; //_attributesから作った、行に渡す装飾
+        protected TextDecoration _decoration; //_attributesから作った、行に渡す装飾
         private SavedCursor _savedCursor;
         private bool[] _tabStops;
         private bool[] _lineDrawing = new bool[2]; //G0, G1がDEC特殊図形か
@@ -96,10 +96,6 @@ namespace Selvotia.TerminalEmulator {
 
         public LogService LogService {
             get { return _logService; }
-        }
-
-        protected bool ApplicationCursorKeys {
-            get { return _applicationCursorKeys; }
         }
 
         protected int TerminalWidth {
@@ -282,10 +278,6 @@ namespace Selvotia.TerminalEmulator {
             _document.LineFeed();
         }
 
-        protected void ReverseLineFeed() {
-            _document.ReverseLineFeed();
-        }
-
         /// <summary>
         /// Moves the caret, kept inside the screen (or the scrolling region when within is set and
         /// the caret starts inside it).
@@ -341,22 +333,6 @@ namespace Selvotia.TerminalEmulator {
             _document.EraseInDisplay(mode, _decoration);
         }
 
-        protected void EraseInLine(int mode) {
-            _document.EraseInLine(mode, _decoration);
-        }
-
-        protected void EraseChars(int n) {
-            _document.EraseChars(n, _decoration);
-        }
-
-        protected void InsertBlanks(int n) {
-            _document.InsertChars(n, _decoration);
-        }
-
-        protected void DeleteChars(int n) {
-            _document.DeleteChars(n, _decoration);
-        }
-
         protected void InsertLines(int n) {
             _document.InsertLines(n);
             _document.CaretColumn = 0;
@@ -367,13 +343,6 @@ namespace Selvotia.TerminalEmulator {
             _document.CaretColumn = 0;
         }
 
-        protected void ScrollUp(int n) {
-            _document.ScrollUp(n);
-        }
-
-        protected void ScrollDown(int n) {
-            _document.ScrollDown(n);
-        }
         #endregion
 
         #region tab stops

@@ -321,7 +321,7 @@ namespace Selvotia.TerminalEmulator {
                 int t; //テクスチャ
                 if (ri.decoration != null && ri.decoration.Bold && !drawn_back) {
                     //１番目に太くする。Meiryo等OpenGLが対応してくれない等、プラットフォーム依存の事情に対応
-                    if (rp.FontBitmap.Key.fontType == FontType.ASCII) {
+                    if (rp.FontBitmap.Key.fontType == FontKey.FontType.ASCII) {
                         t = c < 128 ? rp.FontBitmap.TextureAt(c, out tex) : rp.NonAsciiCharacterTextureCache.Get(c, cg, g.now);
                         // The glyph is drawn twice, the second copy shifted left by two pixels in
                         // surface units; for a surface 800 wide that shift is 0.0025.

@@ -112,7 +112,7 @@ namespace Selvotia.TerminalEmulator {
                     case '8': RestoreCursor(); break;
                     case 'D': LineFeed(); break;
                     case 'E': CarriageReturn(); LineFeed(); break;
-                    case 'M': ReverseLineFeed(); break;
+                    case 'M': _document.ReverseLineFeed(); break;
                     case 'H': SetTabStop(); break;
                     case 'c': FullReset(); break;
                     case '\\': break; //ST
@@ -155,7 +155,7 @@ namespace Selvotia.TerminalEmulator {
         private void ProcessCsiStandard(int[] args, char final) {
             int n = Math.Max(1, Arg(args, 0, 1));
             switch (final) {
-                case '@': InsertBlanks(n); break;
+                case '@': _document.InsertChars(n, _decoration); break;
                 case 'A': MoveCaret(CaretRow - n, CaretColumn, true); break;
                 case 'B': MoveCaret(CaretRow + n, CaretColumn, true); break;
                 case 'C':
@@ -170,16 +170,16 @@ namespace Selvotia.TerminalEmulator {
                 case 'I': for (int i = 0; i < n; i++) HorizontalTab(); break;
                 case 'Z': for (int i = 0; i < n; i++) BackTab(); break;
                 case 'J': EraseInDisplay(Arg(args, 0, 0)); break;
-                case 'K': EraseInLine(Arg(args, 0, 0)); break;
+                case 'K': _document.EraseInLine(Arg(args, 0, 0), _decoration); break;
                 case 'L': InsertLines(n); break;
                 case 'M': DeleteLines(n); break;
-                case 'P': DeleteChars(n); break;
-                case 'S': ScrollUp(n); break;
+                case 'P': _document.DeleteChars(n, _decoration); break;
+                case 'S': _document.ScrollUp(n); break;
                 case 'T':
                     if (args.Length <= 1) //with five arguments it is mouse highlight tracking
-                        ScrollDown(n);
+                        _document.ScrollDown(n);
                     break;
-                case 'X': EraseChars(n); break;
+                case 'X': _document.EraseChars(n, _decoration); break;
                 case 'b':
                     if (_lastPrinted != '\0')
                         for (int i = 0; i < n; i++) PutChar(_lastPrinted);

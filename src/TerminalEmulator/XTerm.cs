@@ -217,7 +217,7 @@ namespace Selvotia.TerminalEmulator {
         private string CursorKey(char final, int m) {
             if (m > 1)
                 return "\u001b[1;" + m + final;
-            return (ApplicationCursorKeys ? "\u001bO" : "\u001b[") + final;
+            return (_applicationCursorKeys ? "\u001bO" : "\u001b[") + final;
         }
 
         private static string FunctionKey(char final, int m) {
