@@ -342,7 +342,7 @@ namespace Selvotia.Core {
 			jw.key("LogDirectory").value(LogDirectory);
 			if (IMEKeyModifier != "Alt")
 				jw.key("IMEKeyModifier").value(IMEKeyModifier);
-			jw.key("IMEKeyBody").value((long)IMEKeyBody);
+			jw.key("IMEKeyBody").value(IMEKeyBody.ToString());
 			jw.key("WheelAmount").value(WheelAmount);
 			if (charDecodeErrorBehavior != WarningOption.Ignore)
 				jw.key("charDecodeErrorBehavior").value(charDecodeErrorBehavior.ToString());

@@ -29,15 +29,18 @@ namespace Selvotia.TerminalEmulator {
             switch (mode) {
                 case 47:
                 case 1047:
-                    SwitchScreen(set);
+                    if (set)
+                        EnterAlternateScreen();
+                    else
+                        ExitAlternateScreen();
                     break;
                 case 1049:
                     if (set) {
                         SaveCursor();
-                        SwitchScreen(true);
+                        EnterAlternateScreen();
                     }
                     else {
-                        SwitchScreen(false);
+                        ExitAlternateScreen();
                         RestoreCursor();
                     }
                     break;
@@ -60,13 +63,6 @@ namespace Selvotia.TerminalEmulator {
                     base.SetPrivateMode(mode, set);
                     break;
             }
-        }
-
-        private void SwitchScreen(bool alternate) {
-            if (alternate)
-                EnterAlternateScreen();
-            else
-                ExitAlternateScreen();
         }
 
         protected override void FullReset() {

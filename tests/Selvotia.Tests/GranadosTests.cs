@@ -29,7 +29,7 @@ namespace Selvotia.Tests {
 		}
 
 		private static SSHConnection Connect(SSHConnectionParameter param, int port = 2222) {
-			var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+			var socket = new Socket(System.Net.Sockets.AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			socket.Connect("127.0.0.1", port);
 			return SSHConnection.Connect(socket, param);
 		}

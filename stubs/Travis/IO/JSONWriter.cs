@@ -55,13 +55,7 @@ namespace Travis.IO {
 		public JSONWriter value(int v) {
 			return Raw(v.ToString(CultureInfo.InvariantCulture));
 		}
-		public JSONWriter value(long v) {
-			return Raw(v.ToString(CultureInfo.InvariantCulture));
-		}
 		public JSONWriter value(float v) {
-			return Raw(v.ToString("R", CultureInfo.InvariantCulture));
-		}
-		public JSONWriter value(double v) {
 			return Raw(v.ToString("R", CultureInfo.InvariantCulture));
 		}
 		public JSONWriter value(double v, string format) {

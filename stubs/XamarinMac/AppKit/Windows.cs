@@ -70,7 +70,7 @@ namespace AppKit
 		// Shows the window and makes it the main window: DidBecomeMain and the delegate's windowDidBecomeMain: follow.
 		public void MakeKeyAndOrderFront(NSObject sender) {
 			IsVisible = true;
-			Console.Error.WriteLine("window: " + Title);
+			Console.Error.WriteLine("window: " + Name);
 			EventHandler h = DidBecomeMain;
 			if(h != null)
 				h(this, EventArgs.Empty);
@@ -79,12 +79,17 @@ namespace AppKit
 
 		public void Close() {
 			IsVisible = false;
-			Console.Error.WriteLine("window closed: " + Title);
+			Console.Error.WriteLine("window closed: " + Name);
+		}
+
+		// The title, or the class for a window without one.
+		private string Name {
+			get { return String.IsNullOrEmpty(Title) ? "(" + GetType().Name + ")" : Title; }
 		}
 
 		internal void ShowModal() {
 			IsVisible = true;
-			Console.Error.WriteLine("modal window: " + Title);
+			Console.Error.WriteLine("modal window: " + Name);
 		}
 	}
 
