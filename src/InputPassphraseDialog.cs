@@ -44,8 +44,8 @@ namespace Selvotia
 		{
 			base.AwakeFromNib ();
 			var c = (InputPassphraseDialogController)this.WindowController;
-			this.Construct (c.ArgAuthenticationType, c.ArgPathOrHost, c.ArgAccount);
 			this.ApplyText ();
+			this.Construct (c.ArgAuthenticationType, c.ArgPathOrHost, c.ArgAccount);
 			OSXUtil.SetLocationToCenterWindow(this, MainWindow.LastActivatedWindow);
 		}
 

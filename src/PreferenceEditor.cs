@@ -307,6 +307,7 @@ namespace Selvotia {
 			pref.Terminal.IMEKeyModifier = _imeBoxModifier.SelectedIndex == 2 ? "Shift" :_imeBoxModifier.SelectedIndex == 1 ? "Ctrl" : "Alt";
 			pref.Terminal.IMEKeyBody = _imeKeyChars[_imeBoxKey.SelectedIndex];
 			pref.Terminal.WheelAmount = (int)_wheelAmountBox.SelectedIndex + 1;
+			pref.Terminal.InitialEnableShellAssist = _enableShellAssist.State == NSCellStateValue.On;
 
 			pref.SSH.KeepAliveInterval = int.Parse(_keepAliveInternalBox.StringValue);
 			pref.SSH.ShowKnownHostMessage = _showKnownHostMessageBox.State == NSCellStateValue.On;

@@ -51,7 +51,17 @@ namespace Selvotia.Application {
 			try {
 				//ユーザに接続情報を聞いて TerminalSession を作成し、接続を開始する
 				INewConnectionDialog dlg = GEnv.Platform.DialogFactory.CreateNewConnectionDialog(_window, method);
-				bool? dialogResult = dlg.ShowDialog();
+				((NewConnectionDialog)dlg).ConnectAction = delegate() { OpenNewSessionWithDialog(dlg, ok); };
+				return OpenNewSessionWithDialog(dlg, dlg.ShowDialog());
+			}
+			catch (Exception ex) {
+				GEnv.Platform.OS.CrashReport(ex, String.Empty);
+				return false;
+			}
+		}
+		private bool OpenNewSessionWithDialog(INewConnectionDialog dlg, bool? dialogResult) {
+			const bool ok = true; //DialogResult.OK
+			try {
 				if (dialogResult == ok && dialogResult.HasValue && dlg.ResultConnectionParameter != null) {
 					ConnectionParameter tp = dlg.ResultConnectionParameter;
 					RenderProfile rp = dlg.ResultRenderProfile;
@@ -101,6 +111,7 @@ namespace Selvotia.Application {
 						session.SetRenderProfile(dlg.ResultRenderProfile);
 						connect_action();
 					};
+					dlg.ShowDialog();
 				}
 				else if (GEnv.GlobalCommands.CheckPasswordOrPassphrase(this._window, session)) {
 					connect_action();

@@ -34,7 +34,7 @@ namespace Selvotia.Core {
 				if (s.CurrentCompartmentPtr == ptr)
 					list.Add(s);
 			}
-			list.Sort(delegate(ISession s1, ISession s2) { return s1.ZOrder - s2.ZOrder; });
+			list.Sort(delegate(ISession s1, ISession s2) { return s2.ZOrder - s1.ZOrder; });
 			return list;
 		}
 		//Tabのindex順に取り出し

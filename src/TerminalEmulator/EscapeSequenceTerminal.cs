@@ -4,11 +4,11 @@
  * cursor movement and addressing, erasing, inserting and deleting lines and characters, scroll
  * regions, tab stops, character sets, SGR attributes and the DA and DSR replies. OSC and the
  * other string sequences are read to their end and dropped, since nothing shows a title. Control
- * characters inside a CSI sequence are carried out at once, as a VT100 does. The private modes
- * (DECSET/DECRST) and the extended colours are left to XTerm.
+ * characters inside a CSI sequence are carried out at once, as a VT100 does. Of the private modes
+ * (DECSET/DECRST) only the VT100 ones are here; the xterm ones and the extended colours are left
+ * to XTerm.
  */
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace Selvotia.TerminalEmulator {

@@ -7,7 +7,8 @@ using Xunit;
 
 namespace Selvotia.Tests {
 	// The Mac user interface through the program's own code on the Xamarin.Mac stand-in: dialogs made from their nibs,
-	// the clipboard, and window placement.
+	// the clipboard, and window placement. They share the program's static state (MainWindow.LastActivatedWindow, the pasteboard).
+	[Collection("Program")]
 	public class OSXUITests {
 		private static T Outlet<T>(object owner, string name) {
 			return (T)owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);

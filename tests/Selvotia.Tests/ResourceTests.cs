@@ -4,10 +4,13 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Selvotia.Core;
+using Selvotia.TerminalEmulator;
 using Xunit;
 
 namespace Selvotia.Tests {
-	// The program's string tables, loaded through the code's own paths (OSX.SR.Initialize, Properties.SR, GEnv's StringResource).
+	// The program's string tables and bundle files, loaded through the code's own paths (OSX.SR.Initialize, Properties.SR,
+	// GEnv's StringResource, OSX.FontBitmap). OSX.SR is static state that the program tests read too: run with them, one at a time.
+	[Collection("Program")]
 	public class ResourceTests {
 		private static T WithCulture<T>(string name, Func<T> f) {
 			CultureInfo c = Thread.CurrentThread.CurrentCulture, uc = Thread.CurrentThread.CurrentUICulture;
@@ -22,12 +25,14 @@ namespace Selvotia.Tests {
 		}
 
 		private static string[][] ReadAllSR(string culture) {
-			return WithCulture(culture, () => {
+			string[][] r = WithCulture(culture, () => {
 				Selvotia.OSX.SR.Initialize();
 				return typeof(Selvotia.OSX.SR).GetProperties(BindingFlags.Public | BindingFlags.Static)
 					.Where(p => p.PropertyType == typeof(string))
 					.Select(p => new[] { p.Name, (string)p.GetValue(null) }).ToArray();
 			});
+			Selvotia.OSX.SR.Initialize();
+			return r;
 		}
 
 		[Fact]
@@ -61,14 +66,33 @@ namespace Selvotia.Tests {
 				Assert.Equal(culture == "ja-JP", changed.Contains("ホスト鍵"));
 				return 0;
 			});
+			Selvotia.OSX.SR.Initialize();
 		}
 
+		// GEnv's string resource holds the default render profile, and it loads with the bundled Inconsolata (M) atlas: 8x16 cells.
+		[Fact]
+		public void DefaultRenderProfileLoadsWithTheBundledFont() {
+			if (GEnv.Platform == null)
+				GEnv.Platform = new Selvotia.OSX.OSXPlatform();
+			Assert.NotNull(GEnv.Strings);
+			RenderProfile rp = GEnv.DefaultRenderProfile;
+			Assert.Equal("Font_inconsolata_M", rp.FontBitmap.Key.ID);
+			Assert.Equal(FontKey.FontType.Resource, rp.FontBitmap.Key.fontType);
+			Assert.Equal(8, rp.Pitch.Width);
+			Assert.Equal(16, rp.Pitch.Height);
+			Assert.Equal("", rp.TransitionName);
+			string ja = WithCulture("ja-JP", () => new StringResource("Selvotia.TerminalEmulator.strings", typeof(GEnv).Assembly, true).GetString("defaultRenderProfile"));
+			Assert.Equal(GEnv.DefaultRenderProfileSource, ja);
+		}
+
+		// Each built-in font has its atlas of 16x6 cells in the bundle: the pitch comes from that file.
 		[Theory]
-		[InlineData("en-US")]
-		[InlineData("ja-JP")]
-		public void DefaultRenderProfileSourceIsInTheTerminalStrings(string culture) {
-			string json = WithCulture(culture, () => new StringResource("Selvotia.TerminalEmulator.strings", typeof(StringResource).Assembly, true).GetString("defaultRenderProfile"));
-			Assert.Contains("\"font\":{\"ID\":\"Font_inconsolata_M\"", json);
+		[InlineData("Font_inconsolata_S", 6, 12)]
+		[InlineData("Font_consolas_L", 10, 20)]
+		public void FontBitmapTakesItsPitchFromTheAtlas(string id, int w, int h) {
+			Selvotia.OSX.FontBitmap fb = new Selvotia.OSX.FontBitmap(new FontKey { ID = id, fontType = FontKey.FontType.Resource });
+			Assert.Equal(w, fb.PitchW);
+			Assert.Equal(h, fb.PitchH);
 		}
 	}
 }

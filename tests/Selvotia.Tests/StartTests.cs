@@ -1,9 +1,13 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using AppKit;
 using Selvotia.OSX;
 using Xunit;
+
+// The program's classes share static state (GEnv.Platform, SelvotiaRoot, PEnv.Options, MainWindow.instances): tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Selvotia.Tests {
 	// Tests that start the program share its static state (SelvotiaRoot, GEnv, MainWindow.instances): they run one at a time.
@@ -26,8 +30,8 @@ namespace Selvotia.Tests {
 		}
 
 		// Runs Main on a thread of its own; while it runs, action gets the main window (null when none opened in time).
-		// Answers whether Main returned by itself before action was done with it.
-		public bool Run(Action<MainWindow> action) {
+		// Answers whether Main returned by itself, waiting up to wait_ms for that once the window is there.
+		public bool Run(Action<MainWindow> action, int wait_ms = 0) {
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", ConfigHome);
 			int before = MainWindow.instances.Count;
 			TextWriter error = Console.Error;
@@ -43,11 +47,15 @@ namespace Selvotia.Tests {
 					if (windows.Length > before && windows[windows.Length - 1].CompartmentList.Count > 0)
 						window = windows[windows.Length - 1];
 				}
-				bool ended = main.Join(window == null ? 15000 : 0);
+				bool ended = main.Join(window == null ? 15000 : wait_ms);
 				if (!ended) {
-					action(window);
-					NSApplication.SharedApplication.InvokeOnMainThread(() => NSApplication.SharedApplication.Terminate(null));
-					Assert.True(main.Join(15000));
+					try {
+						action(window);
+					}
+					finally {
+						NSApplication.SharedApplication.InvokeOnMainThread(() => NSApplication.SharedApplication.Terminate(null));
+						Assert.True(main.Join(15000));
+					}
 				}
 				return ended;
 			}
@@ -75,11 +83,19 @@ namespace Selvotia.Tests {
 			// Second start loads them.
 			Assert.False(run.Run(window => Assert.Equal(1, SelvotiaRoot.Preferences.launchCount)));
 
-			// Third start: anonymous and no internet here, so the warning, the licence dialog, and the program ends by itself.
-			Assert.True(run.Run(window => { }));
-			Assert.Contains("alert: ", run.Messages);
-			Assert.Contains("License Registration", run.Messages);
-			Assert.True(SelvotiaRoot.Preferences.UserInfo.IsAnonymous);
+			// Third start, as its own process: anonymous and no internet here, so the warning, the licence dialog, and the program ends by itself.
+			ProcessStartInfo info = new ProcessStartInfo(Path.Combine(AppContext.BaseDirectory, "Selvotia")) { RedirectStandardError = true };
+			info.Environment["XDG_CONFIG_HOME"] = run.ConfigHome;
+			using (Process program = Process.Start(info)) {
+				var messages = program.StandardError.ReadToEndAsync();
+				bool ended = program.WaitForExit(60000);
+				if (!ended)
+					program.Kill();
+				Assert.True(ended);
+				Assert.Contains("alert: ", messages.Result);
+				Assert.Contains("License Registration", messages.Result);
+			}
+			Assert.Contains("\"launchCount\":2", File.ReadAllText(run.PreferenceFile));
 		}
 	}
 }

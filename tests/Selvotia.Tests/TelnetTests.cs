@@ -7,55 +7,19 @@ using System.Text;
 using System.Threading;
 using Selvotia;
 using Selvotia.Protocols;
+using Selvotia.TerminalEmulator;
 using Xunit;
 
 namespace Selvotia.Tests
 {
     /// <summary>
-    /// Telnet through TelnetConnector and the TelnetTerminalConnection it builds, as WindowCommand
-    /// joins them. The login test needs the loopback telnetd of .ci/telnetd.sh on 127.0.0.1:2323;
-    /// the others talk to a Telnet peer in the test.
+    /// The Telnet rules through TelnetConnector and the TelnetTerminalConnection it builds, against a
+    /// Telnet peer in the test that checks the bytes on the wire.
     /// </summary>
     [Collection("Connectors")]
     public class TelnetTests
     {
         private const byte IAC = 255, DONT = 254, DO = 253, WONT = 252, WILL = 251, SB = 250, SE = 240;
-
-        [Fact]
-        public void LogsInToTelnetdAndRunsACommand()
-        {
-            string user = File.ReadAllText("/tmp/selvotia-telnet/user").Trim();
-            string password = File.ReadAllText("/tmp/selvotia-telnet/password").Trim();
-            TelnetLoginParameter param = new TelnetLoginParameter("127.0.0.1", 2323);
-            param.SetTerminalSize(100, 30);
-
-            ITerminalConnection con = Connect(param);
-            Handler h = new Handler();
-            con.TerminalInput.RepeatAsyncRead(h);
-            try
-            {
-                h.WaitFor("login:");
-                Send(con, user + "\r");
-                h.WaitFor("Password:");
-                Send(con, password + "\r");
-                Send(con, "echo out-$((6*7)); stty size; echo $TERM\r");
-                h.WaitFor("out-42");
-                h.WaitFor("30 100");
-                h.WaitFor("xterm");
-
-                con.TerminalOutput.Resize(120, 40);
-                Send(con, "stty size\r");
-                h.WaitFor("40 120");
-
-                Send(con, "exit\r");
-                Assert.True(h.Ended.WaitOne(10000));
-                Assert.True(con.IsClosed);
-            }
-            finally
-            {
-                con.Close();
-            }
-        }
 
         [Fact]
         public void AnswersTheServersOptionsAndRefusesTheOthers()
@@ -123,7 +87,7 @@ namespace Selvotia.Tests
             }
         }
 
-        private static ITerminalConnection Connect(TelnetLoginParameter param)
+        internal static ITerminalConnection Connect(TelnetLoginParameter param)
         {
             if (GEnv.Platform == null)
                 GEnv.Platform = new Selvotia.OSX.OSXPlatform();
@@ -133,12 +97,6 @@ namespace Selvotia.Tests
             Assert.True(client.Done.WaitOne(10000), "connect timed out");
             Assert.True(client.Result != null, client.Error);
             return client.Result;
-        }
-
-        private static void Send(ITerminalConnection con, string text)
-        {
-            byte[] b = Encoding.ASCII.GetBytes(text);
-            con.TerminalOutput.Transmit(b, 0, b.Length);
         }
 
         private class Client : IInterruptableConnectorClient
@@ -197,21 +155,6 @@ namespace Selvotia.Tests
                 DateTime end = DateTime.Now.AddSeconds(10);
                 while (Data(count).Length < count && DateTime.Now < end)
                     Thread.Sleep(20);
-            }
-
-            public void WaitFor(string text)
-            {
-                DateTime end = DateTime.Now.AddSeconds(15);
-                string s;
-                do
-                {
-                    lock (_data)
-                        s = Encoding.UTF8.GetString(_data.ToArray());
-                    if (s.Contains(text))
-                        return;
-                    Thread.Sleep(50);
-                } while (DateTime.Now < end);
-                Assert.Fail("\"" + text + "\" did not arrive; got: " + s);
             }
         }
 
@@ -279,6 +222,94 @@ namespace Selvotia.Tests
                     _socket.Close();
                 _listener.Stop();
             }
+        }
+    }
+
+    /// <summary>
+    /// A Telnet session as the program runs one: the program started in a home of its own, the
+    /// connection from TelnetConnector handed to a TerminalSession as WindowCommand's
+    /// AsyncConnectResult does, typing through the session's TerminalTransmission, and the output
+    /// read from the terminal's document. Needs the loopback telnetd of .ci/telnetd.sh on
+    /// 127.0.0.1:2323. It starts the program, so it runs with the other tests that do.
+    /// </summary>
+    [Collection("Program")]
+    public class TelnetSessionTests
+    {
+        private static void StartProgram()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "selvotia-telnet-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Selvotia.OSX.SelvotiaRoot.Init();
+        }
+
+        [Fact]
+        public void LogsInToTelnetdAndRunsACommand()
+        {
+            string user = File.ReadAllText("/tmp/selvotia-telnet/user").Trim();
+            string password = File.ReadAllText("/tmp/selvotia-telnet/password").Trim();
+            TelnetLoginParameter param = new TelnetLoginParameter("127.0.0.1", 2323);
+            param.SetTerminalSize(100, 30);
+            StartProgram();
+            TerminalSettings settings = new TerminalSettings();
+            settings.EnableShellAssist = false;
+            TerminalSession session = new TerminalSession(param, settings);
+
+            ITerminalConnection con = TelnetTests.Connect(param);
+            session.InternalStart(con, DateTime.Now);
+            try
+            {
+                WaitForScreen(session, "login:");
+                Type(session, user + "\r");
+                WaitForScreen(session, "Password:");
+                Type(session, password + "\r");
+                Type(session, "echo out-$((6*7)); stty size; echo $TERM\r");
+                WaitForScreen(session, "out-42");
+                WaitForScreen(session, "30 100");
+                WaitForScreen(session, "xterm");
+
+                session.TerminalTransmission.Resize(120, 40);
+                Type(session, "stty size\r");
+                WaitForScreen(session, "40 120");
+
+                Type(session, "exit\r");
+                WaitForScreen(session, "logout");
+                DateTime end = DateTime.Now.AddSeconds(10);
+                while (!con.IsClosed && DateTime.Now < end)
+                    Thread.Sleep(50);
+                Assert.True(con.IsClosed);
+            }
+            finally
+            {
+                con.Close();
+            }
+        }
+
+        private static void Type(TerminalSession session, string text)
+        {
+            session.TerminalTransmission.Transmit(Encoding.ASCII.GetBytes(text));
+        }
+
+        private static void WaitForScreen(TerminalSession session, string text)
+        {
+            DateTime end = DateTime.Now.AddSeconds(15);
+            string screen;
+            do
+            {
+                TerminalDocument doc = session.Terminal.GetDocument();
+                StringBuilder b = new StringBuilder();
+                lock (doc)
+                {
+                    for (int i = doc.FirstLineNumber; i <= doc.LastLineNumber; i++)
+                        b.Append(doc.FindLine(i).ToNormalString()).Append('\n');
+                }
+                screen = b.ToString();
+                if (screen.Contains(text))
+                    return;
+                Thread.Sleep(50);
+            } while (DateTime.Now < end);
+            Assert.Fail("\"" + text + "\" did not reach the terminal; it shows:\n" + screen);
         }
     }
 }

@@ -10,6 +10,8 @@ using Xunit;
 namespace Selvotia.Tests {
 	// The terminal engine as TerminalSession joins it: a connection hands received bytes to the terminal, the
 	// document and the snapshot list take them, and what the terminal sends goes back through the connection.
+	// They start the program's static state (SelvotiaRoot, GEnv), so they run with the other tests that do.
+	[Collection("Program")]
 	public class TerminalTests {
 		// A connection that keeps the receiver RepeatAsyncRead was given and records what is sent.
 		private class TestConnection : ITerminalConnection, ITerminalInput, ITerminalOutput {
@@ -65,8 +67,7 @@ namespace Selvotia.Tests {
 					return;
 				string home = Path.Combine(Path.GetTempPath(), "selvotia-terminal-" + Guid.NewGuid().ToString("N"));
 				Directory.CreateDirectory(home);
-				Environment.SetEnvironmentVariable("HOME", home);
-				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
 				Selvotia.OSX.SelvotiaRoot.Init();
 				_started = true;
 			}

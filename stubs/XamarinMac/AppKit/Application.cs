@@ -79,9 +79,11 @@ namespace AppKit
 			});
 		}
 
-		// There is no user to answer the window: it is shown and the run returns at once.
+		public NSWindow ModalWindow { get; private set; }
+
+		// There is no user to answer the window: it is shown (ModalWindow while it is) and the run returns at once.
 		public nint RunModalForWindow(NSWindow theWindow) {
-			theWindow.ShowModal();
+			ModalWindow = theWindow; theWindow.ShowModal(); ModalWindow = null;
 			return -1000; // NSModalResponseStop
 		}
 

@@ -1,0 +1,331 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Text;
+using System.Threading;
+using AppKit;
+using Foundation;
+using Selvotia.OSX;
+using Selvotia.Protocols;
+using Selvotia.TerminalEmulator;
+using Xunit;
+
+namespace Selvotia.Tests {
+	// New SSH connections as a user makes them (issue 9): the menu action or the Start menu button, the dialog's fields and
+	// buttons, against the loopback sshd of .ci/sshd.sh (127.0.0.1:2222, /tmp/selvotia-ssh); what the server sends is read
+	// from the session's document.
+	[Collection("Program")]
+	public class NewConnectionTests {
+		private const string Dir = "/tmp/selvotia-ssh";
+
+		private static string Setting(string name) {
+			return File.ReadAllText(Path.Combine(Dir, name)).Trim();
+		}
+
+		private static void OnMain(Action action) {
+			NSApplication.SharedApplication.InvokeOnMainThread(action);
+		}
+
+		// The menu item's action on the application delegate, as the menu sends it.
+		private static void Menu(string selector) {
+			object d = NSApplication.SharedApplication.Delegate;
+			foreach (MethodInfo m in d.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)) {
+				ActionAttribute a = m.GetCustomAttribute<ActionAttribute>();
+				if (a != null && a.Selector == selector) {
+					OnMain(() => m.Invoke(d, new object[] { null }));
+					return;
+				}
+			}
+			Assert.Fail("no menu action " + selector);
+		}
+
+		private static T Outlet<T>(object owner, string name) {
+			return (T)owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+		}
+
+		private static void Click(object owner, string button) {
+			OnMain(() => Outlet<NSButton>(owner, button).PerformClick(null));
+		}
+
+		// Fills in the dialog's host, port and account and picks the authentication by its radio button.
+		private static void Fill(NewConnectionDialog dlg, string host, string port, string account, string auth_button) {
+			OnMain(() => {
+				Outlet<NSComboBox>(dlg, "_hostNameBox").StringValue = host;
+				Outlet<NSButton>(dlg, "_portSpecifyBox").State = NSCellStateValue.On;
+				Outlet<NSButton>(dlg, "_portSpecifyBox").PerformClick(null);
+				Outlet<NSTextField>(dlg, "_portBox").StringValue = port;
+				Outlet<NSComboBox>(dlg, "_accountBox").StringValue = account;
+				foreach (string radio in new string[] { "_usePasswordButton", "_usePrivateKeyButton", "_useKeyboardInteractiveButton" })
+					Outlet<NSButton>(dlg, radio).State = radio == auth_button ? NSCellStateValue.On : NSCellStateValue.Off; // one radio group
+				Outlet<NSButton>(dlg, auth_button).PerformClick(null);
+			});
+		}
+
+		private static string Screen(TerminalSession session) {
+			TerminalDocument doc = session.Terminal.GetDocument();
+			StringBuilder b = new StringBuilder();
+			lock (doc) {
+				for (int i = doc.FirstLineNumber; i <= doc.LastLineNumber; i++)
+					b.Append(doc.FindLine(i).ToNormalString()).Append('\n');
+			}
+			return b.ToString();
+		}
+
+		private static void WaitForScreen(TerminalSession session, string text) {
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (!Screen(session).Contains(text) && DateTime.Now < end)
+				Thread.Sleep(50);
+			Assert.True(Screen(session).Contains(text), "\"" + text + "\" did not reach the session; it shows:\n" + Screen(session));
+		}
+
+		private static void Type(TerminalSession session, string text) {
+			session.TerminalTransmission.Transmit(Encoding.UTF8.GetBytes(text));
+		}
+
+		private static TerminalSession WaitForSession(MainWindow window, int count) {
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (GEnv.SessionManager.SessionList.Length < count && DateTime.Now < end)
+				Thread.Sleep(50);
+			Assert.Equal(count, GEnv.SessionManager.SessionList.Length);
+			return (TerminalSession)GEnv.SessionManager.SessionList[count - 1];
+		}
+
+		// The user's keys: Return in the pane, as the terminal control gets it.
+		private static void PressReturn(MainWindow window) {
+			OnMain(() => window.CompartmentList[0].TerminalControl.KeyDown(new NSEvent { KeyCode = (ushort)NSKey.Return, Characters = "\r" }));
+		}
+
+		// AppKit's display cycle, which the stand-in does not run: draws the panes until the opening effect ends (Running).
+		private static void WaitForRunning(MainWindow window, TerminalSession session) {
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (session.StatusInfo.currentStatus != SessionStatus.Running && DateTime.Now < end) {
+				OnMain(() => {
+					foreach (Compartment c in window.CompartmentList)
+						c.TerminalControl.DrawRect(c.TerminalControl.Bounds);
+				});
+				Thread.Sleep(50);
+			}
+			Assert.Equal(SessionStatus.Running, session.StatusInfo.currentStatus);
+		}
+
+		private static void RunsCommand(TerminalSession session) {
+			WaitForScreen(session, "$ ");
+			Type(session, "echo MARK$((6*7))\r");
+			WaitForScreen(session, "MARK42");
+		}
+
+		// Keyboard-interactive: the server's prompt shows in the session, the user answers there.
+		private static void AnswerPrompt(TerminalSession session) {
+			WaitForScreen(session, "assword:");
+			Type(session, Setting("password") + "\r");
+		}
+
+		// The user at a modal window: the stand-in's run returns at once, so the answer is given while it writes its line.
+		private class ModalUser : TextWriter {
+			private readonly TextWriter _error = Console.Error;
+			private readonly string _title;
+			private readonly Action<NSWindow> _answer;
+			public int Answered;
+			public ModalUser(string title, Action<NSWindow> answer) {
+				_title = title;
+				_answer = answer;
+				Console.SetError(this);
+			}
+			public override Encoding Encoding {
+				get { return _error.Encoding; }
+			}
+			public override void WriteLine(string line) {
+				_error.WriteLine(line);
+				if (line == "modal window: " + _title) {
+					Answered++;
+					_answer(NSApplication.SharedApplication.ModalWindow);
+				}
+			}
+			protected override void Dispose(bool disposing) {
+				Console.SetError(_error);
+			}
+		}
+
+		// Types the passphrase or password into the input dialog, keeps it for an hour, OK.
+		private static ModalUser PassphraseUser(string title, string secret) {
+			return new ModalUser(title, w => {
+				Outlet<NSSecureTextField>(w, "_passphraseBox").StringValue = secret;
+				Outlet<NSComboBox>(w, "_retainPassphraseOption").ChooseItem(1);
+				Outlet<NSButton>(w, "_okButton").PerformClick(null);
+			});
+		}
+
+		// Runs the program; a failure inside still quits it, and is raised after.
+		private static void Start(ProgramRun run, Action<MainWindow> action) {
+			Exception error = null;
+			Assert.False(run.Run(window => {
+				try {
+					action(window);
+				}
+				catch (Exception e) {
+					error = e;
+				}
+			}));
+			if (error != null)
+				ExceptionDispatchInfo.Capture(error).Throw();
+		}
+
+		private static NewConnectionDialog MenuDialog() {
+			Menu("_openNewConnectionCommand:");
+			return NewConnectionDialog.instance;
+		}
+
+		// J11: File > New SSH Connection, password typed in the dialog, OK.
+		[Fact]
+		public void MenuNewConnectionWithPasswordRunsACommand() {
+			Start(new ProgramRun(), window => {
+				NewConnectionDialog dlg = MenuDialog();
+				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_usePasswordButton");
+				OnMain(() => Outlet<NSSecureTextField>(dlg, "_passwordBox").StringValue = Setting("password"));
+				Click(dlg, "_okButton");
+				RunsCommand(WaitForSession(window, 1));
+			});
+		}
+
+		// J12: Start button > SSH, keyboard-interactive login answered in the session, with the Star Wars opening.
+		[Fact]
+		public void StartMenuNewConnectionWithKeyboardInteractive() {
+			Start(new ProgramRun(), window => {
+				OnMain(() => ((NSView)window.StartButton).MouseDown(new NSEvent()));
+				OnMain(() => Outlet<SelvotiaButton>(StartMenu.instance, "_newSSHConnection").MouseDown(new NSEvent()));
+				NewConnectionDialog dlg = NewConnectionDialog.instance;
+				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_useKeyboardInteractiveButton");
+				OnMain(() => Outlet<NSButton>(dlg, "_starwarsCheck").State = NSCellStateValue.On);
+				Click(dlg, "_okButton");
+				TerminalSession session = WaitForSession(window, 1);
+				Assert.IsType<StarWarsRenderProfile>(session.RenderProfile);
+				AnswerPrompt(session);
+				RunsCommand(session);
+			});
+		}
+
+		// The dialog's checks: each fault shows its warning and nothing connects.
+		[Fact]
+		public void DialogChecksShowTheirWarningsAndConnectNothing() {
+			ProgramRun run = new ProgramRun();
+			Start(run, window => {
+				NewConnectionDialog dlg = MenuDialog();
+				string user = Setting("user");
+				foreach (string[] f in new string[][] {
+					new string[] { "", "2222", user, "_usePasswordButton" },
+					new string[] { "no-such-host.invalid", "2222", user, "_usePasswordButton" },
+					new string[] { "127.0.0.1", "2222", "", "_usePasswordButton" },
+					new string[] { "127.0.0.1", "70000", user, "_usePasswordButton" },
+					new string[] { "127.0.0.1", "2222", user, "_usePrivateKeyButton" } }) {
+					Fill(dlg, f[0], f[1], f[2], f[3]);
+					Click(dlg, "_okButton");
+				}
+				Click(dlg, "_cancelButton");
+				Thread.Sleep(500);
+				Assert.Empty(GEnv.SessionManager.SessionList);
+			});
+			string[] alerts = Array.FindAll(run.Messages.Split('\n'), l => l.StartsWith("alert: "));
+			Assert.Equal(5, alerts.Length);
+			Assert.Equal("alert: " + SR.NewConnectionDialog_MsgHostIsEmpty, alerts[0]);
+			Assert.Equal("alert: " + SR.NewConnectionDialog_MsgAccountIsEmpty, alerts[2]);
+			Assert.Equal("alert: " + String.Format(SR.NewConnectionDialog_MsgBadPort, "70000"), alerts[3]);
+			Assert.Equal("alert: " + SR.NewConnectionDialog_MsgKeyIsEmpty, alerts[4]);
+		}
+
+		// J13 and J19: a key from the list kept in the preferences; choosing it asks for its passphrase (kept for an hour), the
+		// dialog shows it verified, and OK logs in with the key.
+		[Fact]
+		public void ChosenPrivateKeyIsVerifiedWithItsPassphraseAndLogsIn() {
+			ProgramRun run = new ProgramRun();
+			Start(run, window => { });
+			string key = Path.Combine(Dir, "id_rsa");
+			File.WriteAllText(run.PreferenceFile, File.ReadAllText(run.PreferenceFile).Replace("\"privatekeys\":[]", "\"privatekeys\":[\"" + key + "\"]"));
+			Start(run, window => {
+				NewConnectionDialog dlg = MenuDialog();
+				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_usePrivateKeyButton");
+				NSTextField label = Outlet<NSTextField>(dlg, "_verifyPassphraseLabel");
+				using (ModalUser user = PassphraseUser(SR.InputPassphraseDialog_Title, Setting("passphrase"))) {
+					OnMain(() => Outlet<NSComboBox>(dlg, "_privateKeyFile").ChooseItem(0));
+					Assert.Equal(1, user.Answered);
+				}
+				Assert.False(label.Hidden);
+				Click(dlg, "_okButton");
+				TerminalSession session = WaitForSession(window, 1);
+				Assert.Equal(key, ((SSHLoginParameter)session.ConnectionParameter).IdentityFileName);
+				RunsCommand(session);
+			});
+		}
+
+		// J17 and J19: Duplicate Connection asks for the password the first dialog did not keep, remembers it, and opens a
+		// second session to the same server.
+		[Fact]
+		public void DuplicateConnectionAsksThePasswordAndOpensASecondSession() {
+			Start(new ProgramRun(), window => {
+				NewConnectionDialog dlg = MenuDialog();
+				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_usePasswordButton");
+				OnMain(() => Outlet<NSSecureTextField>(dlg, "_passwordBox").StringValue = Setting("password"));
+				Click(dlg, "_okButton");
+				TerminalSession first = WaitForSession(window, 1);
+				WaitForScreen(first, "$ ");
+				WaitForRunning(window, first);
+				using (ModalUser user = PassphraseUser(SR.InputPassphraseDialog_SSHLoginPassword, Setting("password"))) {
+					Menu("_duplicateConnectionCommand:");
+					Assert.Equal(1, user.Answered);
+				}
+				TerminalSession second = WaitForSession(window, 2);
+				Assert.Same(first.ConnectionParameter, second.ConnectionParameter);
+				RunsCommand(second);
+				string kept;
+				Assert.Equal(VerifyPathResult.OK, GEnv.PasswordCollection.VerifyPassword("127.0.0.1", Setting("user"), out kept));
+			});
+		}
+
+		// J46, J24, J19, J20 and J18: a password login that succeeded is in the saved history, and at the next start its session
+		// comes back standing by. Return there asks for the password: a wrong one, kept for an hour, is refused with the
+		// server's message and forgotten; Return again shows the reconnect dialog filled in with the login, and OK with the
+		// right password connects the same session.
+		[Fact]
+		public void SessionComesBackAtTheNextStartAndReconnectsAfterAFailedLogin() {
+			ProgramRun run = new ProgramRun();
+			string user = Setting("user");
+			Start(run, window => {
+				NewConnectionDialog dlg = MenuDialog();
+				Fill(dlg, "127.0.0.1", "2222", user, "_usePasswordButton");
+				OnMain(() => Outlet<NSSecureTextField>(dlg, "_passwordBox").StringValue = Setting("password"));
+				Click(dlg, "_okButton");
+				WaitForScreen(WaitForSession(window, 1), "$ ");
+			});
+			string saved = File.ReadAllText(run.PreferenceFile);
+			Assert.Contains("\"sessionList\"", saved);
+			Assert.Contains("\"account\":\"" + user + "\"", saved);
+			Start(run, window => {
+				TerminalSession session = WaitForSession(window, 1);
+				Assert.Equal(2222, session.ConnectionParameter.Port);
+				Assert.Null(session.TerminalConnection);
+				Assert.Equal(SessionStatus.NoConnection, session.StatusInfo.currentStatus);
+				using (ModalUser u = PassphraseUser(SR.InputPassphraseDialog_SSHLoginPassword, "wrong")) {
+					PressReturn(window);
+					Assert.Equal(1, u.Answered);
+				}
+				string kept;
+				Assert.Equal(VerifyPathResult.OK, GEnv.PasswordCollection.VerifyPassword("127.0.0.1", user, out kept));
+				DateTime end = DateTime.Now.AddSeconds(10);
+				while (!session.StatusInfo.LastConnectionIsFailed && DateTime.Now < end)
+					Thread.Sleep(50);
+				Assert.True(session.StatusInfo.LastConnectionIsFailed);
+				Assert.Equal(VerifyPathResult.PassphraseRequired, GEnv.PasswordCollection.VerifyPassword("127.0.0.1", user, out kept));
+
+				PressReturn(window);
+				NewConnectionDialog again = NewConnectionDialog.instance;
+				Assert.True(again.IsVisible);
+				Assert.Equal(user, Outlet<NSComboBox>(again, "_accountBox").StringValue);
+				OnMain(() => Outlet<NSSecureTextField>(again, "_passwordBox").StringValue = Setting("password"));
+				Click(again, "_okButton");
+				RunsCommand(session);
+				Assert.Single(GEnv.SessionManager.SessionList);
+			});
+			Assert.Contains("alert: " + Common.Granados.strings.AuthenticationFailed, run.Messages);
+		}
+	}
+}

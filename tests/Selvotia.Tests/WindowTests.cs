@@ -1,0 +1,309 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AppKit;
+using CoreGraphics;
+using Granados;
+using Selvotia.Application;
+using Selvotia.Core;
+using Selvotia.OSX;
+using Selvotia.Protocols;
+using Selvotia.TerminalEmulator;
+using Xunit;
+
+namespace Selvotia.Tests {
+	// The main window's Start and Window menus, tab strip, session switching and panes, through the program as it runs
+	// (ProgramRun) and the stand-in's controls. Sessions come in as the Start menu opens them (WindowCommand's
+	// CreateDisconnectedSession, then ConnectSession to the loopback sshd of .ci/sshd.sh).
+	[Collection("Program")]
+	public class WindowTests {
+		private static void On(Action a) {
+			NSApplication.SharedApplication.InvokeOnMainThread(() => a());
+		}
+
+		private static string Setting(string name) {
+			return File.ReadAllText(Path.Combine("/tmp/selvotia-ssh", name)).Trim();
+		}
+
+		private static TerminalSession Open(MainWindow window, bool connect) {
+			SSHLoginParameter p = new SSHLoginParameter();
+			p.Destination = "127.0.0.1";
+			p.Port = 2222;
+			p.Account = Setting("user");
+			p.AuthenticationType = AuthenticationType.Password;
+			p.PasswordOrPassphrase = Setting("password");
+			TerminalSession s = null;
+			On(() => {
+				RenderProfile rp = new RenderProfile(SelvotiaRoot.Preferences.InitialRenderProfile);
+				s = window.Command.CreateDisconnectedSession(p, rp, new TerminalSettings(), window.CompartmentPointerForNewConnection());
+				if(connect)
+					window.Command.ConnectSession(s);
+			});
+			return s;
+		}
+
+		// The stand-in has no display cycle: the panes are drawn here as the window server would, which moves the
+		// visible sessions through their opening and closing effects.
+		private static bool WaitFor(MainWindow window, Func<bool> done) {
+			for(int i = 0; i < 300; i++) {
+				bool r = false;
+				On(() => {
+					foreach(Compartment c in window.CompartmentList)
+						c.TerminalControl.DrawRect(c.TerminalControl.Bounds);
+					r = done();
+				});
+				if(r)
+					return true;
+				Thread.Sleep(50);
+			}
+			return false;
+		}
+
+		// Each start of the program is a process of its own: what other tests' starts left in the static state (their
+		// windows, also numbered 0, and popup menus) goes first. Then the start's idle work is let run.
+		private static bool Run(ProgramRun run, Action<MainWindow> action) {
+			foreach(MainWindow w in MainWindow.instances.ReadOnlyArray)
+				MainWindow.instances.Remove(w);
+			StartMenu.instance = null;
+			WindowMenu.instance = null;
+			return run.Run(window => {
+				Idle();
+				action(window);
+			});
+		}
+
+		// Runs after the idle work queued so far (the start's splitting and the panes' re-attachment).
+		private static void Idle() {
+			ManualResetEventSlim done = new ManualResetEventSlim();
+			On(() => GEnv.Platform.OS.AtNextIdle(() => done.Set()));
+			Assert.True(done.Wait(5000));
+		}
+
+		private static void Click(NSView v) {
+			On(() => v.MouseDown(new NSEvent()));
+		}
+
+		private static T Private<T>(object owner, string name) {
+			PropertyInfo p = owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic);
+			return (T)(p != null ? p.GetValue(owner) : owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner));
+		}
+
+		// Window button, then one of the Window menu's buttons; then the panes' idle work.
+		private static void WindowMenuButton(MainWindow window, string button) {
+			Click(window.WindowButton);
+			Click(Private<SelvotiaButton>(WindowMenu.instance, button));
+			Assert.True(WindowMenu.instance.Terminated);
+			Idle();
+		}
+
+		private static TerminalSession Shown(MainWindow window, int row, int column) {
+			TerminalSession s = null;
+			On(() => s = window.FindCompartment(new CompartmentPointer(window.SelvotiaWindowNumber, row, column)).Terminal.CurrentSession);
+			return s;
+		}
+
+		private static void Key(MainWindow window, ushort keycode, NSEventModifierMask modifiers) {
+			On(() => window.FindCompartment(window.FocusedCompartmentPointer).TerminalControl.KeyDown(new NSEvent { KeyCode = keycode, ModifierFlags = modifiers, Characters = "" }));
+		}
+
+		[Fact]
+		public void StartAndWindowMenusOpenFromTheirButtonsAndClose() {
+			ProgramRun run = new ProgramRun();
+			Assert.False(Run(run, window => {
+				Open(window, false);
+				Click(window.StartButton);
+				StartMenu start = StartMenu.instance;
+				Assert.True(start.IsVisible && !start.Terminated);
+				Click(window.StartButton); // open already: brought to the front
+				Assert.Same(start, StartMenu.instance);
+
+				// Escape in the pane closes it, as does its own Escape.
+				Key(window, (ushort)NSKey.Escape, 0);
+				Assert.True(start.Terminated);
+				Assert.False(start.IsVisible);
+				Click(window.StartButton);
+				Assert.NotSame(start, StartMenu.instance);
+				On(() => StartMenu.instance.KeyDown(new NSEvent { KeyCode = 53 }));
+				Assert.True(StartMenu.instance.Terminated);
+
+				// Each button closes the other's menu.
+				Click(window.StartButton);
+				Click(window.WindowButton);
+				Assert.True(StartMenu.instance.Terminated);
+				Assert.True(WindowMenu.instance.IsVisible && !WindowMenu.instance.Terminated);
+				Click(window.StartButton);
+				Assert.True(WindowMenu.instance.Terminated);
+				On(() => StartMenu.instance.KeyDown(new NSEvent { KeyCode = 53 }));
+			}));
+			Assert.DoesNotContain("Selvotia: ", run.Messages);
+		}
+
+		[Fact]
+		public void TabsShowEverySessionAndAClickActivatesOrClosesIt() {
+			ProgramRun run = new ProgramRun();
+			Assert.False(Run(run, window => {
+				TerminalSession a = Open(window, true), b = Open(window, false), c = Open(window, false);
+				Assert.True(WaitFor(window, () => a.TerminalConnection != null));
+				TabButton[] tabs = null;
+				On(() => {
+					tabs = Array.ConvertAll(window.TabList.Subviews, v => (TabButton)v);
+					foreach(TabButton t in tabs)
+						t.DrawRect(t.Bounds);
+				});
+				Assert.Equal(new[] { a, b, c }, Array.ConvertAll(tabs, t => t.Tag));
+				Assert.Equal("1: 127.0.0.1", Private<string>(tabs[0], "_labelText"));
+				Assert.Same(c, Shown(window, 0, 0));
+
+				// A click shows the session and reserves saving the preferences.
+				Click(tabs[1]);
+				Assert.Same(b, Shown(window, 0, 0));
+				Click(tabs[0]);
+				Assert.Same(a, Shown(window, 0, 0));
+				Assert.True(WaitFor(window, () => a.StatusInfo.currentStatus == SessionStatus.Running));
+				Assert.True(WaitFor(window, () => File.Exists(run.PreferenceFile)));
+
+				// Its close button ends it and the pane shows the session that was shown before.
+				ITerminalConnection connection = a.TerminalConnection;
+				On(() => {
+					CGPoint p = tabs[0].ConvertPointToView(new CGPoint(tabs[0].DesiredSize.Width - 9, 11), null);
+					tabs[0].MouseMoved(new NSEvent { LocationInWindow = p });
+					tabs[0].MouseDown(new NSEvent { LocationInWindow = p });
+				});
+				Assert.True(connection.IsClosed);
+				Assert.Same(b, Shown(window, 0, 0));
+				Assert.Equal(new[] { b, c }, Array.ConvertAll(window.TabList.Subviews, v => ((TabButton)v).Tag));
+
+				// A middle click ends one too; a right click does nothing.
+				On(() => window.TabList.Subviews[1].RightMouseDown(new NSEvent()));
+				Assert.Equal(2, window.TabList.Subviews.Length);
+				On(() => window.TabList.Subviews[1].OtherMouseDown(new NSEvent()));
+				Assert.Equal(new[] { b }, Array.ConvertAll(window.TabList.Subviews, v => ((TabButton)v).Tag));
+				Assert.Same(b, Shown(window, 0, 0));
+			}));
+			Assert.DoesNotContain("Selvotia: ", run.Messages);
+		}
+
+		[Fact]
+		public void DigitAndTabKeysSwitchSessions() {
+			ProgramRun run = new ProgramRun();
+			Assert.False(Run(run, window => {
+				TerminalSession a = Open(window, false), b = Open(window, false), c = Open(window, false);
+				Key(window, 0x13, NSEventModifierMask.AlternateKeyMask); // Alt+2
+				Assert.Same(b, Shown(window, 0, 0));
+				Key(window, 0x12, NSEventModifierMask.CommandKeyMask); // Cmd+1
+				Assert.Same(a, Shown(window, 0, 0));
+				Key(window, 0x1D, NSEventModifierMask.AlternateKeyMask); // Alt+0: no tab
+				Key(window, 0x15, NSEventModifierMask.AlternateKeyMask); // Alt+4: no tab
+				Assert.Same(a, Shown(window, 0, 0));
+				Key(window, (ushort)NSKey.Tab, NSEventModifierMask.AlternateKeyMask | NSEventModifierMask.ShiftKeyMask);
+				Assert.Same(c, Shown(window, 0, 0));
+				Key(window, (ushort)NSKey.Tab, NSEventModifierMask.AlternateKeyMask);
+				Assert.Same(a, Shown(window, 0, 0));
+			}));
+			Assert.DoesNotContain("Selvotia: ", run.Messages);
+		}
+
+		[Fact]
+		public void DraggingATabOntoAnotherPaneMovesTheSession() {
+			ProgramRun run = new ProgramRun();
+			Assert.False(Run(run, window => {
+				TerminalSession a = Open(window, false), b = Open(window, false);
+				Click(window.TabList.Subviews[0]);
+				Click(window.TabList.Subviews[1]);
+				WindowMenuButton(window, "_layoutButton_12");
+				Assert.True(WaitFor(window, () => Shown(window, 0, 0) == b));
+				Assert.Null(Shown(window, 0, 1));
+				On(() => {
+					// The stand-in lays out no split view: the two panes are put side by side as AppKit would.
+					window.CompartmentList[0].Frame = new CGRect(0, 0, 500, 580);
+					window.CompartmentList[1].Frame = new CGRect(505, 0, 500, 580);
+					TabButton tab = (TabButton)window.TabList.Subviews[1];
+					tab.MouseDown(new NSEvent { LocationInWindow = new CGPoint(250, 610) });
+					tab.MouseDragged(new NSEvent { LocationInWindow = new CGPoint(253, 608) }); // under 6 px: no drag yet
+					Assert.False(SessionDragging.IsDragging);
+					tab.MouseDragged(new NSEvent { LocationInWindow = new CGPoint(260, 600) });
+					tab.MouseDragged(new NSEvent { LocationInWindow = new CGPoint(700, 300) });
+					tab.MouseUp(new NSEvent { LocationInWindow = new CGPoint(700, 300) });
+				});
+				Assert.False(SessionDragging.IsDragging);
+				Assert.Same(b, Shown(window, 0, 1));
+				Assert.Same(a, Shown(window, 0, 0));
+				Assert.Equal(new CompartmentPointer(window.SelvotiaWindowNumber, 0, 1), b.UserCompartmentPtr);
+			}));
+			Assert.DoesNotContain("Selvotia: ", run.Messages);
+		}
+
+		[Fact]
+		public void LayoutsSplitTheWindowAndAreRestoredWithTheirSessionsAtTheNextStart() {
+			ProgramRun run = new ProgramRun();
+			TerminalSession a = null;
+			Assert.False(Run(run, window => {
+				a = Open(window, true);
+				TerminalSession b = Open(window, false);
+				Assert.True(WaitFor(window, () => a.TerminalConnection != null)); // a connected session goes into the history
+				Click(window.TabList.Subviews[0]);
+				for(int r = 1; r <= 3; r++) {
+					for(int c = 1; c <= 3; c++) {
+						WindowMenuButton(window, "_layoutButton_" + r + c);
+						Assert.Equal(r * c, window.CompartmentList.Count);
+						Assert.Equal(new CompartmentPointer(window.SelvotiaWindowNumber, r - 1, c - 1), window.CompartmentList[r * c - 1].CompartmentPointer);
+						Assert.True(WaitFor(window, () => Shown(window, 0, 0) == a)); // the session that was shown stays on top
+					}
+				}
+				// The T layouts: Top, Bottom, Right, then Left.
+				string[] t = { "Ta 9 00 10 11", "Tb 10 10 00 01", "Td 12 01 00 10", "Tc 11 00 01 11" };
+				foreach(string layout in t) {
+					string[] v = layout.Split(' ');
+					WindowMenuButton(window, "_layoutButton_" + v[0]);
+					Assert.Equal(int.Parse(v[1]), window.LocalWindowInfo.currentSplit);
+					Assert.Equal(layout.Substring(v[0].Length + v[1].Length + 2), string.Join(" ", window.CompartmentList.Select(c => "" + c.CompartmentPointer.row + c.CompartmentPointer.column)));
+					Assert.True(WaitFor(window, () => Shown(window, 0, 0) == a));
+				}
+
+				// Session b goes to the lower right pane.
+				On(() => GEnv.GlobalCommands.MoveSession(b, window.CompartmentList[2].CompartmentPointer));
+				Assert.Same(b, Shown(window, 1, 1));
+			}));
+			Assert.Contains("\"currentSplit\":11", File.ReadAllText(run.PreferenceFile));
+
+			// Quit saved them: the next start splits the window so and resumes both sessions where they were.
+			Assert.False(Run(run, window => {
+				Assert.Equal(3, window.CompartmentList.Count);
+				Assert.Equal(2, window.TabList.Subviews.Length);
+				TerminalSession a2 = Shown(window, 0, 0), b2 = Shown(window, 1, 1);
+				Assert.NotNull(a2);
+				Assert.NotNull(b2);
+				Assert.NotSame(a2, b2);
+				Assert.Equal(a.ConnectionParameter.Destination, a2.ConnectionParameter.Destination);
+				Assert.Equal(SessionStatus.Standby, a2.StatusInfo.currentStatus);
+			}));
+			Assert.DoesNotContain("Selvotia: ", run.Messages);
+		}
+
+		[Fact]
+		public void DisconnectAllAndCloseAllActOnTheWindowsSessions() {
+			ProgramRun run = new ProgramRun();
+			Assert.False(Run(run, window => {
+				WindowMenuButton(window, "_layoutButton_12");
+				TerminalSession c = Open(window, false), a = Open(window, true), b = Open(window, true); // a and b are shown
+				Assert.True(WaitFor(window, () => a.StatusInfo.currentStatus == SessionStatus.Running && b.StatusInfo.currentStatus == SessionStatus.Running));
+				ITerminalConnection ca = a.TerminalConnection, cb = b.TerminalConnection;
+
+				WindowMenuButton(window, "_disconnectAllButton");
+				Assert.True(ca.IsClosed && cb.IsClosed);
+				Assert.Null(a.TerminalConnection);
+				Assert.Equal(3, window.TabList.Subviews.Length);
+				Assert.True(WaitFor(window, () => a.StatusInfo.currentStatus == SessionStatus.Standby && b.StatusInfo.currentStatus == SessionStatus.Standby));
+
+				WindowMenuButton(window, "_closeAllButton");
+				Assert.Empty(window.TabList.Subviews);
+				Assert.Empty(GEnv.SessionManager.GetSessionListByTabOrder(window.SelvotiaWindowNumber));
+				Assert.Null(Shown(window, 0, 0));
+				Assert.Null(Shown(window, 0, 1));
+			}));
+			Assert.DoesNotContain("Selvotia: ", run.Messages);
+		}
+	}
+}
