@@ -4,6 +4,9 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using Selvotia.Core;
+using Selvotia.OSX;
+using Selvotia.Protocols;
+using Selvotia.TerminalEmulator;
 using Travis.IO;
 using Xunit;
 
@@ -91,6 +94,60 @@ namespace Selvotia.Tests {
 			Assert.Equal("", jo.optString("ID"));
 			Assert.Null(jo.optJSONArray("fonts"));
 			Assert.Throws<JSONException>(() => FontKey.Deserialize(new JSONObject("{\"size\":12}")));
+		}
+	}
+
+	// The whole preference file as the program saves it (Preferences.SavePreference) and loads it.
+	[Collection("Program")]
+	public class CorePreferenceTests {
+		private static void InitEnv() {
+			// the program's own start of the environment, in a folder of its own
+			if (SelvotiaRoot.Preferences == null) {
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", new ProgramRun().ConfigHome);
+				SelvotiaRoot.Init();
+			}
+		}
+
+		[Fact]
+		public void SavedPreferencesLoadBackWithMRUAndWindowLayout() {
+			InitEnv();
+			string path = Path.Combine(Path.GetTempPath(), "selvotia-pref-" + Guid.NewGuid().ToString("N") + ".json");
+			try {
+				Preferences p = new Preferences();
+				p.ResetForFirstLaunch();
+				p.Terminal.CaretInterval = 777;
+				p.Network.socksServer = "127.0.0.1";
+				p.Network.socksPort = 1080;
+				p.AWS = new AWSPreference();
+				p.AWS.SetKey("access", "secret");
+				p.backgroundPictureFileHistory.Add("/tmp/a.png");
+				SSHLoginParameter ssh = new SSHLoginParameter();
+				ssh.Destination = "127.0.0.1";
+				ssh.Port = 2222;
+				ssh.Account = "tester";
+				p.MRU.Add(new MRUItem(ssh, GEnv.DefaultRenderProfile.ToJSONString(), new TerminalSettings()));
+				RectD rect = System.Linq.Enumerable.First(p.WindowLayout.Windows).rect;
+				p.SavePreference(path);
+
+				Preferences q = new Preferences();
+				Assert.True(q.Load(RuntimeUtil.SafeReadJSON(path)));
+				Assert.Equal(777, q.Terminal.CaretInterval);
+				Assert.Equal(p.Terminal.IMEKeyBody, q.Terminal.IMEKeyBody);
+				Assert.Equal("127.0.0.1", q.Network.socksServer);
+				Assert.Equal(1080, q.Network.socksPort);
+				Assert.Equal("access", q.AWS.accessKey);
+				Assert.Equal("secret", q.AWS.secretKey);
+				Assert.Equal("/tmp/a.png", q.backgroundPictureFileHistory[0]);
+				Assert.Equal(rect, System.Linq.Enumerable.First(q.WindowLayout.Windows).rect);
+				MRUItem item = q.MRU.FindByDestination("127.0.0.1");
+				Assert.NotNull(item);
+				SSHLoginParameter back = (SSHLoginParameter)item.connectionParameter;
+				Assert.Equal(2222, back.Port);
+				Assert.Equal("tester", back.Account);
+			}
+			finally {
+				File.Delete(path);
+			}
 		}
 	}
 }
