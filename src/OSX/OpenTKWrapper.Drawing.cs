@@ -1,42 +1,26 @@
 using CoreGraphics;
-using OpenTK.Graphics.OpenGL;
+using Selvotia.ClientOSX;
 
 namespace Selvotia.OSX
 {
-    //OpenTKWrapperのうち描画とCGImageからのテクスチャ作成
+    //OpenTKWrapperのうち描画(OpenTKImplと同じもの)とCGImageからのテクスチャ作成
     internal partial class OpenTKWrapper
     {
+        private readonly OpenTKImpl _drawing = new OpenTKImpl();
+
         public void DrawTexture(int textureID, PointF[] src, PointF[] dest)
         {
-            GL.BindTexture(TextureTarget.Texture2D, textureID);
-            GL.Begin(BeginMode.Quads);
-            GL.TexCoord2(src[0].X, src[0].Y);
-            GL.Vertex2(dest[0].X, dest[0].Y);
-            GL.TexCoord2(src[0].X, src[1].Y);
-            GL.Vertex2(dest[1].X, dest[1].Y);
-            GL.TexCoord2(src[1].X, src[1].Y);
-            GL.Vertex2(dest[2].X, dest[2].Y);
-            GL.TexCoord2(src[1].X, src[0].Y);
-            GL.Vertex2(dest[3].X, dest[3].Y);
-            GL.End();
+            _drawing.DrawTexture(textureID, src, dest);
         }
 
         public void DrawQuads(PointF[] dest)
         {
-            DrawVertices(BeginMode.Quads, dest);
+            _drawing.DrawQuads(dest);
         }
 
         public void DrawLineLoop(PointF[] dest)
         {
-            DrawVertices(BeginMode.LineLoop, dest);
-        }
-
-        private static void DrawVertices(BeginMode mode, PointF[] dest)
-        {
-            GL.Begin(mode);
-            for(int i=0; i<4; i++)
-                GL.Vertex2(dest[i].X, dest[i].Y);
-            GL.End();
+            _drawing.DrawLineLoop(dest);
         }
 
         //CGImageをRGBAのバイト列に描いてテクスチャにする。black_to_transparentなら黒の画素を透明にする
