@@ -184,7 +184,7 @@ namespace Selvotia {
 			_editRenderProfileButton.Hidden = false;
 			_editTerminalSettingsButton.Hidden = false;
 			_useHopServerBox.Hidden = false;
-			_hopServerList.Hidden = false;
+			_hopServerList.Hidden = true; //SetupConnectionParameter takes the command on the hop server when the list is hidden
 			_starwarsCheck.Hidden = false;
 			_tagLabel.Hidden = false;
 			_tagBox.Hidden = false;
@@ -386,21 +386,26 @@ namespace Selvotia {
 				if (_hopServerList.SelectedIndex == _hopServerList.Count-1) { //last:new item "add hop server..."
 					NewConnectionDialog hopDialog = (NewConnectionDialog)new NSWindowController("NewConnectionDialog").Window;
 					hopDialog.AdjustUIForHopServer();					
-					hopDialog.ShowDialog();
-					if(hopDialog.ResultConnectionParameter!=null) {
-						ConnectionParameter p = hopDialog.ResultConnectionParameter;
-						SelvotiaRoot.Preferences.MRU.Update(p, hopDialog.ResultRenderProfile.ToJSONString(), hopDialog.ResultTerminalSettings);
-						int i =_hopList.IndexOf(p.Destination);
-						if (i >= 0)  //existing item
-							_hopServerList.SelectItem(i);
-						else {
-							_hopServerList.Insert(new NSString(p.Destination), 0);  //this means NSComboxBox doesn't maintain its list ... it's my responsibility
-							_hopList.Insert(0, p.Destination);
-							_hopServerList.SelectItem(0);
+					//ShowDialog returns at once: the hop server is added when the hop dialog's OK runs ConnectAction
+					VoidVoidDelegate hop_added = delegate() {
+						if(hopDialog.ResultConnectionParameter!=null) {
+							ConnectionParameter p = hopDialog.ResultConnectionParameter;
+							SelvotiaRoot.Preferences.MRU.Update(p, hopDialog.ResultRenderProfile.ToJSONString(), hopDialog.ResultTerminalSettings);
+							int i =_hopList.IndexOf(p.Destination);
+							if (i >= 0)  //existing item
+								_hopServerList.SelectItem(i);
+							else {
+								_hopServerList.Insert(new NSString(p.Destination), 0);  //this means NSComboxBox doesn't maintain its list ... it's my responsibility
+								_hopList.Insert(0, p.Destination);
+								_hopServerList.SelectItem(0);
+							}
+						}else { //user cansel the dialog
+							_hopServerList.DeselectItem(_hopServerList.SelectedIndex);
 						}
-					}else { //user cansel the dialog
-						_hopServerList.DeselectItem(_hopServerList.SelectedIndex);
-					}
+					};
+					hopDialog.ConnectAction = hop_added;
+					hopDialog.ShowDialog();
+					hop_added();
 				}
 				else { //existing rows can be selected
 				}

@@ -68,6 +68,7 @@ namespace Selvotia
 		double ActualWidth { get; }
 		double ActualHeight { get; }
 		void ManualFocus();
+		void DataArrived();
 	}
 
 	public interface ISelvotiaMessageBoxService {

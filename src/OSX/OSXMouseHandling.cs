@@ -85,7 +85,7 @@ namespace Selvotia.OSX
 
         //座標はここで変換
         void FillOSX(MouseOrTouchEventBase e, NSView sender, NSEvent args) {
-            CGPoint wp = args.LocationInWindow;
+            CGPoint wp = sender.ConvertPointFromView(args.LocationInWindow, null);
             e.X = wp.X;
             e.Y = wp.Y;
 

@@ -242,7 +242,7 @@ namespace Selvotia.OSX {
         }
 
         [Export("VScrollBarValueChanged")]
-        void VScrollBarValueChanged() {
+        internal void VScrollBarValueChanged() {
             try {
                 TerminalEmulator.TerminalSession s = _impl.CurrentSession;
                 if (_blockScrollBarEvent || s == null)

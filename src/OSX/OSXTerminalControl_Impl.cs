@@ -231,7 +231,7 @@ namespace Selvotia.OSX {
             TerminalEmulator.ScrollBarValues vals = session == null ? null : session.Terminal.ScrollBarValues;
             if (session != null && _impl.GetTerminal().TerminalMode == TerminalMode.Application) { //通知するのはアプリケーションモードの場合で、スクロールバーの移動はAppモードでも通常モードでも行われる
                 for (int i = 0; i < wheel_scroll_amount; i++)
-                    _impl.GetTerminalUserInput().ProcessSequenceKey(ModifierKeys.None, delta > 0 ? Key.UpArrow : Key.DownArrow);
+                    _impl.GetTerminalUserInput().ProcessSequenceKey(ModifierKeys.None, delta < 0 ? Key.UpArrow : Key.DownArrow);
             }
             else if (vals != null && vals.Enabled) {
                 double d_delta = (double)delta * wheel_scroll_amount;

@@ -127,6 +127,7 @@ namespace Selvotia.OSX
                         i = scrpos - bottomIndex + 1;
                     sb.DoubleValue = i / (double)(scrpos - bottomIndex + 1);
                 }
+                _viewer.VScrollBarValueChanged(); //setting DoubleValue sends no action
             }
             else
             {

@@ -232,6 +232,7 @@ namespace Selvotia.TerminalEmulator {
             // to the UI thread.
             this.BuildAndAppendTransientDocument0(update_note);
             GEnv.Platform.OS.InvokeOnUIThread(new VoidVoidDelegate(this.AdjustScrollBarMT), null);
+            GEnv.Platform.OS.InvokeOnUIThread(new VoidVoidDelegate(delegate { _terminalControl.DataArrived(); }), null);
         }
 
         //AdjustScrollBar::MT

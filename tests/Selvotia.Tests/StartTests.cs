@@ -44,7 +44,7 @@ namespace Selvotia.Tests {
 				for (int i = 0; i < 300 && window == null && main.IsAlive; i++) {
 					Thread.Sleep(50);
 					MainWindow[] windows = MainWindow.instances.ReadOnlyArray;
-					if (windows.Length > before && windows[windows.Length - 1].CompartmentList.Count > 0)
+					if (windows.Length > before && windows[windows.Length - 1].CompartmentList?.Count > 0)
 						window = windows[windows.Length - 1];
 				}
 				bool ended = main.Join(window == null ? 15000 : wait_ms);

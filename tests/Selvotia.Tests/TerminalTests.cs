@@ -55,6 +55,7 @@ namespace Selvotia.Tests {
 			public double ActualWidth { get { return 800; } }
 			public double ActualHeight { get { return 600; } }
 			public void ManualFocus() { }
+			public void DataArrived() { }
 		}
 
 		private static readonly object _startLock = new object();

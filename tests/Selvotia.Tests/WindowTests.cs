@@ -283,6 +283,26 @@ namespace Selvotia.Tests {
 		}
 
 		[Fact]
+		public void AConnectedSessionRunsAsItsPaneIsDrawnAndA2x2LayoutTilesThePanes() {
+			ProgramRun run = new ProgramRun();
+			Assert.False(Run(run, window => {
+				TerminalSession a = Open(window, true);
+				// The test draws nothing: the program's rendering timer has the pane drawn, which opens the session.
+				bool running = false;
+				for(int i = 0; i < 300 && !running; i++, Thread.Sleep(50))
+					On(() => running = a.StatusInfo.currentStatus == SessionStatus.Running);
+				Assert.True(running);
+
+				WindowMenuButton(window, "_layoutButton_22");
+				CGRect[] frames = null;
+				On(() => frames = window.CompartmentList.Select(c => c.ConvertRectToView(c.Bounds, null)).ToArray());
+				Assert.Equal(4, frames.Distinct().Count());
+				Assert.All(frames, f => Assert.False(f.IsEmpty));
+			}));
+			Assert.DoesNotContain("Selvotia: ", run.Messages);
+		}
+
+		[Fact]
 		public void DisconnectAllAndCloseAllActOnTheWindowsSessions() {
 			ProgramRun run = new ProgramRun();
 			Assert.False(Run(run, window => {

@@ -37,6 +37,7 @@ namespace AppKit
 			NSApplication app = SharedApplication;
 			app._terminating = false;
 			MainLoop.Begin();
+			NSWindow.ClearScreen();
 			try {
 				Type t = FindDelegateType();
 				if(t == null)

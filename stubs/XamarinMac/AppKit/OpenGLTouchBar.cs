@@ -14,11 +14,25 @@ namespace AppKit
 
 	public class NSOpenGLContext : NSObject
 	{
+		private NSView _view;
+
 		public NSOpenGLContext(NSOpenGLPixelFormat format, NSOpenGLContext shareContext) { PixelFormat = format; }
 
 		public NSOpenGLPixelFormat PixelFormat { get; private set; }
 		public CGLContext CGLContext { get; } = new CGLContext();
-		public NSView View { get; set; }
+
+		// Attaching the context to a view gives it a surface (see NSView.HasSurface).
+		public NSView View {
+			get { return _view; }
+			set {
+				_view = value;
+				if(value != null && !value.HasSurface) {
+					value.HasSurface = true;
+					value.SurfaceNeedsUpdate();
+				}
+			}
+		}
+
 		public bool SwapInterval { get; set; }
 
 		public void MakeCurrentContext() { }

@@ -1,5 +1,7 @@
 // Stand-in for Xamarin.Mac's AppKit responders, views and controls: a real view tree and controls that keep their values;
-// nothing is drawn and no layout engine runs (constraints are kept, not solved).
+// nothing reaches a screen (the main loop calls DrawRect of views that need display: NSWindow.DisplayAll) and no layout
+// engine runs: constraints are kept, not solved; the one rule applied is a subview's edge or size tied to its superview's
+// or to a constant. Split views tile their subviews.
 using System;
 using System.Collections.Generic;
 using CoreGraphics;
@@ -44,7 +46,23 @@ namespace AppKit
 
 		public CGRect Frame {
 			get { return _frame; }
-			set { _frame = value; }
+			set {
+				CGSize old = _frame.Size;
+				_frame = value;
+				if(old.Width != value.Width || old.Height != value.Height) {
+					ResizeSubviews();
+					if(HasSurface)
+						SurfaceNeedsUpdate();
+				}
+			}
+		}
+
+		// An NSOpenGLContext is attached (its View): when that happens and when the view's size changes, the context needs an
+		// update, and AppKit posts GlobalFrameChangedNotification for the view.
+		internal bool HasSurface { get; set; }
+
+		internal void SurfaceNeedsUpdate() {
+			NSNotificationCenter.DefaultCenter.PostNotification(NSNotification.FromName(GlobalFrameChangedNotification, this));
 		}
 
 		// The bounds have the frame's size; their origin is set apart (scrolling).
@@ -57,7 +75,7 @@ namespace AppKit
 		}
 
 		public void SetFrameOrigin(CGPoint newOrigin) { _frame.Location = newOrigin; }
-		public void SetFrameSize(CGSize newSize) { _frame.Size = newSize; }
+		public void SetFrameSize(CGSize newSize) { Frame = new CGRect(_frame.Location, newSize); }
 		public void ScrollPoint(CGPoint point) { _boundsOrigin = point; }
 
 		public bool Hidden { get; set; }
@@ -88,14 +106,17 @@ namespace AppKit
 			_subviews.Add(aView);
 			aView.Superview = this;
 			aView.Window = _window;
+			SubviewsChanged();
 		}
 
 		public void RemoveFromSuperview() {
 			if(Superview == null)
 				return;
-			Superview._subviews.Remove(this);
+			NSView old = Superview;
+			old._subviews.Remove(this);
 			Superview = null;
 			Window = null;
+			old.SubviewsChanged();
 		}
 
 		public void ReplaceSubviewWith(NSView oldView, NSView newView) {
@@ -108,11 +129,56 @@ namespace AppKit
 			_subviews[i] = newView;
 			newView.Superview = this;
 			newView.Window = _window;
+			SubviewsChanged();
 		}
 
 		public void AddTrackingArea(NSTrackingArea trackingArea) { _trackingAreas.Add(trackingArea); }
 		public void RemoveTrackingArea(NSTrackingArea trackingArea) { _trackingAreas.Remove(trackingArea); }
-		public void AddConstraints(NSLayoutConstraint[] constraints) { _constraints.AddRange(constraints); }
+		public void AddConstraints(NSLayoutConstraint[] constraints) {
+			_constraints.AddRange(constraints);
+			ResizeSubviews();
+		}
+
+		internal virtual void SubviewsChanged() { }
+
+		// After a change of this view's size: the stand-in's one layout rule, no solver. Each constraint that ties an edge or
+		// the size of a subview to this view's (or to a constant) is applied as it stands, sizes first; y runs downward, as in
+		// Auto Layout, and an edge left free keeps its place.
+		internal virtual void ResizeSubviews() {
+			foreach(bool sizes in new[] { true, false }) {
+				foreach(NSLayoutConstraint c in _constraints.ToArray()) {
+					NSView v = c.FirstItem as NSView;
+					bool size = c.FirstAttribute == NSLayoutAttribute.Width || c.FirstAttribute == NSLayoutAttribute.Height;
+					if(v == null || v.Superview != this || size != sizes || c.Relation != NSLayoutRelation.Equal || (c.SecondItem != null && c.SecondItem != this))
+						continue;
+					nfloat value = c.Constant + (c.SecondItem == null ? 0 : c.Multiplier * Edge(new CGRect(CGPoint.Empty, _frame.Size), c.SecondAttribute));
+					CGRect f = v._frame;
+					switch(c.FirstAttribute) {
+					case NSLayoutAttribute.Width: f.Width = value; break;
+					case NSLayoutAttribute.Height: f.Height = value; break;
+					case NSLayoutAttribute.Left: f.X = value; break;
+					case NSLayoutAttribute.Right: f.X = value - f.Width; break;
+					case NSLayoutAttribute.Top: f.Y = _frame.Height - value - f.Height; break;
+					case NSLayoutAttribute.Bottom: f.Y = _frame.Height - value; break;
+					default: continue;
+					}
+					v.Frame = f;
+				}
+			}
+		}
+
+		// An edge or the size of a rectangle in Auto Layout's space (y downward).
+		private static nfloat Edge(CGRect r, NSLayoutAttribute attribute) {
+			switch(attribute) {
+			case NSLayoutAttribute.Left: return r.X;
+			case NSLayoutAttribute.Right: return r.Right;
+			case NSLayoutAttribute.Top: return 0;
+			case NSLayoutAttribute.Bottom: return r.Height;
+			case NSLayoutAttribute.Width: return r.Width;
+			case NSLayoutAttribute.Height: return r.Height;
+			default: return 0;
+			}
+		}
 
 		// Coordinates: each view's origin lies at its frame origin in its superview, shifted by its bounds origin.
 		private CGPoint ToWindow(CGPoint p) {
@@ -302,19 +368,58 @@ namespace AppKit
 		public bool HasHorizontalScroller { get; set; }
 	}
 
+	// The subviews tile the bounds side by side (IsVertical) or from the top down, with dividers between them: evenly when
+	// the panes change, at the positions given by SetPositionOfDivider, which follow a change of size in proportion.
 	public class NSSplitView : NSView
 	{
-		private readonly List<nfloat> _dividers = new List<nfloat>();
+		private readonly List<nfloat> _dividers = new List<nfloat>(); // -1: not placed
+		private nfloat _length;
 
 		public NSSplitView() { }
 
 		public bool IsVertical { get; set; }
 		public NSSplitViewDividerStyle DividerStyle { get; set; }
 
+		private nfloat DividerThickness {
+			get { return DividerStyle == NSSplitViewDividerStyle.Thin ? 1 : 9; }
+		}
+
 		public void SetPositionOfDivider(nfloat position, nint dividerIndex) {
 			while(_dividers.Count <= dividerIndex)
-				_dividers.Add(0);
+				_dividers.Add(-1);
 			_dividers[(int)dividerIndex] = position;
+			AdjustSubviews();
+		}
+
+		internal override void SubviewsChanged() {
+			_dividers.Clear();
+			AdjustSubviews();
+		}
+
+		internal override void ResizeSubviews() {
+			nfloat length = IsVertical ? Frame.Width : Frame.Height;
+			if(_length > 0)
+				for(int i = 0; i < _dividers.Count; i++)
+					if(_dividers[i] >= 0)
+						_dividers[i] = _dividers[i] * length / _length;
+			AdjustSubviews();
+		}
+
+		private void AdjustSubviews() {
+			NSView[] panes = Subviews;
+			CGSize size = Frame.Size;
+			nfloat length = IsVertical ? size.Width : size.Height, t = DividerThickness;
+			_length = length;
+			nfloat start = 0;
+			for(int i = 0; i < panes.Length; i++) {
+				nfloat end = length;
+				if(i < panes.Length - 1)
+					end = i < _dividers.Count && _dividers[i] >= 0 ? _dividers[i] : (length - t * (panes.Length - 1)) * (i + 1) / panes.Length + t * i;
+				end = (nfloat)Math.Max(start, Math.Min(end, i < panes.Length - 1 ? length - t : length));
+				// From the left, or from the top (the split view is flipped; frames here count from the bottom).
+				panes[i].Frame = IsVertical ? new CGRect(start, 0, end - start, size.Height) : new CGRect(0, size.Height - end, size.Width, end - start);
+				start = end + t;
+			}
 		}
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Mac's NSWindow, NSWindowController and NSViewController, and for nib loading: there are no .xib
 // files, so a nib is made from the [Register]ed class named like it, with every empty [Outlet] filled by a new object.
+// Windows ordered front are on the screen until closed: the main loop's display pass (DisplayAll) draws their views.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,6 +12,7 @@ namespace AppKit
 {
 	public class NSWindow : NSResponder
 	{
+		private static readonly List<NSWindow> _onScreen = new List<NSWindow>();
 		private NSView _contentView;
 
 		public NSWindow(IntPtr handle) { Init(); }
@@ -70,6 +72,10 @@ namespace AppKit
 		// Shows the window and makes it the main window: DidBecomeMain and the delegate's windowDidBecomeMain: follow.
 		public void MakeKeyAndOrderFront(NSObject sender) {
 			IsVisible = true;
+			lock(_onScreen) {
+				_onScreen.Remove(this);
+				_onScreen.Add(this);
+			}
 			Console.Error.WriteLine("window: " + Name);
 			EventHandler h = DidBecomeMain;
 			if(h != null)
@@ -79,12 +85,44 @@ namespace AppKit
 
 		public void Close() {
 			IsVisible = false;
+			lock(_onScreen) _onScreen.Remove(this);
 			Console.Error.WriteLine("window closed: " + Name);
 		}
 
 		// The title, or the class for a window without one.
 		private string Name {
 			get { return String.IsNullOrEmpty(Title) ? "(" + GetType().Name + ")" : Title; }
+		}
+
+		// A new application has no window on the screen.
+		internal static void ClearScreen() {
+			lock(_onScreen) _onScreen.Clear();
+		}
+
+		// The window server's display pass at the end of each main-loop turn: every view in a window on the screen that
+		// needs display (and is not hidden) gets DrawRect(Bounds) and no longer needs it. A DrawRect that throws is logged.
+		internal static void DisplayAll() {
+			NSWindow[] windows;
+			lock(_onScreen) windows = _onScreen.ToArray();
+			foreach(NSWindow w in windows)
+				if(w._contentView != null)
+					Display(w._contentView);
+		}
+
+		private static void Display(NSView view) {
+			if(view.Hidden)
+				return;
+			if(view.NeedsDisplay) {
+				view.NeedsDisplay = false;
+				try {
+					view.DrawRect(view.Bounds);
+				}
+				catch(Exception e) {
+					Console.Error.WriteLine("exception in DrawRect of " + view.GetType().Name + ": " + e.Message);
+				}
+			}
+			foreach(NSView v in view.Subviews)
+				Display(v);
 		}
 
 		internal void ShowModal() {

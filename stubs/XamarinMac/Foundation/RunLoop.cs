@@ -1,4 +1,5 @@
-// Stand-in for the Cocoa main run loop: one thread runs queued main-thread work and NSTimer timers until it is stopped.
+// Stand-in for the Cocoa main run loop: one thread runs queued main-thread work and NSTimer timers until it is stopped;
+// after each piece of work or timer comes AppKit's display pass.
 // Also NSTimer, NSNotification, NSNotificationCenter, NSNotificationQueue and NSPostingStyle of Xamarin.Mac's Foundation.
 using System;
 using System.Collections.Generic;
@@ -110,6 +111,7 @@ namespace Foundation
 						work();
 					else
 						due.Fire();
+					AppKit.NSWindow.DisplayAll();
 				}
 			}
 			finally {

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.ExceptionServices;
+using System.Text;
+using System.Threading;
+using AppKit;
+using Foundation;
+using Selvotia.Core;
+using Selvotia.OSX;
+using Selvotia.Protocols;
+using Selvotia.ShellAssist;
+using Selvotia.TerminalEmulator;
+using Xunit;
+
+namespace Selvotia.Tests {
+	// Shell assist (issue 14) in an SSH session to the loopback sshd of .ci/sshd.sh: commands typed at the prompt and sent
+	// with Return are learned; typing at the prompt offers the matching ones, inline and on the Touch Bar, where a tap sends one.
+	[Collection("Program")]
+	public class AssistTests {
+		private const string Dir = "/tmp/selvotia-ssh";
+
+		private static string Setting(string name) {
+			return File.ReadAllText(Path.Combine(Dir, name)).Trim();
+		}
+
+		private static void OnMain(Action action) {
+			NSApplication.SharedApplication.InvokeOnMainThread(action);
+		}
+
+		private static string Screen(TerminalSession session) {
+			TerminalDocument doc = session.Terminal.GetDocument();
+			StringBuilder b = new StringBuilder();
+			lock (doc) {
+				for (int i = doc.FirstLineNumber; i <= doc.LastLineNumber; i++)
+					b.Append(doc.FindLine(i).ToNormalString()).Append('\n');
+			}
+			return b.ToString();
+		}
+
+		private static string CaretLine(TerminalSession session) {
+			TerminalDocument doc = session.Terminal.GetDocument();
+			lock (doc)
+				return doc.CurrentLine.ToNormalString();
+		}
+
+		private static void WaitFor(Func<bool> done, string what) {
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (!done() && DateTime.Now < end)
+				Thread.Sleep(50);
+			Assert.True(done(), what);
+		}
+
+		// The user's keys in the focused pane, as the terminal control gets them: characters, then Return.
+		private static void Keys(MainWindow window, string text) {
+			OnMain(() => window.CompartmentList[0].TerminalControl.KeyDown(new NSEvent { KeyCode = 0, Characters = text }));
+		}
+
+		private static void Return(MainWindow window) {
+			OnMain(() => window.CompartmentList[0].TerminalControl.KeyDown(new NSEvent { KeyCode = (ushort)NSKey.Return, Characters = "\r" }));
+		}
+
+		// Runs the program with an SSH session that has reached its prompt; a failure inside still quits it, and is raised after.
+		private static void WithSession(Action<MainWindow, TerminalSession> action) {
+			Exception error = null;
+			ProgramRun run = new ProgramRun();
+			run.Run(window => {
+				try {
+					SSHLoginParameter p = new SSHLoginParameter();
+					p.Destination = "127.0.0.1";
+					p.Port = 2222;
+					p.Account = Setting("user");
+					p.AuthenticationType = Granados.AuthenticationType.Password;
+					p.PasswordOrPassphrase = Setting("password");
+					OnMain(() => window.Command.ConnectSession(window.Command.CreateDisconnectedSession(p, new RenderProfile(SelvotiaRoot.Preferences.InitialRenderProfile), new TerminalSettings(), window.CompartmentPointerForNewConnection())));
+					TerminalSession session = (TerminalSession)GEnv.SessionManager.SessionList[0];
+					// AppKit's display cycle: the panes are drawn until the opening effect ends
+					WaitFor(() => {
+						OnMain(() => { foreach (Compartment c in window.CompartmentList) c.TerminalControl.DrawRect(c.TerminalControl.Bounds); });
+						return session.StatusInfo.currentStatus == SessionStatus.Running;
+					}, "the session does not run");
+					WaitFor(() => Screen(session).Contains("$ "), "no prompt:\n" + Screen(session));
+					action(window, session);
+				}
+				catch (Exception e) {
+					error = e;
+				}
+			});
+			if (error != null)
+				ExceptionDispatchInfo.Capture(error).Throw();
+			Assert.DoesNotContain("Selvotia: ", run.Messages);
+		}
+
+		// The command typed at the prompt, echoed by the shell, and sent with Return; then the next prompt.
+		private static void RunCommand(MainWindow window, TerminalSession session, string command, string output) {
+			string prompt = CaretLine(session);
+			Keys(window, command);
+			WaitFor(() => CaretLine(session) == prompt + command, "the command is not echoed:\n" + Screen(session));
+			Return(window);
+			WaitFor(() => Screen(session).Contains("\n" + output + "\n") && CaretLine(session) == prompt, "the command did not run:\n" + Screen(session));
+		}
+
+		private static string Texts(List<AssistCandidate> candidates) {
+			return String.Join("|", candidates.ConvertAll(c => c.text + "/" + c.inputLen));
+		}
+
+		// J47: Return learns the commands; the first letters typed at the prompt offer the matching ones, most recent first, under
+		// the caret (there is no Touch Bar); a bare prompt clears them.
+		[Fact]
+		public void CommandsAreLearnedOnReturnAndOfferedAtThePrompt() {
+			WithSession((window, session) => {
+				RunCommand(window, session, "echo first", "first");
+				RunCommand(window, session, "echo second", "second");
+				RunCommand(window, session, "expr 6 \\* 7", "42");
+				Assert.NotNull(session.CommandWordTree.Find(new string[] { "echo", "first" }) as WordTreeTerminator);
+				Assert.Equal(3, session.CommandWordTree.TimeTagCount);
+
+				string prompt = CaretLine(session);
+				Keys(window, "echo ");
+				WaitFor(() => Texts(session.TouchBarCandidates) == "second/0|first/0", "offered: " + Texts(session.TouchBarCandidates));
+				TransientDocument shown = session.TransientDocumentList.LastDocument;
+				Assert.Equal(PromptRecogState.CommandInput, shown.PromptRecognition.State);
+				Assert.NotNull(shown.CommandCandidates);
+				Assert.True(session.ShellAssistSpaceRequired(window.CompartmentList[0].TerminalControl.Bounds.Height));
+				OnMain(() => window.CompartmentList[0].TerminalControl.DrawRect(window.CompartmentList[0].TerminalControl.Bounds));
+
+				Keys(window, "\u0015"); // ^U: the line is erased
+				WaitFor(() => CaretLine(session) == prompt && session.TouchBarCandidates.Count == 0, "still offered: " + Texts(session.TouchBarCandidates));
+			});
+		}
+
+		// J48: the Touch Bar the system asks the window for holds the offered commands; a tap sends the rest of one, and Return
+		// runs it.
+		[Fact]
+		public void TouchBarShowsTheCandidatesAndATapSendsOne() {
+			WithSession((window, session) => {
+				MainWindowController controller = (MainWindowController)window.WindowController;
+				try {
+					// the system asks the window for its bar when it needs one, and again after the window drops it
+					OnMain(() => controller.SetTouchBar(controller.MakeTouchBar()));
+					Assert.Empty(controller.TouchBar.DefaultItemIdentifiers);
+					RunCommand(window, session, "echo touched", "touched");
+					Keys(window, "ec");
+					WaitFor(() => Texts(session.TouchBarCandidates) == "echo/2|echo touched/2", "offered: " + Texts(session.TouchBarCandidates));
+					WaitFor(() => controller.TouchBar == null, "the bar was not dropped for the new candidates");
+					NSTouchBar bar = null;
+					OnMain(() => bar = controller.MakeTouchBar());
+					Assert.Equal(2, bar.DefaultItemIdentifiers.Length);
+					NSButton tapped = null;
+					OnMain(() => {
+						NSCustomTouchBarItem item = (NSCustomTouchBarItem)((ShellAssistTouchBar)bar.Delegate).MakeItem(bar, bar.DefaultItemIdentifiers[1]);
+						tapped = (NSButton)item.View;
+						tapped.PerformClick(null);
+					});
+					Assert.Equal("echo touched", tapped.Title);
+					WaitFor(() => CaretLine(session).EndsWith("$ echo touched "), "the tap did not send the command:\n" + Screen(session));
+					Return(window);
+					WaitFor(() => Screen(session).Contains("touched\n") && Screen(session).Split("\ntouched\n").Length == 3, "the command did not run:\n" + Screen(session));
+				}
+				finally {
+					SelvotiaRuntimeOpts.TouchBarAvailable = false;
+				}
+			});
+		}
+	}
+}
