@@ -264,6 +264,7 @@ namespace Selvotia.Tests
                 Type(session, user + "\r");
                 WaitForScreen(session, "Password:");
                 Type(session, password + "\r");
+                WaitForScreen(session, "$ "); // login discards what is typed before the shell starts
                 Type(session, "echo out-$((6*7)); stty size; echo $TERM\r");
                 WaitForScreen(session, "out-42");
                 WaitForScreen(session, "30 100");

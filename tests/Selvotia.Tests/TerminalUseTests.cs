@@ -215,13 +215,18 @@ namespace Selvotia.Tests {
 			Start((window, c) => {
 				TerminalSession s = Connect(window);
 				Run(window, s, c, "cat -v");
-				foreach(ushort k in new ushort[] { 0x7e, 0x7b, 0x7a, 0x60, 0x75, 0x33 }) // Up, Left, F1, F5, forward delete, Backspace
-					Key(c, k, "\uF700");
+				Key(c, 0x7e, "\uF700"); // Up
+				Key(c, 0x7b, "\uF702"); // Left
+				Key(c, 0x7a, "\uF704"); // F1
+				Key(c, 0x60, "\uF708"); // F5
+				Key(c, 0x75, "\uF728"); // forward delete
+				Key(c, 0x33, "\u007f"); // Backspace
 				Key(c, 0x00, "\u0001", NSEventModifierMask.ControlKeyMask); // Ctrl+A
 				Key(c, (ushort)NSKey.Return, "\r");
 				WaitForScreen(window, s, "^[[A^[[D^[OP^[[15~^[[3~^H^A\n");
 
 				Key(c, 0x08, "\u0003", NSEventModifierMask.ControlKeyMask);
+				Assert.True(Draw(window, () => Screen(s).TrimEnd((char)10).EndsWith("$ "))); // the shell again
 				Run(window, s, c, "printf '\\033[?1h'; cat -v"); // application cursor keys
 				Key(c, 0x7d, "\uF701");
 				s.TerminalSettings.LeftAltKey = AltKeyAction.ESC;
@@ -284,13 +289,14 @@ namespace Selvotia.Tests {
 				TerminalSession s = Connect(window);
 				On(() => window.WindowButton.MouseDown(new NSEvent()));
 				On(() => Private<SelvotiaButton>(WindowMenu.instance, "_layoutButton_21").MouseDown(new NSEvent()));
-				Assert.True(Draw(window, () => window.CompartmentList.Count == 2 && (c = window.CompartmentList[0].TerminalControl).CurrentSession == s));
+				Assert.True(Draw(window, () => window.CompartmentList.Count == 2 && (c = window.CompartmentList[0].TerminalControl).CurrentSession == s
+					&& s.Terminal.GetDocument().TerminalHeight == c.CalcTerminalSize(c.GetRenderProfile()).Height));
 				Assert.True(c.ConvertPointToView(new CGPoint(0, 0), null).Y > 0);
 				Type(c, "seq 1 40; echo 'alpha beta gamma'\r");
 				WaitForScreen(window, s, "alpha beta gamma\n");
 				int row = RowOf(s, "alpha");
-				TerminalDocument d0 = s.Terminal.GetDocument();
-				Assert.True(row > 0 && row < d0.TerminalHeight, "row " + row + " top " + d0.TopLineNumber + " screen top " + d0.ScreenTopLineNumber + " h " + d0.TerminalHeight + " frame " + c.Frame + " pitch " + c.GetRenderProfile().Pitch.Height);
+				TerminalDocument doc = s.Terminal.GetDocument();
+				Assert.InRange(row, 1, doc.TerminalHeight - 1);
 				TextSelection sel = c.CommonPart.Viewer.TextSelection;
 				On(() => {
 					c.MouseDown(Mouse(c, NSEventType.LeftMouseDown, Cell(c, 1, row)));
@@ -304,7 +310,6 @@ namespace Selvotia.Tests {
 				Click(c, Cell(c, 7, row));
 				Assert.StartsWith("alpha beta gamma", sel.GetSelectedText(TextFormatOption.Default));
 				// dragged above the pane, the view scrolls back with the selection
-				TerminalDocument doc = s.Terminal.GetDocument();
 				int top = doc.TopLineNumber;
 				CGPoint above = new CGPoint(5, c.Frame.Height + 3 * c.GetRenderProfile().Pitch.Height);
 				On(() => {
@@ -312,7 +317,7 @@ namespace Selvotia.Tests {
 					c.MouseDragged(Mouse(c, NSEventType.LeftMouseDragged, above));
 					c.MouseUp(Mouse(c, NSEventType.LeftMouseUp, above));
 				});
-				Assert.True(doc.TopLineNumber < top, doc.TopLineNumber + " " + top);
+				Assert.True(doc.TopLineNumber < top);
 				Assert.Equal(doc.FindLine(doc.TopLineNumber).ToNormalString(), Snapshot(s).Split('\n')[0]);
 				Assert.EndsWith("alpha", sel.GetSelectedText(TextFormatOption.Default));
 				Type(c, "x");
@@ -338,7 +343,7 @@ namespace Selvotia.Tests {
 				TerminalDocument doc = s.Terminal.GetDocument();
 				int bottom = doc.TopLineNumber;
 				On(() => c.ScrollWheel(new NSEvent { Type = NSEventType.ScrollWheel, DeltaY = 1 }));
-				Assert.True(doc.TopLineNumber < bottom);
+				Assert.Equal(bottom - 10 * GEnv.Platform.Preferences.Terminal.WheelAmount, doc.TopLineNumber); // DeltaY 1: 10 steps of the wheel amount
 				Assert.Equal(doc.TopLineNumber - doc.FirstLineNumber, s.Terminal.ScrollBarValues.Value);
 				Assert.Equal(doc.FindLine(doc.TopLineNumber).ToNormalString(), Snapshot(s).Split('\n')[0]);
 
