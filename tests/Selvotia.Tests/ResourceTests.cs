@@ -94,5 +94,13 @@ namespace Selvotia.Tests {
 			Assert.Equal(w, fb.PitchW);
 			Assert.Equal(h, fb.PitchH);
 		}
+	
+		// the message tables that the connection and transmission code reads
+		[Fact]
+		public void MessageTablesTheConnectionCodeReadsAreEmbedded() {
+			Assert.NotEmpty(Common.Protocols.strings.Message_FailedToConnectPort);
+			Assert.NotEmpty(Common.Granados.strings.AuthenticationFailed);
+			Assert.NotEmpty(Common.TerminalEmulator.strings.Message_TerminalControl_FailedToSend);
+		}
 	}
 }
