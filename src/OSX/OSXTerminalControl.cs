@@ -107,6 +107,16 @@ namespace Selvotia.OSX {
             return true;
         }
 
+        public override bool BecomeFirstResponder() {
+            OnGotFocusFromGLControl();
+            return true;
+        }
+
+        public override bool ResignFirstResponder() {
+            OnLostFocusFromGLControl();
+            return true;
+        }
+
         public override void KeyDown(NSEvent theEvent) {
             try {
                 TerminalEmulator.TerminalSession current = _impl.CurrentSession;

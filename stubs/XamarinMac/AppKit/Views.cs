@@ -16,6 +16,7 @@ namespace AppKit
 
 		public virtual bool AcceptsFirstResponder() { return false; }
 		public virtual bool BecomeFirstResponder() { return true; }
+		public virtual bool ResignFirstResponder() { return true; }
 		public virtual void KeyDown(NSEvent theEvent) { }
 		public virtual void MouseDown(NSEvent theEvent) { }
 		public virtual void MouseUp(NSEvent theEvent) { }

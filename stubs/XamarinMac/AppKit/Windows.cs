@@ -64,9 +64,14 @@ namespace AppKit
 			return new CGRect(aRect.X + Frame.X, aRect.Y + Frame.Y, aRect.Width, aRect.Height);
 		}
 
+		// As AppKit: the current first responder resigns, then the new one becomes it.
 		public bool MakeFirstResponder(NSResponder aResponder) {
-			FirstResponder = aResponder;
-			return true;
+			if(FirstResponder == aResponder)
+				return true;
+			if(FirstResponder != null && !FirstResponder.ResignFirstResponder())
+				return false;
+			FirstResponder = aResponder != null && aResponder.BecomeFirstResponder() ? aResponder : null;
+			return FirstResponder == aResponder;
 		}
 
 		// Shows the window and makes it the main window: DidBecomeMain and the delegate's windowDidBecomeMain: follow.
