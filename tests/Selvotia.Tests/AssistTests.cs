@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Runtime.ExceptionServices;
-using System.Text;
-using System.Threading;
 using AppKit;
 using Foundation;
 using Selvotia.Core;
@@ -12,43 +9,17 @@ using Selvotia.Protocols;
 using Selvotia.ShellAssist;
 using Selvotia.TerminalEmulator;
 using Xunit;
+using static Selvotia.Tests.ProgramTestUtil;
 
 namespace Selvotia.Tests {
 	// Shell assist (issue 14) in an SSH session to the loopback sshd of .ci/sshd.sh: commands typed at the prompt and sent
 	// with Return are learned; typing at the prompt offers the matching ones, inline and on the Touch Bar, where a tap sends one.
 	[Collection("Program")]
 	public class AssistTests {
-		private const string Dir = "/tmp/selvotia-ssh";
-
-		private static string Setting(string name) {
-			return File.ReadAllText(Path.Combine(Dir, name)).Trim();
-		}
-
-		private static void OnMain(Action action) {
-			NSApplication.SharedApplication.InvokeOnMainThread(action);
-		}
-
-		private static string Screen(TerminalSession session) {
-			TerminalDocument doc = session.Terminal.GetDocument();
-			StringBuilder b = new StringBuilder();
-			lock (doc) {
-				for (int i = doc.FirstLineNumber; i <= doc.LastLineNumber; i++)
-					b.Append(doc.FindLine(i).ToNormalString()).Append('\n');
-			}
-			return b.ToString();
-		}
-
 		private static string CaretLine(TerminalSession session) {
 			TerminalDocument doc = session.Terminal.GetDocument();
 			lock (doc)
 				return doc.CurrentLine.ToNormalString();
-		}
-
-		private static void WaitFor(Func<bool> done, string what) {
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!done() && DateTime.Now < end)
-				Thread.Sleep(50);
-			Assert.True(done(), what);
 		}
 
 		// The user's keys in the focused pane, as the terminal control gets them: characters, then Return.
@@ -66,19 +37,8 @@ namespace Selvotia.Tests {
 			ProgramRun run = new ProgramRun();
 			run.Run(window => {
 				try {
-					SSHLoginParameter p = new SSHLoginParameter();
-					p.Destination = "127.0.0.1";
-					p.Port = 2222;
-					p.Account = Setting("user");
-					p.AuthenticationType = Granados.AuthenticationType.Password;
-					p.PasswordOrPassphrase = Setting("password");
-					OnMain(() => window.Command.ConnectSession(window.Command.CreateDisconnectedSession(p, new RenderProfile(SelvotiaRoot.Preferences.InitialRenderProfile), new TerminalSettings(), window.CompartmentPointerForNewConnection())));
-					TerminalSession session = (TerminalSession)GEnv.SessionManager.SessionList[0];
-					// AppKit's display cycle: the panes are drawn until the opening effect ends
-					WaitFor(() => {
-						OnMain(() => { foreach (Compartment c in window.CompartmentList) c.TerminalControl.DrawRect(c.TerminalControl.Bounds); });
-						return session.StatusInfo.currentStatus == SessionStatus.Running;
-					}, "the session does not run");
+					TerminalSession session = OpenSession(window, true);
+					DrawUntilRunning(window, session);
 					WaitFor(() => Screen(session).Contains("$ "), "no prompt:\n" + Screen(session));
 					action(window, session);
 				}

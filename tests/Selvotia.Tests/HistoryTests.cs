@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
-using System.Text;
 using System.Threading;
 using AppKit;
 using Foundation;
@@ -11,129 +8,19 @@ using Selvotia.OSX;
 using Selvotia.Protocols;
 using Selvotia.TerminalEmulator;
 using Xunit;
+using static Selvotia.Tests.ProgramTestUtil;
 
 namespace Selvotia.Tests {
 	// Hop servers, host keys and the connection history (issue 10), through the dialogs, the Start menu and the history window,
 	// against the loopback sshd of .ci/sshd.sh (127.0.0.1:2222, /tmp/selvotia-ssh).
 	[Collection("Program")]
 	public class HistoryTests {
-		private const string Dir = "/tmp/selvotia-ssh";
 		// What the user types as the hop's command: the target's port, and no question about the target's host key.
 		private const string HopCommand = "ssh -A -p 2222 -o StrictHostKeyChecking=no -o UserKnownHostsFile=/dev/null [ACCOUNT]@[HOSTNAME]";
 
-		private static string Setting(string name) {
-			return File.ReadAllText(Path.Combine(Dir, name)).Trim();
-		}
-
-		private static void OnMain(Action action) {
-			NSApplication.SharedApplication.InvokeOnMainThread(action);
-		}
-
-		private static T Outlet<T>(object owner, string name) {
-			return (T)owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
-		private static void Click(object owner, string button) {
-			OnMain(() => Outlet<NSButton>(owner, button).PerformClick(null));
-		}
-
-		// Host, port, account and the authentication's radio button (the stand-in's radios do not switch each other off).
-		private static void Fill(NewConnectionDialog dlg, string host, string account, string auth_button) {
-			OnMain(() => {
-				Outlet<NSComboBox>(dlg, "_hostNameBox").StringValue = host;
-				Outlet<NSButton>(dlg, "_portSpecifyBox").State = NSCellStateValue.On;
-				Outlet<NSButton>(dlg, "_portSpecifyBox").PerformClick(null);
-				Outlet<NSTextField>(dlg, "_portBox").StringValue = "2222";
-				Outlet<NSComboBox>(dlg, "_accountBox").StringValue = account;
-				foreach (string radio in new string[] { "_usePasswordButton", "_usePrivateKeyButton", "_useKeyboardInteractiveButton" })
-					Outlet<NSButton>(dlg, radio).State = radio == auth_button ? NSCellStateValue.On : NSCellStateValue.Off;
-				Outlet<NSButton>(dlg, auth_button).PerformClick(null);
-			});
-		}
-
-		private static string Screen(TerminalSession session) {
-			TerminalDocument doc = session.Terminal.GetDocument();
-			StringBuilder b = new StringBuilder();
-			lock (doc) {
-				for (int i = doc.FirstLineNumber; i <= doc.LastLineNumber; i++)
-					b.Append(doc.FindLine(i).ToNormalString()).Append('\n');
-			}
-			return b.ToString();
-		}
-
-		private static void WaitForScreen(TerminalSession session, string text) {
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!Screen(session).Contains(text) && DateTime.Now < end)
-				Thread.Sleep(50);
-			Assert.True(Screen(session).Contains(text), "\"" + text + "\" did not reach the session; it shows:\n" + Screen(session));
-		}
-
-		private static void Type(TerminalSession session, string text) {
-			session.TerminalTransmission.Transmit(Encoding.UTF8.GetBytes(text));
-		}
-
-		private static TerminalSession WaitForSession(int count) {
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (GEnv.SessionManager.SessionList.Length < count && DateTime.Now < end)
-				Thread.Sleep(50);
-			Assert.Equal(count, GEnv.SessionManager.SessionList.Length);
-			return (TerminalSession)GEnv.SessionManager.SessionList[count - 1];
-		}
-
-		private static void RunsCommand(TerminalSession session) {
-			WaitForScreen(session, "$ ");
-			Type(session, "echo MARK$((6*7))\r");
-			WaitForScreen(session, "MARK42");
-		}
-
-		// The user at a modal window: the stand-in's run returns at once, so the answer is given while it writes its line.
-		private class ModalUser : TextWriter {
-			private readonly TextWriter _error = Console.Error;
-			private readonly string _title;
-			private readonly Action<NSWindow> _answer;
-			public int Answered;
-			public ModalUser(string title, Action<NSWindow> answer) {
-				_title = title;
-				_answer = answer;
-				Console.SetError(this);
-			}
-			public override Encoding Encoding {
-				get { return _error.Encoding; }
-			}
-			public override void WriteLine(string line) {
-				_error.WriteLine(line);
-				if (line == "modal window: " + _title) {
-					Answered++;
-					_answer(NSApplication.SharedApplication.ModalWindow);
-				}
-			}
-			protected override void Dispose(bool disposing) {
-				Console.SetError(_error);
-			}
-		}
-
 		// Types the password into the input dialog, keeps it for an hour, OK.
 		private static ModalUser PasswordUser() {
-			return new ModalUser(SR.InputPassphraseDialog_SSHLoginPassword, w => {
-				Outlet<NSSecureTextField>(w, "_passphraseBox").StringValue = Setting("password");
-				Outlet<NSComboBox>(w, "_retainPassphraseOption").ChooseItem(1);
-				Outlet<NSButton>(w, "_okButton").PerformClick(null);
-			});
-		}
-
-		// Runs the program; a failure inside still quits it, and is raised after.
-		private static void Start(ProgramRun run, Action<MainWindow> action) {
-			Exception error = null;
-			Assert.False(run.Run(window => {
-				try {
-					action(window);
-				}
-				catch (Exception e) {
-					error = e;
-				}
-			}));
-			if (error != null)
-				ExceptionDispatchInfo.Capture(error).Throw();
+			return PassphraseUser(SR.InputPassphraseDialog_SSHLoginPassword, Setting("password"));
 		}
 
 		// The hop's prompt, its command typed once, then the target's prompt; leaving the target shows the hop's ssh ending.
@@ -199,14 +86,14 @@ namespace Selvotia.Tests {
 				OnMain(() => ((NSView)window.StartButton).MouseDown(new NSEvent()));
 				OnMain(() => Outlet<SelvotiaButton>(StartMenu.instance, "_newSSHConnection").MouseDown(new NSEvent()));
 				NewConnectionDialog dlg = NewConnectionDialog.instance;
-				Fill(dlg, "localhost", user, "_usePrivateKeyButton");
+				Fill(dlg, "localhost", "2222", user, "_usePrivateKeyButton");
 				OnMain(() => Outlet<NSComboBox>(dlg, "_privateKeyFile").ChooseItem(0));
 				Click(dlg, "_useHopServerBox");
 				NSComboBox hops = Outlet<NSComboBox>(dlg, "_hopServerList");
 				OnMain(() => hops.ChooseItem(hops.Count - 1));
 				NewConnectionDialog hop = NewConnectionDialog.instance;
 				Assert.NotSame(dlg, hop);
-				Fill(hop, "127.0.0.1", user, "_usePasswordButton");
+				Fill(hop, "127.0.0.1", "2222", user, "_usePasswordButton");
 				OnMain(() => {
 					Outlet<NSSecureTextField>(hop, "_passwordBox").StringValue = Setting("password");
 					Outlet<NSTextField>(hop, "_tagBox").StringValue = HopCommand;

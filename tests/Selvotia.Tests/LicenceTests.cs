@@ -1,54 +1,19 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
-using System.Text;
 using System.Threading;
 using AppKit;
 using Foundation;
 using Selvotia.OSX;
 using Xunit;
+using static Selvotia.Tests.ProgramTestUtil;
 
 namespace Selvotia.Tests {
 	// The licence dialogs, feedback and the crash report as a user meets them (issue 14). The licence service
 	// (userservice.example) cannot be reached from here: every request takes the code's own error path.
 	[Collection("Program")]
 	public class LicenceTests {
-		private static void OnMain(Action action) {
-			NSApplication.SharedApplication.InvokeOnMainThread(action);
-		}
-
-		private static T Outlet<T>(object owner, string name) {
-			return (T)owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
-		// The user at a modal window: the stand-in's run returns at once, so the answer is given while it writes its line.
-		private class ModalUser : TextWriter {
-			private readonly TextWriter _error = Console.Error;
-			private readonly string _title;
-			private readonly Action<NSWindow> _answer;
-			public int Answered;
-			public ModalUser(string title, Action<NSWindow> answer) {
-				_title = title;
-				_answer = answer;
-				Console.SetError(this);
-			}
-			public override Encoding Encoding {
-				get { return _error.Encoding; }
-			}
-			public override void WriteLine(string line) {
-				_error.WriteLine(line);
-				if (line == "modal window: " + _title) {
-					Answered++;
-					_answer(NSApplication.SharedApplication.ModalWindow);
-				}
-			}
-			protected override void Dispose(bool disposing) {
-				Console.SetError(_error);
-			}
-		}
-
 		// Runs the program; a failure inside still quits it, and is raised after.
 		private static void Start(ProgramRun run, Action<MainWindow> action) {
 			Exception error = null;

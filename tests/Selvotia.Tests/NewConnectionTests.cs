@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
-using System.Text;
 using System.Threading;
 using AppKit;
 using Foundation;
@@ -10,6 +7,7 @@ using Selvotia.OSX;
 using Selvotia.Protocols;
 using Selvotia.TerminalEmulator;
 using Xunit;
+using static Selvotia.Tests.ProgramTestUtil;
 
 namespace Selvotia.Tests {
 	// New SSH connections as a user makes them (issue 9): the menu action or the Start menu button, the dialog's fields and
@@ -17,80 +15,6 @@ namespace Selvotia.Tests {
 	// from the session's document.
 	[Collection("Program")]
 	public class NewConnectionTests {
-		private const string Dir = "/tmp/selvotia-ssh";
-
-		private static string Setting(string name) {
-			return File.ReadAllText(Path.Combine(Dir, name)).Trim();
-		}
-
-		private static void OnMain(Action action) {
-			NSApplication.SharedApplication.InvokeOnMainThread(action);
-		}
-
-		// The menu item's action on the application delegate, as the menu sends it.
-		private static void Menu(string selector) {
-			object d = NSApplication.SharedApplication.Delegate;
-			foreach (MethodInfo m in d.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)) {
-				ActionAttribute a = m.GetCustomAttribute<ActionAttribute>();
-				if (a != null && a.Selector == selector) {
-					OnMain(() => m.Invoke(d, new object[] { null }));
-					return;
-				}
-			}
-			Assert.Fail("no menu action " + selector);
-		}
-
-		private static T Outlet<T>(object owner, string name) {
-			return (T)owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-		}
-
-		private static void Click(object owner, string button) {
-			OnMain(() => Outlet<NSButton>(owner, button).PerformClick(null));
-		}
-
-		// Fills in the dialog's host, port and account and picks the authentication by its radio button.
-		private static void Fill(NewConnectionDialog dlg, string host, string port, string account, string auth_button) {
-			OnMain(() => {
-				Outlet<NSComboBox>(dlg, "_hostNameBox").StringValue = host;
-				Outlet<NSButton>(dlg, "_portSpecifyBox").State = NSCellStateValue.On;
-				Outlet<NSButton>(dlg, "_portSpecifyBox").PerformClick(null);
-				Outlet<NSTextField>(dlg, "_portBox").StringValue = port;
-				Outlet<NSComboBox>(dlg, "_accountBox").StringValue = account;
-				foreach (string radio in new string[] { "_usePasswordButton", "_usePrivateKeyButton", "_useKeyboardInteractiveButton" })
-					Outlet<NSButton>(dlg, radio).State = radio == auth_button ? NSCellStateValue.On : NSCellStateValue.Off; // one radio group
-				Outlet<NSButton>(dlg, auth_button).PerformClick(null);
-			});
-		}
-
-		private static string Screen(TerminalSession session) {
-			TerminalDocument doc = session.Terminal.GetDocument();
-			StringBuilder b = new StringBuilder();
-			lock (doc) {
-				for (int i = doc.FirstLineNumber; i <= doc.LastLineNumber; i++)
-					b.Append(doc.FindLine(i).ToNormalString()).Append('\n');
-			}
-			return b.ToString();
-		}
-
-		private static void WaitForScreen(TerminalSession session, string text) {
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!Screen(session).Contains(text) && DateTime.Now < end)
-				Thread.Sleep(50);
-			Assert.True(Screen(session).Contains(text), "\"" + text + "\" did not reach the session; it shows:\n" + Screen(session));
-		}
-
-		private static void Type(TerminalSession session, string text) {
-			session.TerminalTransmission.Transmit(Encoding.UTF8.GetBytes(text));
-		}
-
-		private static TerminalSession WaitForSession(MainWindow window, int count) {
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (GEnv.SessionManager.SessionList.Length < count && DateTime.Now < end)
-				Thread.Sleep(50);
-			Assert.Equal(count, GEnv.SessionManager.SessionList.Length);
-			return (TerminalSession)GEnv.SessionManager.SessionList[count - 1];
-		}
-
 		// The user's keys: Return in the pane, as the terminal control gets it.
 		private static void PressReturn(MainWindow window) {
 			OnMain(() => window.CompartmentList[0].TerminalControl.KeyDown(new NSEvent { KeyCode = (ushort)NSKey.Return, Characters = "\r" }));
@@ -109,66 +33,10 @@ namespace Selvotia.Tests {
 			Assert.Equal(SessionStatus.Running, session.StatusInfo.currentStatus);
 		}
 
-		private static void RunsCommand(TerminalSession session) {
-			WaitForScreen(session, "$ ");
-			Type(session, "echo MARK$((6*7))\r");
-			WaitForScreen(session, "MARK42");
-		}
-
 		// Keyboard-interactive: the server's prompt shows in the session, the user answers there.
 		private static void AnswerPrompt(TerminalSession session) {
 			WaitForScreen(session, "assword:");
 			Type(session, Setting("password") + "\r");
-		}
-
-		// The user at a modal window: the stand-in's run returns at once, so the answer is given while it writes its line.
-		private class ModalUser : TextWriter {
-			private readonly TextWriter _error = Console.Error;
-			private readonly string _title;
-			private readonly Action<NSWindow> _answer;
-			public int Answered;
-			public ModalUser(string title, Action<NSWindow> answer) {
-				_title = title;
-				_answer = answer;
-				Console.SetError(this);
-			}
-			public override Encoding Encoding {
-				get { return _error.Encoding; }
-			}
-			public override void WriteLine(string line) {
-				_error.WriteLine(line);
-				if (line == "modal window: " + _title) {
-					Answered++;
-					_answer(NSApplication.SharedApplication.ModalWindow);
-				}
-			}
-			protected override void Dispose(bool disposing) {
-				Console.SetError(_error);
-			}
-		}
-
-		// Types the passphrase or password into the input dialog, keeps it for an hour, OK.
-		private static ModalUser PassphraseUser(string title, string secret) {
-			return new ModalUser(title, w => {
-				Outlet<NSSecureTextField>(w, "_passphraseBox").StringValue = secret;
-				Outlet<NSComboBox>(w, "_retainPassphraseOption").ChooseItem(1);
-				Outlet<NSButton>(w, "_okButton").PerformClick(null);
-			});
-		}
-
-		// Runs the program; a failure inside still quits it, and is raised after.
-		private static void Start(ProgramRun run, Action<MainWindow> action) {
-			Exception error = null;
-			Assert.False(run.Run(window => {
-				try {
-					action(window);
-				}
-				catch (Exception e) {
-					error = e;
-				}
-			}));
-			if (error != null)
-				ExceptionDispatchInfo.Capture(error).Throw();
 		}
 
 		private static NewConnectionDialog MenuDialog() {
@@ -184,7 +52,7 @@ namespace Selvotia.Tests {
 				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_usePasswordButton");
 				OnMain(() => Outlet<NSSecureTextField>(dlg, "_passwordBox").StringValue = Setting("password"));
 				Click(dlg, "_okButton");
-				RunsCommand(WaitForSession(window, 1));
+				RunsCommand(WaitForSession(1));
 			});
 		}
 
@@ -198,7 +66,7 @@ namespace Selvotia.Tests {
 				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_useKeyboardInteractiveButton");
 				OnMain(() => Outlet<NSButton>(dlg, "_starwarsCheck").State = NSCellStateValue.On);
 				Click(dlg, "_okButton");
-				TerminalSession session = WaitForSession(window, 1);
+				TerminalSession session = WaitForSession(1);
 				Assert.IsType<StarWarsRenderProfile>(session.RenderProfile);
 				AnswerPrompt(session);
 				RunsCommand(session);
@@ -251,7 +119,7 @@ namespace Selvotia.Tests {
 				}
 				Assert.False(label.Hidden);
 				Click(dlg, "_okButton");
-				TerminalSession session = WaitForSession(window, 1);
+				TerminalSession session = WaitForSession(1);
 				Assert.Equal(key, ((SSHLoginParameter)session.ConnectionParameter).IdentityFileName);
 				RunsCommand(session);
 			});
@@ -266,14 +134,14 @@ namespace Selvotia.Tests {
 				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_usePasswordButton");
 				OnMain(() => Outlet<NSSecureTextField>(dlg, "_passwordBox").StringValue = Setting("password"));
 				Click(dlg, "_okButton");
-				TerminalSession first = WaitForSession(window, 1);
+				TerminalSession first = WaitForSession(1);
 				WaitForScreen(first, "$ ");
 				WaitForRunning(window, first);
 				using (ModalUser user = PassphraseUser(SR.InputPassphraseDialog_SSHLoginPassword, Setting("password"))) {
 					Menu("_duplicateConnectionCommand:");
 					Assert.Equal(1, user.Answered);
 				}
-				TerminalSession second = WaitForSession(window, 2);
+				TerminalSession second = WaitForSession(2);
 				Assert.Same(first.ConnectionParameter, second.ConnectionParameter);
 				RunsCommand(second);
 				string kept;
@@ -294,13 +162,13 @@ namespace Selvotia.Tests {
 				Fill(dlg, "127.0.0.1", "2222", user, "_usePasswordButton");
 				OnMain(() => Outlet<NSSecureTextField>(dlg, "_passwordBox").StringValue = Setting("password"));
 				Click(dlg, "_okButton");
-				WaitForScreen(WaitForSession(window, 1), "$ ");
+				WaitForScreen(WaitForSession(1), "$ ");
 			});
 			string saved = File.ReadAllText(run.PreferenceFile);
 			Assert.Contains("\"sessionList\"", saved);
 			Assert.Contains("\"account\":\"" + user + "\"", saved);
 			Start(run, window => {
-				TerminalSession session = WaitForSession(window, 1);
+				TerminalSession session = WaitForSession(1);
 				Assert.Equal(2222, session.ConnectionParameter.Port);
 				Assert.Null(session.TerminalConnection);
 				Assert.Equal(SessionStatus.NoConnection, session.StatusInfo.currentStatus);

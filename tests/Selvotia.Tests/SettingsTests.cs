@@ -1,53 +1,18 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Text;
-using System.Threading;
 using AppKit;
 using Foundation;
 using Selvotia.OSX;
 using Selvotia.Protocols;
 using Selvotia.TerminalEmulator;
 using Xunit;
+using static Selvotia.Tests.ProgramTestUtil;
 
 namespace Selvotia.Tests {
 	// Display, terminal and preference settings as a user changes them (issue 13): the menu actions, the session toolbar and
 	// the dialogs' controls, on an SSH session to the loopback sshd of .ci/sshd.sh (127.0.0.1:2222, /tmp/selvotia-ssh).
 	[Collection("Program")]
 	public class SettingsTests {
-		private const string Dir = "/tmp/selvotia-ssh";
-
-		private static string Setting(string name) {
-			return File.ReadAllText(Path.Combine(Dir, name)).Trim();
-		}
-
-		private static void OnMain(Action action) {
-			NSApplication.SharedApplication.InvokeOnMainThread(action);
-		}
-
-		// The menu item's action on the application delegate, as the menu sends it.
-		private static void Menu(string selector) {
-			object d = NSApplication.SharedApplication.Delegate;
-			foreach (MethodInfo m in d.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)) {
-				ActionAttribute a = m.GetCustomAttribute<ActionAttribute>();
-				if (a != null && a.Selector == selector) {
-					OnMain(() => m.Invoke(d, new object[] { null }));
-					return;
-				}
-			}
-			Assert.Fail("no menu action " + selector);
-		}
-
-		private static T Outlet<T>(object owner, string name) {
-			const BindingFlags f = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-			PropertyInfo p = owner.GetType().GetProperty(name, f);
-			return (T)(p != null ? p.GetValue(owner) : owner.GetType().GetField(name, f).GetValue(owner));
-		}
-
-		private static void Click(object owner, string button) {
-			OnMain(() => Outlet<NSButton>(owner, button).PerformClick(null));
-		}
-
 		private static void Check(object owner, string box, bool on) {
 			OnMain(() => {
 				Outlet<NSButton>(owner, box).State = on ? NSCellStateValue.On : NSCellStateValue.Off;
@@ -71,64 +36,10 @@ namespace Selvotia.Tests {
 			});
 		}
 
-		// The user of a modal run: the stand-in's modal run shows the window (a "modal window: title" line) and returns, so the
-		// answer is given while it is shown, as a user answers a sheet.
-		private class ModalUser : TextWriter {
-			private readonly TextWriter _error = Console.Error;
-			private readonly string _title;
-			private readonly Action _answer;
-			public ModalUser(string title, Action answer) {
-				_title = title;
-				_answer = answer;
-				Console.SetError(this);
-			}
-			public override Encoding Encoding {
-				get { return _error.Encoding; }
-			}
-			public override void Write(char value) {
-				_error.Write(value);
-			}
-			public override void Write(string value) {
-				_error.Write(value);
-			}
-			public override void WriteLine(string line) {
-				_error.WriteLine(line);
-				if (line == "modal window: " + _title)
-					_answer();
-			}
-			protected override void Dispose(bool disposing) {
-				Console.SetError(_error);
-			}
-		}
-
-		private static string Screen(TerminalSession session) {
-			TerminalDocument doc = session.Terminal.GetDocument();
-			StringBuilder b = new StringBuilder();
-			lock (doc) {
-				for (int i = doc.FirstLineNumber; i <= doc.LastLineNumber; i++)
-					b.Append(doc.FindLine(i).ToNormalString()).Append('\n');
-			}
-			return b.ToString();
-		}
-
-		private static void WaitFor(Func<bool> done, string what) {
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!done() && DateTime.Now < end)
-				Thread.Sleep(50);
-			Assert.True(done(), what);
-		}
-
-		private static void Type(TerminalSession session, string text) {
-			session.TerminalTransmission.Transmit(Encoding.UTF8.GetBytes(text));
-		}
-
 		// Connects an SSH session as the New Connection dialog's OK does (with a key: as a connection from the history does),
 		// and lets the window draw it until it runs (the stand-in has no screen that would draw it).
 		private static TerminalSession Connect(MainWindow window, bool key = false) {
-			SSHLoginParameter p = new SSHLoginParameter();
-			p.Destination = "127.0.0.1";
-			p.Port = 2222;
-			p.Account = Setting("user");
+			SSHLoginParameter p = PasswordLogin();
 			p.AuthenticationType = key ? Granados.AuthenticationType.PublicKey : Granados.AuthenticationType.Password;
 			p.IdentityFileName = Path.Combine(Dir, "id_ed25519");
 			p.PasswordOrPassphrase = key ? null : Setting("password");
@@ -140,10 +51,7 @@ namespace Selvotia.Tests {
 					window.Command.ConnectSession(window.Command.CreateDisconnectedSession(p, rp, new TerminalSettings(), window.CompartmentPointerForNewConnection()));
 			});
 			TerminalSession session = (TerminalSession)GEnv.SessionManager.SessionList[0];
-			WaitFor(() => {
-				OnMain(() => { foreach (Compartment c in window.CompartmentList) c.TerminalControl.DrawRect(c.TerminalControl.Bounds); });
-				return session.StatusInfo.currentStatus == SessionStatus.Running;
-			}, "the session does not run");
+			DrawUntilRunning(window, session);
 			return session;
 		}
 
@@ -161,18 +69,21 @@ namespace Selvotia.Tests {
 				TerminalSession sample = editor.PreviewTerminal.CurrentSession;
 				WaitFor(() => Screen(sample).Contains("!@#$%^&*()\n0"), "the preview does not run:\n" + Screen(sample));
 
-				// the font dialog opens from the font box's last item (the stand-in lists no system
-				// font to pick, so it is cancelled)
+				// the font dialog opens from the font box's last item; a system font chosen there leads the font list
 				int sizes = 0;
-				using (new ModalUser("Select Font", () => {
+				string family = null;
+				using (new ModalUser("Select Font", w => {
 					SelectFontDialog dlg = (SelectFontDialog)NSApplication.SharedApplication.ModalWindow;
 					sizes = (int)Outlet<NSComboBox>(dlg, "_sizeBox").Count;
-					Outlet<NSButton>(dlg, "_cancelButton").PerformClick(null);
+					family = Outlet<NSComboBox>(dlg, "_fontNameBox").StringValue;
+					Outlet<NSButton>(dlg, "_okButton").PerformClick(null);
 				})) {
 					NSComboBox fonts = Outlet<NSComboBox>(editor, "_fontBox");
 					Choose(editor, "_fontBox", (int)fonts.Count - 1);
 				}
 				Assert.Equal(11, sizes);
+				Assert.False(string.IsNullOrEmpty(family));
+				Assert.Equal(family, editor.PreviewTerminal.GetRenderProfile().FontBitmap.Key.ID);
 				Choose(editor, "_fontBox", "Inconsolata(L) (built-in)");
 				Choose(editor, "_caretBox", 3);
 				Choose(editor, "_transitionBox", 2);
@@ -203,7 +114,7 @@ namespace Selvotia.Tests {
 			ProgramRun run = new ProgramRun();
 			run.Run(window => {
 				TerminalSession session = Connect(window);
-				using (new ModalUser("Terminal Settings", () => {
+				using (new ModalUser("Terminal Settings", w => {
 					TerminalSettingsEditor dlg = (TerminalSettingsEditor)NSApplication.SharedApplication.ModalWindow;
 					Outlet<NSComboBox>(dlg, "_encodingBox").ChooseItem(5); // iso-8859-1
 					Outlet<NSComboBox>(dlg, "_logTypeBox").ChooseItem(1); // text

@@ -13,6 +13,7 @@ using Selvotia.OSX;
 using Selvotia.Protocols;
 using Selvotia.TerminalEmulator;
 using Xunit;
+using static Selvotia.Tests.ProgramTestUtil;
 
 namespace Selvotia.Tests {
 	// Working in a connected session (issue 11): output, typing, paste, IME window, selection, scrolling, resize,
@@ -20,20 +21,9 @@ namespace Selvotia.Tests {
 	// .ci/sshd.sh. What the server echoes (cat -v, od -c) is read from the session's document.
 	[Collection("Program")]
 	public class TerminalUseTests {
-		private static void On(Action a) {
-			NSApplication.SharedApplication.InvokeOnMainThread(() => a());
-		}
-
-		private static string Setting(string name) {
-			return File.ReadAllText(Path.Combine("/tmp/selvotia-ssh", name)).Trim();
-		}
-
 		// Runs the program and hands the action its first pane; a failure inside still quits it, and is raised after.
 		private static void Start(Action<MainWindow, OSXTerminalControl> action, ProgramRun run = null) {
-			foreach(MainWindow w in MainWindow.instances.ReadOnlyArray)
-				MainWindow.instances.Remove(w);
-			StartMenu.instance = null;
-			WindowMenu.instance = null;
+			ForgetWindows();
 			Exception error = null;
 			run = run ?? new ProgramRun();
 			Assert.False(run.Run(window => {
@@ -55,7 +45,7 @@ namespace Selvotia.Tests {
 			DateTime end = DateTime.Now.AddSeconds(10);
 			while(true) {
 				bool r = false;
-				On(() => {
+				OnMain(() => {
 					foreach(Compartment c in window.CompartmentList)
 						c.TerminalControl.DrawRect(c.TerminalControl.Bounds);
 					r = done();
@@ -67,30 +57,10 @@ namespace Selvotia.Tests {
 		}
 
 		private static TerminalSession Connect(MainWindow window, TerminalSettings ts = null) {
-			SSHLoginParameter p = new SSHLoginParameter();
-			p.Destination = "127.0.0.1";
-			p.Port = 2222;
-			p.Account = Setting("user");
-			p.AuthenticationType = AuthenticationType.Password;
-			p.PasswordOrPassphrase = Setting("password");
-			TerminalSession s = null;
-			On(() => {
-				s = window.Command.CreateDisconnectedSession(p, new RenderProfile(SelvotiaRoot.Preferences.InitialRenderProfile), ts ?? new TerminalSettings(), window.CompartmentPointerForNewConnection());
-				window.Command.ConnectSession(s);
-			});
+			TerminalSession s = OpenSession(window, true, ts);
 			Assert.True(Draw(window, () => s.StatusInfo.currentStatus == SessionStatus.Running));
 			WaitForScreen(window, s, "$ ");
 			return s;
-		}
-
-		private static string Screen(TerminalSession session) {
-			TerminalDocument doc = session.Terminal.GetDocument();
-			StringBuilder b = new StringBuilder();
-			lock(doc) {
-				for(int i = doc.FirstLineNumber; i <= doc.LastLineNumber; i++)
-					b.Append(doc.FindLine(i).ToNormalString()).Append('\n');
-			}
-			return b.ToString();
 		}
 
 		private static string Tail(string text) {
@@ -109,7 +79,7 @@ namespace Selvotia.Tests {
 		}
 
 		private static void Key(OSXTerminalControl c, ushort keycode, string chars, NSEventModifierMask modifiers = 0) {
-			On(() => c.KeyDown(new NSEvent { Type = NSEventType.KeyDown, KeyCode = keycode, Characters = chars, ModifierFlags = modifiers }));
+			OnMain(() => c.KeyDown(new NSEvent { Type = NSEventType.KeyDown, KeyCode = keycode, Characters = chars, ModifierFlags = modifiers }));
 		}
 
 		private static void Type(OSXTerminalControl c, string text) {
@@ -130,18 +100,6 @@ namespace Selvotia.Tests {
 			Assert.Fail("no action " + selector);
 		}
 
-		private static T Private<T>(object owner, string name) {
-			for(Type t = owner.GetType(); t != null; t = t.BaseType) {
-				PropertyInfo p = t.GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if(p != null)
-					return (T)p.GetValue(owner);
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if(f != null)
-					return (T)f.GetValue(owner);
-			}
-			throw new MissingMemberException(name);
-		}
-
 		// The view point (origin lower left) in the middle of the cell at column col, row row of the pane.
 		private static CGPoint Cell(OSXTerminalControl c, int col, int row) {
 			Size pitch = c.GetRenderProfile().Pitch;
@@ -153,7 +111,7 @@ namespace Selvotia.Tests {
 		}
 
 		private static void Click(OSXTerminalControl c, CGPoint p) {
-			On(() => {
+			OnMain(() => {
 				c.MouseDown(Mouse(c, NSEventType.LeftMouseDown, p));
 				c.MouseUp(Mouse(c, NSEventType.LeftMouseUp, p));
 			});
@@ -202,9 +160,9 @@ namespace Selvotia.Tests {
 				Type(c, "exit\r");
 				Assert.True(Draw(window, () => s.StatusInfo.currentStatus == SessionStatus.Standby && s.TerminalConnection == null));
 				Selvotia.Application.DisconnectedSessionRendering standby = c.CommonPart.DisconnectedSessionRendering;
-				On(() => c.MouseMoved(Mouse(c, NSEventType.MouseMoved, new CGPoint(c.Frame.Width / 2, c.Frame.Height / 2))));
+				OnMain(() => c.MouseMoved(Mouse(c, NSEventType.MouseMoved, new CGPoint(c.Frame.Width / 2, c.Frame.Height / 2))));
 				Assert.True(Draw(window, () => standby.LastRenderMouseHover));
-				On(() => c.MouseMoved(Mouse(c, NSEventType.MouseMoved, new CGPoint(1, 1))));
+				OnMain(() => c.MouseMoved(Mouse(c, NSEventType.MouseMoved, new CGPoint(1, 1))));
 				Assert.True(Draw(window, () => !standby.LastRenderMouseHover));
 			});
 		}
@@ -238,17 +196,31 @@ namespace Selvotia.Tests {
 			});
 		}
 
+		// Focus reports (?1004): the pane losing and taking the keyboard focus sends ESC [ O and ESC [ I.
+		[Fact]
+		public void FocusChangesReachTheServerWhenItAsks() {
+			Start((window, c) => {
+				TerminalSession s = Connect(window);
+				OnMain(() => c.ManualFocus());
+				Run(window, s, c, "printf '\\033[?1004h'; cat -v");
+				OnMain(() => window.MakeFirstResponder(null));
+				OnMain(() => c.ManualFocus());
+				Key(c, (ushort)NSKey.Return, "\r");
+				WaitForScreen(window, s, "^[[O^[[I\n");
+			});
+		}
+
 		// J27: Edit > Paste sends the clipboard's text without its CRs.
 		[Fact]
 		public void PasteSendsTheClipboardWithoutCarriageReturns() {
 			Start((window, c) => {
 				TerminalSession s = Connect(window);
 				Run(window, s, c, "od -c");
-				On(() => {
+				OnMain(() => {
 					NSPasteboard.GeneralPasteboard.ClearContents();
 					NSPasteboard.GeneralPasteboard.SetStringForType("one\r\ntwo\n", NSPasteboard.NSStringType);
 				});
-				On(() => Action(NSApplication.SharedApplication.Delegate, "_pasteCommand:"));
+				OnMain(() => Action(NSApplication.SharedApplication.Delegate, "_pasteCommand:"));
 				Key(c, 0x02, "\u0004", NSEventModifierMask.ControlKeyMask);
 				WaitForScreen(window, s, "o   n   e  \\n   t   w   o  \\n\n0000010");
 			});
@@ -262,14 +234,14 @@ namespace Selvotia.Tests {
 				Run(window, s, c, "od -An -tx1");
 				Key(c, (ushort)NSKey.J, "j", NSEventModifierMask.CommandKeyMask);
 				IMEAlternative ime = null;
-				On(() => {
+				OnMain(() => {
 					// the windows on the screen (AppKit's NSApplication.Windows)
 					var shown = (System.Collections.Generic.List<NSWindow>)typeof(NSWindow).GetField("_onScreen", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
 					lock(shown) ime = (IMEAlternative)shown.Find(w => w is IMEAlternative);
 				});
 				Assert.NotNull(ime);
 				Assert.True(ime.IsVisible);
-				On(() => {
+				OnMain(() => {
 					Private<NSTextField>(ime, "_textbox").StringValue = "日本";
 					Private<NSComboBox>(ime, "_encodingBox").ChooseItem(Array.IndexOf(EncodingUtil.ENCODNG_TYPES, EncodingType.EUC_JP));
 					Private<NSButton>(ime, "_sendButton").PerformClick(null);
@@ -287,8 +259,8 @@ namespace Selvotia.Tests {
 		public void MouseSelectsCharactersWordsAndLinesOrReportsToTheServer() {
 			Start((window, c) => {
 				TerminalSession s = Connect(window);
-				On(() => window.WindowButton.MouseDown(new NSEvent()));
-				On(() => Private<SelvotiaButton>(WindowMenu.instance, "_layoutButton_21").MouseDown(new NSEvent()));
+				OnMain(() => window.WindowButton.MouseDown(new NSEvent()));
+				OnMain(() => Private<SelvotiaButton>(WindowMenu.instance, "_layoutButton_21").MouseDown(new NSEvent()));
 				Assert.True(Draw(window, () => window.CompartmentList.Count == 2 && (c = window.CompartmentList[0].TerminalControl).CurrentSession == s
 					&& s.Terminal.GetDocument().TerminalHeight == c.CalcTerminalSize(c.GetRenderProfile()).Height));
 				Assert.True(c.ConvertPointToView(new CGPoint(0, 0), null).Y > 0);
@@ -298,7 +270,7 @@ namespace Selvotia.Tests {
 				TerminalDocument doc = s.Terminal.GetDocument();
 				Assert.InRange(row, 1, doc.TerminalHeight - 1);
 				TextSelection sel = c.CommonPart.Viewer.TextSelection;
-				On(() => {
+				OnMain(() => {
 					c.MouseDown(Mouse(c, NSEventType.LeftMouseDown, Cell(c, 1, row)));
 					c.MouseDragged(Mouse(c, NSEventType.LeftMouseDragged, Cell(c, 4, row)));
 					c.MouseUp(Mouse(c, NSEventType.LeftMouseUp, Cell(c, 4, row)));
@@ -312,7 +284,7 @@ namespace Selvotia.Tests {
 				// dragged above the pane, the view scrolls back with the selection
 				int top = doc.TopLineNumber;
 				CGPoint above = new CGPoint(5, c.Frame.Height + 3 * c.GetRenderProfile().Pitch.Height);
-				On(() => {
+				OnMain(() => {
 					c.MouseDown(Mouse(c, NSEventType.LeftMouseDown, Cell(c, 5, row)));
 					c.MouseDragged(Mouse(c, NSEventType.LeftMouseDragged, above));
 					c.MouseUp(Mouse(c, NSEventType.LeftMouseUp, above));
@@ -342,12 +314,12 @@ namespace Selvotia.Tests {
 				Assert.True(Draw(window, () => c.VScrollBar.Enabled));
 				TerminalDocument doc = s.Terminal.GetDocument();
 				int bottom = doc.TopLineNumber;
-				On(() => c.ScrollWheel(new NSEvent { Type = NSEventType.ScrollWheel, DeltaY = 1 }));
+				OnMain(() => c.ScrollWheel(new NSEvent { Type = NSEventType.ScrollWheel, DeltaY = 1 }));
 				Assert.Equal(bottom - 10 * GEnv.Platform.Preferences.Terminal.WheelAmount, doc.TopLineNumber); // DeltaY 1: 10 steps of the wheel amount
 				Assert.Equal(doc.TopLineNumber - doc.FirstLineNumber, s.Terminal.ScrollBarValues.Value);
 				Assert.Equal(doc.FindLine(doc.TopLineNumber).ToNormalString(), Snapshot(s).Split('\n')[0]);
 
-				On(() => {
+				OnMain(() => {
 					c.VScrollBar.DoubleValue = 0; // the knob dragged to the top
 					Action(c.VScrollBar.Target, c.VScrollBar.Action.Name);
 				});
@@ -357,7 +329,7 @@ namespace Selvotia.Tests {
 				Type(c, "printf '\\033[?1049h'; cat -v\r");
 				Assert.True(Draw(window, () => s.Terminal.TerminalMode == TerminalMode.Application));
 				Thread.Sleep(300);
-				On(() => c.ScrollWheel(new NSEvent { Type = NSEventType.ScrollWheel, DeltaY = -1 }));
+				OnMain(() => c.ScrollWheel(new NSEvent { Type = NSEventType.ScrollWheel, DeltaY = -1 }));
 				Key(c, (ushort)NSKey.Return, "\r");
 				string down = "";
 				for(int i = 0; i < GEnv.Platform.Preferences.Terminal.WheelAmount; i++)
@@ -373,7 +345,7 @@ namespace Selvotia.Tests {
 				TerminalSession s = Connect(window);
 				TerminalDocument doc = s.Terminal.GetDocument();
 				int w = doc.TerminalWidth, h = doc.TerminalHeight;
-				On(() => {
+				OnMain(() => {
 					window.SetFrame(new CGRect(window.Frame.X, window.Frame.Y, window.Frame.Width + 200, window.Frame.Height + 150), true);
 					NSNotificationCenter.DefaultCenter.PostNotification(NSNotification.FromName(NSView.GlobalFrameChangedNotification, c));
 				});

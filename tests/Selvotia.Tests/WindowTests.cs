@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using AppKit;
 using CoreGraphics;
@@ -12,6 +11,7 @@ using Selvotia.OSX;
 using Selvotia.Protocols;
 using Selvotia.TerminalEmulator;
 using Xunit;
+using static Selvotia.Tests.ProgramTestUtil;
 
 namespace Selvotia.Tests {
 	// The main window's Start and Window menus, tab strip, session switching and panes, through the program as it runs
@@ -19,37 +19,12 @@ namespace Selvotia.Tests {
 	// CreateDisconnectedSession, then ConnectSession to the loopback sshd of .ci/sshd.sh).
 	[Collection("Program")]
 	public class WindowTests {
-		private static void On(Action a) {
-			NSApplication.SharedApplication.InvokeOnMainThread(() => a());
-		}
-
-		private static string Setting(string name) {
-			return File.ReadAllText(Path.Combine("/tmp/selvotia-ssh", name)).Trim();
-		}
-
-		private static TerminalSession Open(MainWindow window, bool connect) {
-			SSHLoginParameter p = new SSHLoginParameter();
-			p.Destination = "127.0.0.1";
-			p.Port = 2222;
-			p.Account = Setting("user");
-			p.AuthenticationType = AuthenticationType.Password;
-			p.PasswordOrPassphrase = Setting("password");
-			TerminalSession s = null;
-			On(() => {
-				RenderProfile rp = new RenderProfile(SelvotiaRoot.Preferences.InitialRenderProfile);
-				s = window.Command.CreateDisconnectedSession(p, rp, new TerminalSettings(), window.CompartmentPointerForNewConnection());
-				if(connect)
-					window.Command.ConnectSession(s);
-			});
-			return s;
-		}
-
 		// The stand-in has no display cycle: the panes are drawn here as the window server would, which moves the
 		// visible sessions through their opening and closing effects.
 		private static bool WaitFor(MainWindow window, Func<bool> done) {
 			for(int i = 0; i < 300; i++) {
 				bool r = false;
-				On(() => {
+				OnMain(() => {
 					foreach(Compartment c in window.CompartmentList)
 						c.TerminalControl.DrawRect(c.TerminalControl.Bounds);
 					r = done();
@@ -64,10 +39,7 @@ namespace Selvotia.Tests {
 		// Each start of the program is a process of its own: what other tests' starts left in the static state (their
 		// windows, also numbered 0, and popup menus) goes first. Then the start's idle work is let run.
 		private static bool Run(ProgramRun run, Action<MainWindow> action) {
-			foreach(MainWindow w in MainWindow.instances.ReadOnlyArray)
-				MainWindow.instances.Remove(w);
-			StartMenu.instance = null;
-			WindowMenu.instance = null;
+			ForgetWindows();
 			return run.Run(window => {
 				Idle();
 				action(window);
@@ -77,17 +49,12 @@ namespace Selvotia.Tests {
 		// Runs after the idle work queued so far (the start's splitting and the panes' re-attachment).
 		private static void Idle() {
 			ManualResetEventSlim done = new ManualResetEventSlim();
-			On(() => GEnv.Platform.OS.AtNextIdle(() => done.Set()));
+			OnMain(() => GEnv.Platform.OS.AtNextIdle(() => done.Set()));
 			Assert.True(done.Wait(5000));
 		}
 
 		private static void Click(NSView v) {
-			On(() => v.MouseDown(new NSEvent()));
-		}
-
-		private static T Private<T>(object owner, string name) {
-			PropertyInfo p = owner.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic);
-			return (T)(p != null ? p.GetValue(owner) : owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner));
+			OnMain(() => v.MouseDown(new NSEvent()));
 		}
 
 		// Window button, then one of the Window menu's buttons; then the panes' idle work.
@@ -100,19 +67,19 @@ namespace Selvotia.Tests {
 
 		private static TerminalSession Shown(MainWindow window, int row, int column) {
 			TerminalSession s = null;
-			On(() => s = window.FindCompartment(new CompartmentPointer(window.SelvotiaWindowNumber, row, column)).Terminal.CurrentSession);
+			OnMain(() => s = window.FindCompartment(new CompartmentPointer(window.SelvotiaWindowNumber, row, column)).Terminal.CurrentSession);
 			return s;
 		}
 
 		private static void Key(MainWindow window, ushort keycode, NSEventModifierMask modifiers) {
-			On(() => window.FindCompartment(window.FocusedCompartmentPointer).TerminalControl.KeyDown(new NSEvent { KeyCode = keycode, ModifierFlags = modifiers, Characters = "" }));
+			OnMain(() => window.FindCompartment(window.FocusedCompartmentPointer).TerminalControl.KeyDown(new NSEvent { KeyCode = keycode, ModifierFlags = modifiers, Characters = "" }));
 		}
 
 		[Fact]
 		public void StartAndWindowMenusOpenFromTheirButtonsAndClose() {
 			ProgramRun run = new ProgramRun();
 			Assert.False(Run(run, window => {
-				Open(window, false);
+				OpenSession(window, false);
 				Click(window.StartButton);
 				StartMenu start = StartMenu.instance;
 				Assert.True(start.IsVisible && !start.Terminated);
@@ -125,7 +92,7 @@ namespace Selvotia.Tests {
 				Assert.False(start.IsVisible);
 				Click(window.StartButton);
 				Assert.NotSame(start, StartMenu.instance);
-				On(() => StartMenu.instance.KeyDown(new NSEvent { KeyCode = 53 }));
+				OnMain(() => StartMenu.instance.KeyDown(new NSEvent { KeyCode = 53 }));
 				Assert.True(StartMenu.instance.Terminated);
 
 				// Each button closes the other's menu.
@@ -135,7 +102,7 @@ namespace Selvotia.Tests {
 				Assert.True(WindowMenu.instance.IsVisible && !WindowMenu.instance.Terminated);
 				Click(window.StartButton);
 				Assert.True(WindowMenu.instance.Terminated);
-				On(() => StartMenu.instance.KeyDown(new NSEvent { KeyCode = 53 }));
+				OnMain(() => StartMenu.instance.KeyDown(new NSEvent { KeyCode = 53 }));
 			}));
 			Assert.DoesNotContain("Selvotia: ", run.Messages);
 		}
@@ -144,10 +111,10 @@ namespace Selvotia.Tests {
 		public void TabsShowEverySessionAndAClickActivatesOrClosesIt() {
 			ProgramRun run = new ProgramRun();
 			Assert.False(Run(run, window => {
-				TerminalSession a = Open(window, true), b = Open(window, false), c = Open(window, false);
+				TerminalSession a = OpenSession(window, true), b = OpenSession(window, false), c = OpenSession(window, false);
 				Assert.True(WaitFor(window, () => a.TerminalConnection != null));
 				TabButton[] tabs = null;
-				On(() => {
+				OnMain(() => {
 					tabs = Array.ConvertAll(window.TabList.Subviews, v => (TabButton)v);
 					foreach(TabButton t in tabs)
 						t.DrawRect(t.Bounds);
@@ -166,7 +133,7 @@ namespace Selvotia.Tests {
 
 				// Its close button ends it and the pane shows the session that was shown before.
 				ITerminalConnection connection = a.TerminalConnection;
-				On(() => {
+				OnMain(() => {
 					CGPoint p = tabs[0].ConvertPointToView(new CGPoint(tabs[0].DesiredSize.Width - 9, 11), null);
 					tabs[0].MouseMoved(new NSEvent { LocationInWindow = p });
 					tabs[0].MouseDown(new NSEvent { LocationInWindow = p });
@@ -176,9 +143,9 @@ namespace Selvotia.Tests {
 				Assert.Equal(new[] { b, c }, Array.ConvertAll(window.TabList.Subviews, v => ((TabButton)v).Tag));
 
 				// A middle click ends one too; a right click does nothing.
-				On(() => window.TabList.Subviews[1].RightMouseDown(new NSEvent()));
+				OnMain(() => window.TabList.Subviews[1].RightMouseDown(new NSEvent()));
 				Assert.Equal(2, window.TabList.Subviews.Length);
-				On(() => window.TabList.Subviews[1].OtherMouseDown(new NSEvent()));
+				OnMain(() => window.TabList.Subviews[1].OtherMouseDown(new NSEvent()));
 				Assert.Equal(new[] { b }, Array.ConvertAll(window.TabList.Subviews, v => ((TabButton)v).Tag));
 				Assert.Same(b, Shown(window, 0, 0));
 			}));
@@ -189,7 +156,7 @@ namespace Selvotia.Tests {
 		public void DigitAndTabKeysSwitchSessions() {
 			ProgramRun run = new ProgramRun();
 			Assert.False(Run(run, window => {
-				TerminalSession a = Open(window, false), b = Open(window, false), c = Open(window, false);
+				TerminalSession a = OpenSession(window, false), b = OpenSession(window, false), c = OpenSession(window, false);
 				Key(window, 0x13, NSEventModifierMask.AlternateKeyMask); // Alt+2
 				Assert.Same(b, Shown(window, 0, 0));
 				Key(window, 0x12, NSEventModifierMask.CommandKeyMask); // Cmd+1
@@ -209,13 +176,13 @@ namespace Selvotia.Tests {
 		public void DraggingATabOntoAnotherPaneMovesTheSession() {
 			ProgramRun run = new ProgramRun();
 			Assert.False(Run(run, window => {
-				TerminalSession a = Open(window, false), b = Open(window, false);
+				TerminalSession a = OpenSession(window, false), b = OpenSession(window, false);
 				Click(window.TabList.Subviews[0]);
 				Click(window.TabList.Subviews[1]);
 				WindowMenuButton(window, "_layoutButton_12");
 				Assert.True(WaitFor(window, () => Shown(window, 0, 0) == b));
 				Assert.Null(Shown(window, 0, 1));
-				On(() => {
+				OnMain(() => {
 					// The stand-in lays out no split view: the two panes are put side by side as AppKit would.
 					window.CompartmentList[0].Frame = new CGRect(0, 0, 500, 580);
 					window.CompartmentList[1].Frame = new CGRect(505, 0, 500, 580);
@@ -240,8 +207,8 @@ namespace Selvotia.Tests {
 			ProgramRun run = new ProgramRun();
 			TerminalSession a = null;
 			Assert.False(Run(run, window => {
-				a = Open(window, true);
-				TerminalSession b = Open(window, false);
+				a = OpenSession(window, true);
+				TerminalSession b = OpenSession(window, false);
 				Assert.True(WaitFor(window, () => a.TerminalConnection != null)); // a connected session goes into the history
 				Click(window.TabList.Subviews[0]);
 				for(int r = 1; r <= 3; r++) {
@@ -263,7 +230,7 @@ namespace Selvotia.Tests {
 				}
 
 				// Session b goes to the lower right pane.
-				On(() => GEnv.GlobalCommands.MoveSession(b, window.CompartmentList[2].CompartmentPointer));
+				OnMain(() => GEnv.GlobalCommands.MoveSession(b, window.CompartmentList[2].CompartmentPointer));
 				Assert.Same(b, Shown(window, 1, 1));
 			}));
 			Assert.Contains("\"currentSplit\":11", File.ReadAllText(run.PreferenceFile));
@@ -286,16 +253,16 @@ namespace Selvotia.Tests {
 		public void AConnectedSessionRunsAsItsPaneIsDrawnAndA2x2LayoutTilesThePanes() {
 			ProgramRun run = new ProgramRun();
 			Assert.False(Run(run, window => {
-				TerminalSession a = Open(window, true);
+				TerminalSession a = OpenSession(window, true);
 				// The test draws nothing: the program's rendering timer has the pane drawn, which opens the session.
 				bool running = false;
 				for(int i = 0; i < 300 && !running; i++, Thread.Sleep(50))
-					On(() => running = a.StatusInfo.currentStatus == SessionStatus.Running);
+					OnMain(() => running = a.StatusInfo.currentStatus == SessionStatus.Running);
 				Assert.True(running);
 
 				WindowMenuButton(window, "_layoutButton_22");
 				CGRect[] frames = null;
-				On(() => frames = window.CompartmentList.Select(c => c.ConvertRectToView(c.Bounds, null)).ToArray());
+				OnMain(() => frames = window.CompartmentList.Select(c => c.ConvertRectToView(c.Bounds, null)).ToArray());
 				Assert.Equal(4, frames.Distinct().Count());
 				Assert.All(frames, f => Assert.False(f.IsEmpty));
 			}));
@@ -307,7 +274,7 @@ namespace Selvotia.Tests {
 			ProgramRun run = new ProgramRun();
 			Assert.False(Run(run, window => {
 				WindowMenuButton(window, "_layoutButton_12");
-				TerminalSession c = Open(window, false), a = Open(window, true), b = Open(window, true); // a and b are shown
+				TerminalSession c = OpenSession(window, false), a = OpenSession(window, true), b = OpenSession(window, true); // a and b are shown
 				Assert.True(WaitFor(window, () => a.StatusInfo.currentStatus == SessionStatus.Running && b.StatusInfo.currentStatus == SessionStatus.Running));
 				ITerminalConnection ca = a.TerminalConnection, cb = b.TerminalConnection;
 

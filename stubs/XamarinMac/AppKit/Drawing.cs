@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.Mac's AppKit drawing classes: colors, fonts and images keep their values, text is measured from
 // the font size, and every drawing call does nothing (there is no screen).
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using CoreGraphics;
 using Foundation;
@@ -58,8 +60,25 @@ namespace AppKit
 
 		public static NSFontManager SharedFontManager { get { return _shared; } }
 
-		// There are no system fonts to list.
-		public string[] AvailableFontNamesWithTraits(NSFontTraitMask fontTraitMask) { return new string[0]; }
+		// The machine's font families as fontconfig lists them (fixed-pitch ones for FixedPitch); none without fontconfig.
+		public string[] AvailableFontNamesWithTraits(NSFontTraitMask fontTraitMask) {
+			try {
+				ProcessStartInfo info = new ProcessStartInfo("fc-list", (fontTraitMask & NSFontTraitMask.FixedPitch) != 0 ? ":spacing=mono family" : ": family");
+				info.RedirectStandardOutput = true;
+				using(Process p = Process.Start(info)) {
+					string text = p.StandardOutput.ReadToEnd();
+					p.WaitForExit();
+					SortedSet<string> names = new SortedSet<string>();
+					foreach(string line in text.Split('\n'))
+						if(line.Trim().Length > 0)
+							names.Add(line.Split(',')[0].Trim());
+					return new List<string>(names).ToArray();
+				}
+			}
+			catch(Exception) {
+				return new string[0];
+			}
+		}
 
 		public NSFont FontWithFamily(string family, NSFontTraitMask traits, nint weight, nfloat size) { return NSFont.Create(family, size); }
 	}
