@@ -38,7 +38,7 @@ namespace Selvotia.Tests {
 			run.Run(window => {
 				try {
 					TerminalSession session = OpenSession(window, true);
-					DrawUntilRunning(window, session);
+					WaitUntilRunning(window, session);
 					WaitFor(() => Screen(session).Contains("$ "), "no prompt:\n" + Screen(session));
 					action(window, session);
 				}

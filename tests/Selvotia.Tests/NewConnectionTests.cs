@@ -20,16 +20,11 @@ namespace Selvotia.Tests {
 			OnMain(() => window.CompartmentList[0].TerminalControl.KeyDown(new NSEvent { KeyCode = (ushort)NSKey.Return, Characters = "\r" }));
 		}
 
-		// AppKit's display cycle, which the stand-in does not run: draws the panes until the opening effect ends (Running).
+		// The window's display cycle draws the panes until the opening effect ends (Running).
 		private static void WaitForRunning(MainWindow window, TerminalSession session) {
 			DateTime end = DateTime.Now.AddSeconds(10);
-			while (session.StatusInfo.currentStatus != SessionStatus.Running && DateTime.Now < end) {
-				OnMain(() => {
-					foreach (Compartment c in window.CompartmentList)
-						c.TerminalControl.DrawRect(c.TerminalControl.Bounds);
-				});
+			while (session.StatusInfo.currentStatus != SessionStatus.Running && DateTime.Now < end)
 				Thread.Sleep(50);
-			}
 			Assert.Equal(SessionStatus.Running, session.StatusInfo.currentStatus);
 		}
 

@@ -37,7 +37,7 @@ namespace Selvotia.Tests {
 		}
 
 		// Connects an SSH session as the New Connection dialog's OK does (with a key: as a connection from the history does),
-		// and lets the window draw it until it runs (the stand-in has no screen that would draw it).
+		// and lets the window draw it until it runs.
 		private static TerminalSession Connect(MainWindow window, bool key = false) {
 			SSHLoginParameter p = PasswordLogin();
 			p.AuthenticationType = key ? Granados.AuthenticationType.PublicKey : Granados.AuthenticationType.Password;
@@ -51,7 +51,7 @@ namespace Selvotia.Tests {
 					window.Command.ConnectSession(window.Command.CreateDisconnectedSession(p, rp, new TerminalSettings(), window.CompartmentPointerForNewConnection()));
 			});
 			TerminalSession session = (TerminalSession)GEnv.SessionManager.SessionList[0];
-			DrawUntilRunning(window, session);
+			WaitUntilRunning(window, session);
 			return session;
 		}
 

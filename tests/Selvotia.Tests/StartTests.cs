@@ -269,12 +269,9 @@ namespace Selvotia.Tests {
 			return s;
 		}
 
-		// AppKit's display cycle, which the stand-in does not run: the panes are drawn until the opening effect ends.
-		public static void DrawUntilRunning(MainWindow window, TerminalSession session) {
-			WaitFor(() => {
-				OnMain(() => { foreach (Compartment c in window.CompartmentList) c.TerminalControl.DrawRect(c.TerminalControl.Bounds); });
-				return session.StatusInfo.currentStatus == SessionStatus.Running;
-			}, "the session does not run");
+		// The window's display cycle draws the panes, which moves the session through its opening effect until it runs.
+		public static void WaitUntilRunning(MainWindow window, TerminalSession session) {
+			WaitFor(() => session.StatusInfo.currentStatus == SessionStatus.Running, "the session does not run");
 		}
 	}
 

@@ -40,16 +40,12 @@ namespace Selvotia.Tests {
 			Assert.DoesNotContain("exception in DrawRect", run.Messages);
 		}
 
-		// The window server's drawing of the panes, until done.
+		// Waits while the window's display cycle draws the panes, until done.
 		private static bool Draw(MainWindow window, Func<bool> done) {
 			DateTime end = DateTime.Now.AddSeconds(10);
 			while(true) {
 				bool r = false;
-				OnMain(() => {
-					foreach(Compartment c in window.CompartmentList)
-						c.TerminalControl.DrawRect(c.TerminalControl.Bounds);
-					r = done();
-				});
+				OnMain(() => r = done());
 				if(r || DateTime.Now > end)
 					return r;
 				Thread.Sleep(40);

@@ -19,16 +19,12 @@ namespace Selvotia.Tests {
 	// CreateDisconnectedSession, then ConnectSession to the loopback sshd of .ci/sshd.sh).
 	[Collection("Program")]
 	public class WindowTests {
-		// The stand-in has no display cycle: the panes are drawn here as the window server would, which moves the
-		// visible sessions through their opening and closing effects.
+		// Waits while the window's display cycle draws the panes, which moves the visible sessions through their opening
+		// and closing effects.
 		private static bool WaitFor(MainWindow window, Func<bool> done) {
 			for(int i = 0; i < 300; i++) {
 				bool r = false;
-				OnMain(() => {
-					foreach(Compartment c in window.CompartmentList)
-						c.TerminalControl.DrawRect(c.TerminalControl.Bounds);
-					r = done();
-				});
+				OnMain(() => r = done());
 				if(r)
 					return true;
 				Thread.Sleep(50);
@@ -183,9 +179,6 @@ namespace Selvotia.Tests {
 				Assert.True(WaitFor(window, () => Shown(window, 0, 0) == b));
 				Assert.Null(Shown(window, 0, 1));
 				OnMain(() => {
-					// The stand-in lays out no split view: the two panes are put side by side as AppKit would.
-					window.CompartmentList[0].Frame = new CGRect(0, 0, 500, 580);
-					window.CompartmentList[1].Frame = new CGRect(505, 0, 500, 580);
 					TabButton tab = (TabButton)window.TabList.Subviews[1];
 					tab.MouseDown(new NSEvent { LocationInWindow = new CGPoint(250, 610) });
 					tab.MouseDragged(new NSEvent { LocationInWindow = new CGPoint(253, 608) }); // under 6 px: no drag yet
