@@ -231,8 +231,7 @@ namespace Selvotia.TerminalEmulator {
             // The snapshot is built on the calling thread; only the scroll-bar update is marshaled
             // to the UI thread.
             this.BuildAndAppendTransientDocument0(update_note);
-            GEnv.Platform.OS.InvokeOnUIThread(new VoidVoidDelegate(this.AdjustScrollBarMT), null);
-            GEnv.Platform.OS.InvokeOnUIThread(new VoidVoidDelegate(delegate { _terminalControl.DataArrived(); }), null);
+            GEnv.Platform.OS.InvokeOnUIThread(new VoidVoidDelegate(delegate { this.AdjustScrollBarMT(); _terminalControl.DataArrived(); }), null);
         }
 
         //AdjustScrollBar::MT
