@@ -37,7 +37,7 @@ namespace Selvotia
 			//fill in the description of available encodings
 			for(int i=0; i<EncodingUtil.ENCODING_DESCRIPTIONS.Length; i++) {
 				this._encodingBox.Add(new NSString(EncodingUtil.ENCODING_DESCRIPTIONS[i]));
-				if(_session.TerminalSettings.Encoding == EncodingUtil.ENCODNG_TYPES[i]) {
+				if(EncodingUtil.IndexOf(_session.TerminalSettings.Encoding) == i) {
 					this._encodingBox.SelectItem(i);
 				}
 			}	

@@ -172,10 +172,17 @@ namespace Selvotia {
 			_hostNameBox.Enabled = false; //hostname can't be changed
 			_accountBox.StringValue = login.Account;
 			_portBox.StringValue = login.Port.ToString();
-			if (login.AuthenticationType == Granados.AuthenticationType.Password) 
-				_usePasswordButton.State = NSCellStateValue.On;
-			else 
-				_usePrivateKeyButton.State = NSCellStateValue.On;
+			_usePasswordButton.State = login.AuthenticationType == Granados.AuthenticationType.Password ? NSCellStateValue.On : NSCellStateValue.Off;
+			_usePrivateKeyButton.State = login.AuthenticationType == Granados.AuthenticationType.PublicKey ? NSCellStateValue.On : NSCellStateValue.Off;
+			AdjustAuthTypeUI(null, null);
+			if (login.AuthenticationType == Granados.AuthenticationType.PublicKey) {
+				if (!_keyList.Contains(login.IdentityFileName)) {
+					_privateKeyFile.Insert(new NSString(ToFileNameBody(login.IdentityFileName)), 0);
+					_keyList.Insert(0, login.IdentityFileName);
+				}
+				_privateKeyFile.SelectItem(_keyList.IndexOf(login.IdentityFileName));
+				_verifiedPassphrase = login.PasswordOrPassphrase; //verified when the login was made
+			}
 			if (rp != null)
 				_resultRenderProfile = rp;
 		}

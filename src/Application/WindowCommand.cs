@@ -15,7 +15,7 @@ namespace Selvotia.Application {
 		public TerminalSession CreateDisconnectedSession(ConnectionParameter tp, RenderProfile renderProfile, TerminalSettings settings, CompartmentPointer loc) {
 			try {
 				ISelvotiaCompartment cp0 = _window.FindCompartment(loc);
-				cp0.Terminal.DetachSession();
+				TerminalSession old = cp0.Terminal.DetachSession();
 
 				if (string.IsNullOrEmpty(settings.Caption) && string.IsNullOrEmpty(tp.HopServer)) {
 					String caption = tp.Destination;
@@ -25,6 +25,7 @@ namespace Selvotia.Application {
 				TerminalSession newsession = new TerminalSession(tp, settings);
 				newsession.UserCompartmentPtr = loc;
 				newsession.CurrentCompartmentPtr = loc;
+				newsession.ZOrder = old == null ? 0 : old.ZOrder + 1;
 				newsession.InternalAttachView(cp0.Terminal);
 				newsession.OpenCloseEffect = TerminalSessionOpenCloseEffect.Create(newsession, renderProfile);
 				newsession.SetRenderProfile(renderProfile);
@@ -308,6 +309,7 @@ namespace Selvotia.Application {
 					cp.Terminal.DetachSession();
 					GEnv.SessionManager.RemoveSession(t);
 					t.OpenCloseEffect.Dispose();
+					t.Cleanup(String.Empty);
 				}
 				_window.RefreshTab();
 			}

@@ -51,18 +51,27 @@ namespace Selvotia.Tests {
 			});
 		}
 
-		// J12: Start button > SSH, keyboard-interactive login answered in the session, with the Star Wars opening.
+		// J12 and J18: Start button > SSH, keyboard-interactive login with the Star Wars opening; to a closed port it fails,
+		// Return shows the reconnect dialog with keyboard-interactive, and OK with the right port logs in, answered in the
+		// session.
 		[Fact]
 		public void StartMenuNewConnectionWithKeyboardInteractive() {
 			Start(new ProgramRun(), window => {
 				OnMain(() => ((NSView)window.StartButton).MouseDown(new NSEvent()));
 				OnMain(() => Outlet<SelvotiaButton>(StartMenu.instance, "_newSSHConnection").MouseDown(new NSEvent()));
 				NewConnectionDialog dlg = NewConnectionDialog.instance;
-				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_useKeyboardInteractiveButton");
+				Fill(dlg, "127.0.0.1", "1", Setting("user"), "_useKeyboardInteractiveButton");
 				OnMain(() => Outlet<NSButton>(dlg, "_starwarsCheck").State = NSCellStateValue.On);
 				Click(dlg, "_okButton");
 				TerminalSession session = WaitForSession(1);
 				Assert.IsType<StarWarsRenderProfile>(session.RenderProfile);
+				WaitFor(() => session.StatusInfo.LastConnectionIsFailed, "the connection to a closed port does not fail");
+				PressReturn(window);
+				NewConnectionDialog again = NewConnectionDialog.instance;
+				Assert.NotSame(dlg, again);
+				Assert.Equal(NSCellStateValue.On, Outlet<NSButton>(again, "_useKeyboardInteractiveButton").State);
+				OnMain(() => Outlet<NSTextField>(again, "_portBox").StringValue = "2222");
+				Click(again, "_okButton");
 				AnswerPrompt(session);
 				RunsCommand(session);
 			});
@@ -96,8 +105,9 @@ namespace Selvotia.Tests {
 			Assert.Equal("alert: " + SR.NewConnectionDialog_MsgKeyIsEmpty, alerts[4]);
 		}
 
-		// J13 and J19: a key from the list kept in the preferences; choosing it asks for its passphrase (kept for an hour), the
-		// dialog shows it verified, and OK logs in with the key.
+		// J13, J19 and J18: a key from the list kept in the preferences; choosing it asks for its passphrase (kept for an hour),
+		// the dialog shows it verified. With an unknown account the login fails; Return shows the reconnect dialog with the key
+		// chosen and verified, and OK with the right account logs in with the key.
 		[Fact]
 		public void ChosenPrivateKeyIsVerifiedWithItsPassphraseAndLogsIn() {
 			ProgramRun run = new ProgramRun();
@@ -113,11 +123,20 @@ namespace Selvotia.Tests {
 					Assert.Equal(1, user.Answered);
 				}
 				Assert.False(label.Hidden);
+				OnMain(() => Outlet<NSComboBox>(dlg, "_accountBox").StringValue = "nosuchuser");
 				Click(dlg, "_okButton");
 				TerminalSession session = WaitForSession(1);
+				WaitFor(() => session.StatusInfo.LastConnectionIsFailed, "a login with an unknown account does not fail");
+				PressReturn(window);
+				NewConnectionDialog again = NewConnectionDialog.instance;
+				Assert.Equal(NSCellStateValue.On, Outlet<NSButton>(again, "_usePrivateKeyButton").State);
+				Assert.Equal("id_rsa", Outlet<NSComboBox>(again, "_privateKeyFile").StringValue);
+				OnMain(() => Outlet<NSComboBox>(again, "_accountBox").StringValue = Setting("user"));
+				Click(again, "_okButton");
 				Assert.Equal(key, ((SSHLoginParameter)session.ConnectionParameter).IdentityFileName);
 				RunsCommand(session);
 			});
+			Assert.DoesNotContain("alert: " + SR.NewConnectionDialog_MsgPassphraseError, run.Messages);
 		}
 
 		// J17 and J19: Duplicate Connection asks for the password the first dialog did not keep, remembers it, and opens a

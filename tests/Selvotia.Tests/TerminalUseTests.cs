@@ -222,30 +222,34 @@ namespace Selvotia.Tests {
 			});
 		}
 
-		// J28: Cmd+J opens the IME window near the caret; Send transmits its text in the chosen encoding.
+		// J28: Cmd+J opens the IME window near the caret; Send transmits its text in the session's encoding (UTF-8 for a new
+		// session), or in the one chosen.
 		[Fact]
 		public void IMEWindowSendsItsTextInTheChosenEncoding() {
 			Start((window, c) => {
 				TerminalSession s = Connect(window);
 				Run(window, s, c, "od -An -tx1");
-				Key(c, (ushort)NSKey.J, "j", NSEventModifierMask.CommandKeyMask);
-				IMEAlternative ime = null;
-				OnMain(() => {
-					// the windows on the screen (AppKit's NSApplication.Windows)
-					var shown = (System.Collections.Generic.List<NSWindow>)typeof(NSWindow).GetField("_onScreen", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-					lock(shown) ime = (IMEAlternative)shown.Find(w => w is IMEAlternative);
-				});
-				Assert.NotNull(ime);
-				Assert.True(ime.IsVisible);
-				OnMain(() => {
-					Private<NSTextField>(ime, "_textbox").StringValue = "日本";
-					Private<NSComboBox>(ime, "_encodingBox").ChooseItem(Array.IndexOf(EncodingUtil.ENCODNG_TYPES, EncodingType.EUC_JP));
-					Private<NSButton>(ime, "_sendButton").PerformClick(null);
-				});
-				Assert.False(ime.IsVisible);
+				foreach(var (text, encoding) in new[] { ("héllo", -1), ("日本", Array.IndexOf(EncodingUtil.ENCODNG_TYPES, EncodingType.EUC_JP)) }) {
+					Key(c, (ushort)NSKey.J, "j", NSEventModifierMask.CommandKeyMask);
+					IMEAlternative ime = null;
+					OnMain(() => {
+						// the windows on the screen (AppKit's NSApplication.Windows)
+						var shown = (System.Collections.Generic.List<NSWindow>)typeof(NSWindow).GetField("_onScreen", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+						lock(shown) ime = (IMEAlternative)shown.Find(w => w is IMEAlternative);
+					});
+					Assert.NotNull(ime);
+					Assert.True(ime.IsVisible);
+					OnMain(() => {
+						Private<NSTextField>(ime, "_textbox").StringValue = text;
+						if(encoding >= 0)
+							Private<NSComboBox>(ime, "_encodingBox").ChooseItem(encoding);
+						Private<NSButton>(ime, "_sendButton").PerformClick(null);
+					});
+					Assert.False(ime.IsVisible);
+				}
 				Key(c, 0x02, "\u0004", NSEventModifierMask.ControlKeyMask);
 				Key(c, 0x02, "\u0004", NSEventModifierMask.ControlKeyMask);
-				WaitForScreen(window, s, " c6 fc cb dc\n");
+				WaitForScreen(window, s, " 68 c3 a9 6c 6c 6f c6 fc cb dc\n");
 			});
 		}
 

@@ -203,13 +203,12 @@ namespace Selvotia.Tests {
 				a = OpenSession(window, true);
 				TerminalSession b = OpenSession(window, false);
 				Assert.True(WaitFor(window, () => a.TerminalConnection != null)); // a connected session goes into the history
-				Click(window.TabList.Subviews[0]);
 				for(int r = 1; r <= 3; r++) {
 					for(int c = 1; c <= 3; c++) {
 						WindowMenuButton(window, "_layoutButton_" + r + c);
 						Assert.Equal(r * c, window.CompartmentList.Count);
 						Assert.Equal(new CompartmentPointer(window.SelvotiaWindowNumber, r - 1, c - 1), window.CompartmentList[r * c - 1].CompartmentPointer);
-						Assert.True(WaitFor(window, () => Shown(window, 0, 0) == a)); // the session that was shown stays on top
+						Assert.True(WaitFor(window, () => Shown(window, 0, 0) == b)); // the session that was shown stays on top
 					}
 				}
 				// The T layouts: Top, Bottom, Right, then Left.
@@ -219,7 +218,7 @@ namespace Selvotia.Tests {
 					WindowMenuButton(window, "_layoutButton_" + v[0]);
 					Assert.Equal(int.Parse(v[1]), window.LocalWindowInfo.currentSplit);
 					Assert.Equal(layout.Substring(v[0].Length + v[1].Length + 2), string.Join(" ", window.CompartmentList.Select(c => "" + c.CompartmentPointer.row + c.CompartmentPointer.column)));
-					Assert.True(WaitFor(window, () => Shown(window, 0, 0) == a));
+					Assert.True(WaitFor(window, () => Shown(window, 0, 0) == b));
 				}
 
 				// Session b goes to the lower right pane.
@@ -277,7 +276,11 @@ namespace Selvotia.Tests {
 				Assert.Equal(3, window.TabList.Subviews.Length);
 				Assert.True(WaitFor(window, () => a.StatusInfo.currentStatus == SessionStatus.Standby && b.StatusInfo.currentStatus == SessionStatus.Standby));
 
+				TerminalSession d = OpenSession(window, true);
+				Assert.True(WaitFor(window, () => d.StatusInfo.currentStatus == SessionStatus.Running));
+				ITerminalConnection cd = d.TerminalConnection;
 				WindowMenuButton(window, "_closeAllButton");
+				Assert.True(cd.IsClosed);
 				Assert.Empty(window.TabList.Subviews);
 				Assert.Empty(GEnv.SessionManager.GetSessionListByTabOrder(window.SelvotiaWindowNumber));
 				Assert.Null(Shown(window, 0, 0));
