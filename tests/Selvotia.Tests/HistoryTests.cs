@@ -113,22 +113,34 @@ namespace Selvotia.Tests {
 		}
 
 		// J21 (changed key) and J15 for a hop entry: the history knows another key for the hop server; a click on the target's
-		// row asks the hop's password, the user is asked whether to trust the new key (the stand-in answers Yes), the new
-		// fingerprint is kept and the connection goes on to the target.
+		// row asks the hop's password and whether to trust the new key: No stops the connection and keeps the known key; at the
+		// next click Yes keeps the new fingerprint and the connection goes on to the target.
 		[Fact]
 		public void ChangedHostKeyOfTheHopIsAskedAboutAndKept() {
 			string old_hash = "00:11:22:33:44:55:66:77:88:99:aa:bb:cc:dd:ee:ff";
 			ProgramRun run = RunWithHistory(
 				Login("127.0.0.1", 2222, "Password", DateTime.Now, ",\"firstCommandOnHop\":\"" + HopCommand + "\",\"knownHostHash\":\"" + old_hash + "\""),
 				Login("localhost", 2222, "PublicKey", DateTime.Now, ",\"identityFile\":\"" + Path.Combine(Dir, "id_ed25519") + "\",\"hopServer\":\"127.0.0.1\""));
+			string question = String.Format(Properties.SR.HostKeyVirifier_AskTrustServerFingerprint, "127.0.0.1", ServerFingerprint(), old_hash);
 			Start(run, window => {
-				using (ModalUser user = PasswordUser()) {
+				using (ModalUser user = PasswordUser())
+				using (ModalUser no = AlertUser(question, "No")) {
 					ClickStartMenuRow(window, 1);
 					Assert.Equal(1, user.Answered);
+					TerminalSession refused = WaitForSession(1);
+					WaitFor(() => no.Answered == 1 && refused.StatusInfo.LastConnectionIsFailed, "the refused key does not stop the connection");
+					Assert.Null(refused.TerminalConnection);
+					MRUList mru = SelvotiaRoot.Preferences.MRU;
+					for (int i = 0; i < mru.Count; i++)
+						if (mru.FindOrNull(i).connectionParameter.Destination == "127.0.0.1")
+							Assert.Equal(old_hash, mru.FindOrNull(i).connectionParameter.KnownHostHash);
 				}
-				ReachesTargetThroughHop(WaitForSession(1));
+				using (ModalUser yes = AlertUser(question, "Yes")) {
+					ClickStartMenuRow(window, 1);
+					ReachesTargetThroughHop(WaitForSession(2));
+					Assert.Equal(1, yes.Answered);
+				}
 			});
-			Assert.Contains("alert: " + String.Format(Properties.SR.HostKeyVirifier_AskTrustServerFingerprint, "127.0.0.1", ServerFingerprint(), old_hash), run.Messages);
 			Assert.Contains("\"knownHostHash\":\"" + ServerFingerprint() + "\"", File.ReadAllText(run.PreferenceFile));
 		}
 

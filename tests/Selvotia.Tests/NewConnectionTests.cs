@@ -105,23 +105,26 @@ namespace Selvotia.Tests {
 			Assert.Equal("alert: " + SR.NewConnectionDialog_MsgKeyIsEmpty, alerts[4]);
 		}
 
-		// J13, J19 and J18: a key from the list kept in the preferences; choosing it asks for its passphrase (kept for an hour),
-		// the dialog shows it verified. With an unknown account the login fails; Return shows the reconnect dialog with the key
-		// chosen and verified, and OK with the right account logs in with the key.
+		// J13, J19 and J18: on a fresh install the key is chosen through Browse...; choosing it asks for its passphrase (kept
+		// for an hour), the dialog shows it verified. With an unknown account the login fails; Return shows the reconnect
+		// dialog with the key chosen and verified, and OK with the right account logs in with the key.
 		[Fact]
 		public void ChosenPrivateKeyIsVerifiedWithItsPassphraseAndLogsIn() {
 			ProgramRun run = new ProgramRun();
-			Start(run, window => { });
 			string key = Path.Combine(Dir, "id_rsa");
-			File.WriteAllText(run.PreferenceFile, File.ReadAllText(run.PreferenceFile).Replace("\"privatekeys\":[]", "\"privatekeys\":[\"" + key + "\"]"));
 			Start(run, window => {
 				NewConnectionDialog dlg = MenuDialog();
 				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_usePrivateKeyButton");
 				NSTextField label = Outlet<NSTextField>(dlg, "_verifyPassphraseLabel");
+				NSComboBox keys = Outlet<NSComboBox>(dlg, "_privateKeyFile");
+				Assert.Equal(1, keys.Count);
+				using (ModalUser panel = FileUser(key))
 				using (ModalUser user = PassphraseUser(SR.InputPassphraseDialog_Title, Setting("passphrase"))) {
-					OnMain(() => Outlet<NSComboBox>(dlg, "_privateKeyFile").ChooseItem(0));
+					OnMain(() => keys.ChooseItem(0)); // Browse...
+					Assert.Equal(1, panel.Answered);
 					Assert.Equal(1, user.Answered);
 				}
+				Assert.Equal("id_rsa", keys.StringValue);
 				Assert.False(label.Hidden);
 				OnMain(() => Outlet<NSComboBox>(dlg, "_accountBox").StringValue = "nosuchuser");
 				Click(dlg, "_okButton");

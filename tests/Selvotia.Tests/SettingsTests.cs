@@ -62,7 +62,8 @@ namespace Selvotia.Tests {
 			File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "mainicon-64.png"), picture);
 			run.Run(window => {
 				TerminalSession session = Connect(window);
-				OnMain(() => SelvotiaRoot.Preferences.backgroundPictureFileHistory.Add(picture)); // picked in an earlier run
+				string gone = Path.Combine(run.ConfigHome, "gone.png");
+				OnMain(() => SelvotiaRoot.Preferences.backgroundPictureFileHistory.Add(gone)); // picked in an earlier run, deleted since
 				Menu("_editRenderProfileCommand:");
 				RenderProfileGallery gallery = RenderProfileGallery.instance;
 				RenderProfileEditor editor = Outlet<RenderProfileEditor>(gallery, "_editor");
@@ -87,7 +88,15 @@ namespace Selvotia.Tests {
 				Choose(editor, "_fontBox", "Inconsolata(L) (built-in)");
 				Choose(editor, "_caretBox", 3);
 				Choose(editor, "_transitionBox", 2);
-				Choose(editor, "_backgroundBox", "picture.png");
+				using (ModalUser warned = new ModalUser(String.Format(SR.RenderProfileEditor_FailedToLoad, gone), w => { })) {
+					Choose(editor, "_backgroundBox", "gone.png");
+					Assert.Equal(1, warned.Answered);
+				}
+				Assert.Equal("", editor.PreviewTerminal.GetRenderProfile().Background.name);
+				using (ModalUser panel = FileUser(picture)) {
+					Choose(editor, "_backgroundBox", (int)Outlet<NSComboBox>(editor, "_backgroundBox").Count - 1); // Select file...
+					Assert.Equal(1, panel.Answered);
+				}
 				Choose(editor, "_backgroundAlphaBox", "50%");
 				RenderProfile preview = editor.PreviewTerminal.GetRenderProfile();
 				Assert.Equal("Font_inconsolata_L", preview.FontBitmap.Key.ID);
@@ -211,9 +220,14 @@ namespace Selvotia.Tests {
 				Assert.Equal("lightning", session.RenderProfile.CaretProfile.ID);
 				Assert.Same(session.RenderProfile, window.CompartmentList[0].TerminalControl.GetRenderProfile());
 
-				// history: the clear buttons (the alert answers yes)
+				// history: the clear buttons ask first; No keeps the history, Yes (the alert's first button) clears it
 				Assert.Equal(1, SelvotiaRoot.Preferences.MRU.Count);
 				Assert.Single(GEnv.PrivateKeyCollection.ToPathList());
+				using (ModalUser no = AlertUser(SR.PreferenceEditor_MsgClearMRU, "No")) {
+					Click(dlg, "_clearMRUButton");
+					Assert.Equal(1, no.Answered);
+				}
+				Assert.Equal(1, SelvotiaRoot.Preferences.MRU.Count);
 				Click(dlg, "_clearMRUButton");
 				Click(dlg, "_clearBackgroundImageButton");
 				Click(dlg, "_clearPrivateKeyButton");

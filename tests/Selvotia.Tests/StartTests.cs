@@ -135,8 +135,9 @@ namespace Selvotia.Tests {
 			});
 		}
 
-		// The user at a modal window: the stand-in's modal run shows the window (a "modal window: title" line) and returns at
-		// once, so the answer is given while it writes its line.
+		// The user at a modal window or an alert: the stand-in's modal run shows the window (a "modal window: title" line, an
+		// open panel's title is "Open") or the alert ("alert: message") and returns at once, so the answer is given while it
+		// writes its line.
 		public class ModalUser : TextWriter {
 			private readonly TextWriter _error = Console.Error;
 			private readonly string _title;
@@ -158,7 +159,7 @@ namespace Selvotia.Tests {
 			}
 			public override void WriteLine(string line) {
 				_error.WriteLine(line);
-				if (line == "modal window: " + _title) {
+				if (line == "modal window: " + _title || line == "alert: " + _title) {
 					Answered++;
 					_answer(NSApplication.SharedApplication.ModalWindow);
 				}
@@ -166,6 +167,16 @@ namespace Selvotia.Tests {
 			protected override void Dispose(bool disposing) {
 				Console.SetError(_error);
 			}
+		}
+
+		// Chooses the file in the next open panel.
+		public static ModalUser FileUser(string path) {
+			return new ModalUser("Open", w => ((NSOpenPanel)w).Filename = path);
+		}
+
+		// Answers the alert with the message by its button of that title.
+		public static ModalUser AlertUser(string message, string button) {
+			return new ModalUser(message, w => ((NSButton)Array.Find(w.ContentView.Subviews, b => ((NSButton)b).Title == button)).PerformClick(null));
 		}
 
 		// Types the passphrase or password into the input dialog, keeps it for an hour, OK.

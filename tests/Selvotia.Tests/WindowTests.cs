@@ -61,6 +61,12 @@ namespace Selvotia.Tests {
 			Idle();
 		}
 
+		// A click at x in the tab strip, on the tab laid out there.
+		private static void ClickTabAt(MainWindow window, nfloat x) {
+			CGPoint p = new CGPoint(x, 10);
+			OnMain(() => Array.Find(window.TabList.Subviews, v => v.Frame.Contains(p)).MouseDown(new NSEvent { LocationInWindow = window.TabList.ConvertPointToView(p, null) }));
+		}
+
 		private static TerminalSession Shown(MainWindow window, int row, int column) {
 			TerminalSession s = null;
 			OnMain(() => s = window.FindCompartment(new CompartmentPointer(window.SelvotiaWindowNumber, row, column)).Terminal.CurrentSession);
@@ -119,10 +125,12 @@ namespace Selvotia.Tests {
 				Assert.Equal("1: 127.0.0.1", Private<string>(tabs[0], "_labelText"));
 				Assert.Same(c, Shown(window, 0, 0));
 
-				// A click shows the session and reserves saving the preferences.
-				Click(tabs[1]);
+				// The display cycle lays the tabs out from the left; a click on a tab where it lies shows its session and
+				// reserves saving the preferences.
+				Assert.True(WaitFor(window, () => tabs[0].Frame.X == 2 && tabs[1].Frame.X > tabs[0].Frame.Right && tabs[2].Frame.X > tabs[1].Frame.Right));
+				ClickTabAt(window, tabs[0].DesiredSize.Width + 10);
 				Assert.Same(b, Shown(window, 0, 0));
-				Click(tabs[0]);
+				ClickTabAt(window, 10);
 				Assert.Same(a, Shown(window, 0, 0));
 				Assert.True(WaitFor(window, () => a.StatusInfo.currentStatus == SessionStatus.Running));
 				Assert.True(WaitFor(window, () => File.Exists(run.PreferenceFile)));

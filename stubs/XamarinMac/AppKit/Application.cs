@@ -80,7 +80,7 @@ namespace AppKit
 			});
 		}
 
-		public NSWindow ModalWindow { get; private set; }
+		public NSWindow ModalWindow { get; internal set; }
 
 		// There is no user to answer the window: it is shown (ModalWindow while it is) and the run returns at once.
 		public nint RunModalForWindow(NSWindow theWindow) {
@@ -115,35 +115,51 @@ namespace AppKit
 
 	public class NSAlert : NSObject
 	{
-		private readonly List<NSButton> _buttons = new List<NSButton>();
+		private nint _response;
 
 		public NSAlert() { }
 
 		public string MessageText { get; set; } = String.Empty;
 		public NSAlertStyle AlertStyle { get; set; }
 
+		// The alert's panel: its buttons lie in its content view, and a click on one answers the run with that button.
+		public NSWindow Window { get; } = new NSWindow(IntPtr.Zero);
+
 		public NSButton AddButton(string title) {
 			NSButton b = new NSButton { Title = title };
-			_buttons.Add(b);
+			nint response = (nint)(long)NSAlertButtonReturn.First + Window.ContentView.Subviews.Length;
+			b.Activated += delegate { _response = response; };
+			Window.ContentView.AddSubview(b);
 			return b;
 		}
 
-		// Shows the message and answers with the first button.
+		// Shows the message: while its line is written, the alert's window is the modal window, and whoever answers the line
+		// may click one of its buttons; unanswered, the first button answers.
 		public nint RunModal() {
+			_response = (nint)(long)NSAlertButtonReturn.First;
+			NSApplication app = NSApplication.SharedApplication;
+			NSWindow outer = app.ModalWindow;
+			app.ModalWindow = Window;
 			Console.Error.WriteLine("alert: " + MessageText);
-			return (nint)(long)NSAlertButtonReturn.First;
+			app.ModalWindow = outer;
+			return _response;
 		}
 	}
 
-	public class NSOpenPanel : NSObject
+	public class NSOpenPanel : NSWindow
 	{
-		public NSOpenPanel() { }
+		public NSOpenPanel() : base(IntPtr.Zero) { Title = "Open"; }
 
 		public string[] AllowedFileTypes { get; set; }
 		public string Filename { get; set; }
 
-		// Nobody picks a file: the panel is cancelled.
-		public nint RunModal() { return (nint)(long)NSPanelButtonType.Cancel; }
+		// Runs as a modal window ("modal window: Open"): whoever answers its line may choose a file (Filename), and the
+		// panel answers OK with it; else it is cancelled.
+		public nint RunModal() {
+			Filename = null;
+			NSApplication.SharedApplication.RunModalForWindow(this);
+			return (nint)(long)(Filename != null ? NSPanelButtonType.Ok : NSPanelButtonType.Cancel);
+		}
 	}
 
 	public class NSScreen : NSObject

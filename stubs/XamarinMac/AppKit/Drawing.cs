@@ -96,12 +96,18 @@ namespace AppKit
 
 	public class NSImage : NSObject
 	{
-		// The size of an image whose file cannot be read.
+		// The size of an image whose file is not a PNG.
 		private static readonly CGSize UnknownSize = new CGSize(128, 96);
 
 		public NSImage(CGSize size) { Size = size; }
 		public NSImage(string fileName) : this(fileName, false) { }
-		public NSImage(string fileName, bool lazy) { Size = ReadPngSize(fileName) ?? UnknownSize; }
+
+		// As Xamarin.Mac, an image that cannot be made (here: its file does not exist) throws.
+		public NSImage(string fileName, bool lazy) {
+			if(fileName == null || !File.Exists(fileName))
+				throw new Exception("NSImage: cannot load " + fileName);
+			Size = ReadPngSize(fileName) ?? UnknownSize;
+		}
 
 		public CGSize Size { get; set; }
 		public CGImage CGImage { get { return new CGImage((nint)(double)Size.Width, (nint)(double)Size.Height); } }
@@ -117,10 +123,8 @@ namespace AppKit
 		public void Draw(CGRect rect) { }
 		public void DrawInRect(CGRect dstSpacePortionRect, CGRect srcSpacePortionRect, NSCompositingOperation op, nfloat requestedAlpha) { }
 
-		// Width and height from a PNG file's IHDR chunk; null when the file is missing or no PNG.
+		// Width and height from a PNG file's IHDR chunk; null when the file is no PNG.
 		private static CGSize? ReadPngSize(string fileName) {
-			if(fileName == null || !File.Exists(fileName))
-				return null;
 			byte[] h = new byte[24];
 			using(FileStream s = File.OpenRead(fileName)) {
 				if(s.Read(h, 0, 24) < 24)

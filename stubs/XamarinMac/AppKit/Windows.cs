@@ -104,8 +104,9 @@ namespace AppKit
 			lock(_onScreen) _onScreen.Clear();
 		}
 
-		// The window server's display pass at the end of each main-loop turn: every view in a window on the screen that
-		// needs display (and is not hidden) gets DrawRect(Bounds) and no longer needs it. A DrawRect that throws is logged.
+		// The window server's display pass at the end of each main-loop turn: every view in a window on the screen (and not
+		// hidden) that needs layout gets Layout, then one that needs display gets DrawRect(Bounds); each no longer needs it.
+		// A DrawRect that throws is logged.
 		internal static void DisplayAll() {
 			NSWindow[] windows;
 			lock(_onScreen) windows = _onScreen.ToArray();
@@ -117,6 +118,10 @@ namespace AppKit
 		private static void Display(NSView view) {
 			if(view.Hidden)
 				return;
+			if(view.NeedsLayout) {
+				view.NeedsLayout = false;
+				view.Layout();
+			}
 			if(view.NeedsDisplay) {
 				view.NeedsDisplay = false;
 				try {
