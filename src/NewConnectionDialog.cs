@@ -176,11 +176,7 @@ namespace Selvotia {
 			_usePrivateKeyButton.State = login.AuthenticationType == Granados.AuthenticationType.PublicKey ? NSCellStateValue.On : NSCellStateValue.Off;
 			AdjustAuthTypeUI(null, null);
 			if (login.AuthenticationType == Granados.AuthenticationType.PublicKey) {
-				if (!_keyList.Contains(login.IdentityFileName)) {
-					_privateKeyFile.Insert(new NSString(ToFileNameBody(login.IdentityFileName)), 0);
-					_keyList.Insert(0, login.IdentityFileName);
-				}
-				_privateKeyFile.SelectItem(_keyList.IndexOf(login.IdentityFileName));
+				SelectKeyFile(login.IdentityFileName);
 				_verifiedPassphrase = login.PasswordOrPassphrase; //verified when the login was made
 			}
 			if (rp != null)
@@ -350,14 +346,7 @@ namespace Selvotia {
 					if (res == 1) {  //1:IDOK, 0:IDCANCEL
 						_verifiedPassphrase = String.Empty;
 						if (GEnv.GlobalCommands.CheckPassphraseOfSSHPrivateKey(this, panel.Filename, out _verifiedPassphrase)) {  //this will update _passphrase as well. 
-							int i =_keyList.IndexOf(panel.Filename);
-							if (i >= 0)  //existing item
-								_privateKeyFile.SelectItem(i);
-							else {
-								_privateKeyFile.Insert(new NSString(ToFileNameBody(panel.Filename)), 0);  //this means NSComboxBox doesn't maintain its list ... it's my responsibility
-								_keyList.Insert(0, panel.Filename);
-								_privateKeyFile.SelectItem(0);
-							}
+							SelectKeyFile(panel.Filename);
 							_verifyPassphraseLabel.Hidden = false;
 							_verifyPassphraseImage.Hidden = false;
 						} else //error message has already been shown by CheckPassphraseOfSSHPrivateKey
@@ -382,6 +371,17 @@ namespace Selvotia {
 			}
 			finally {
 				_blockUI = false;
+			}
+		}
+
+		private void SelectKeyFile(string filename) {
+			int i =_keyList.IndexOf(filename);
+			if (i >= 0)  //existing item
+				_privateKeyFile.SelectItem(i);
+			else {
+				_privateKeyFile.Insert(new NSString(ToFileNameBody(filename)), 0);  //this means NSComboxBox doesn't maintain its list ... it's my responsibility
+				_keyList.Insert(0, filename);
+				_privateKeyFile.SelectItem(0);
 			}
 		}
 
