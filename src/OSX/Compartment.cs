@@ -63,7 +63,7 @@ namespace Selvotia.OSX {
         }
         public override void Layout() {
             base.Layout();
-            _terminalControl.Bounds = new CoreGraphics.CGRect(0, 0, Frame.Width, Frame.Height);
+            _terminalControl.Bounds = new CoreGraphics.CGRect(0, 0, _terminalControl.Frame.Width, _terminalControl.Frame.Height);
         }
         public double ScrollBarValue {
             get {

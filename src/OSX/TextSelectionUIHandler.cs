@@ -120,7 +120,7 @@ namespace Selvotia.OSX
                 }
                 else if (newpos.Line >= topLineNumber + bottomIndex)
                 {
-                    int i = newpos.Line - (doc.FirstLineNumber - bottomIndex + 1);
+                    int i = newpos.Line - (doc.FirstLineNumber + bottomIndex - 1);
                     if (i < 0)
                         i = 0;
                     if (i > scrpos - bottomIndex)

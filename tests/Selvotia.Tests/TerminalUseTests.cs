@@ -325,6 +325,16 @@ namespace Selvotia.Tests {
 				});
 				Assert.Equal(doc.FirstLineNumber, doc.TopLineNumber);
 				Assert.Equal(doc.FindLine(doc.FirstLineNumber).ToNormalString(), Snapshot(s).Split('\n')[0]);
+				// a selection dragged 3 rows below the pane scrolls the view on just until its end is the last row
+				int rows = (int)Math.Floor(c.Frame.Height / c.GetRenderProfile().Pitch.Height);
+				CGPoint below = new CGPoint(c.Frame.Width - 3, -3 * c.GetRenderProfile().Pitch.Height);
+				OnMain(() => {
+					c.MouseDown(Mouse(c, NSEventType.LeftMouseDown, Cell(c, 0, 0)));
+					c.MouseDragged(Mouse(c, NSEventType.LeftMouseDragged, below));
+					c.MouseUp(Mouse(c, NSEventType.LeftMouseUp, below));
+				});
+				string[] selected = c.CommonPart.Viewer.TextSelection.GetSelectedText(TextFormatOption.Default).TrimEnd('\n').Split('\n');
+				Assert.Equal(selected[selected.Length - 1], doc.FindLine(doc.TopLineNumber + rows - 1).ToNormalString().TrimEnd());
 
 				Type(c, "printf '\\033[?1049h'; cat -v\r");
 				Assert.True(Draw(window, () => s.Terminal.TerminalMode == TerminalMode.Application));
@@ -347,9 +357,11 @@ namespace Selvotia.Tests {
 				int w = doc.TerminalWidth, h = doc.TerminalHeight;
 				OnMain(() => {
 					window.SetFrame(new CGRect(window.Frame.X, window.Frame.Y, window.Frame.Width + 200, window.Frame.Height + 150), true);
+					window.CompartmentList[0].Layout(); // the window's layout pass
 					NSNotificationCenter.DefaultCenter.PostNotification(NSNotification.FromName(NSView.GlobalFrameChangedNotification, c));
 				});
 				Assert.True(doc.TerminalWidth > w && doc.TerminalHeight > h);
+				Assert.Equal(c.VScrollBar.Frame.X, c.Frame.Right); // the pane ends where its scroll bar begins
 				Type(c, "stty size\r");
 				WaitForScreen(window, s, doc.TerminalHeight + " " + doc.TerminalWidth + "\n");
 			});
