@@ -19,6 +19,7 @@ namespace Selvotia.OSX {
 		private int _commonTexture=0;
 		private int _pitchW;
 		private int _pitchH;
+		private int _charsPerCol;
 		
 		private const int CHARS_PER_ROW=16;
 		private const int CHARS_PER_COL=6;
@@ -52,6 +53,7 @@ namespace Selvotia.OSX {
 			NSImageRep rep=_rawBitmap.Representations()[0];
 			_pitchW = (int)rep.PixelsWide/CHARS_PER_ROW;
 			_pitchH = (int)rep.PixelsHigh/charsPerCol;
+			_charsPerCol = charsPerCol;
 			
 			
 		}
@@ -60,7 +62,7 @@ namespace Selvotia.OSX {
 		{
 			int pos0=ch - 32;
 			
-			uv=GLUtil.TextureRect(_pitchW * CHARS_PER_ROW,_pitchH*CHARS_PER_COL , _pitchW * (pos0 % CHARS_PER_ROW), _pitchH * (pos0 / CHARS_PER_ROW), _pitchW, _pitchH);
+			uv=GLUtil.TextureRect(_pitchW * CHARS_PER_ROW,_pitchH*_charsPerCol , _pitchW * (pos0 % CHARS_PER_ROW), _pitchH * (pos0 / CHARS_PER_ROW), _pitchW, _pitchH);
 			return _commonTexture;
 		}
 

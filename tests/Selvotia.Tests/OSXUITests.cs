@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Reflection;
 using AppKit;
 using CoreGraphics;
@@ -49,6 +50,22 @@ namespace Selvotia.Tests {
 			Assert.Equal("ls -l | grep 日本語", OSXUtil.GetTextFromClipboard());
 			NSPasteboard.GeneralPasteboard.ClearContents();
 			Assert.Equal(String.Empty, OSXUtil.GetTextFromClipboard());
+		}
+
+		[Fact]
+		public void SoundThatCannotBeLoadedIsNotPlayed() {
+			OSXService os = new OSXService();
+			Assert.Null(Record.Exception(() => os.PlaySound("res:no_such_sound")));
+		}
+
+		// A built-in font with seven rows of characters (Font_Roman*): each glyph's texture region lies on its own row.
+		[Fact]
+		public void SevenRowFontGlyphsAreTakenFromTheirRow() {
+			FontBitmap font = new FontBitmap(new FontKey { ID = "Font_Roman", fontType = FontKey.FontType.BuiltIn });
+			PointF[] uv;
+			font.TextureAt('0', out uv); // second row
+			Assert.Equal(1f / 7, uv[0].Y, 4);
+			Assert.Equal(2f / 7, uv[2].Y, 4);
 		}
 
 		[Fact]
