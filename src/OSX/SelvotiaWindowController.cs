@@ -112,8 +112,10 @@ namespace Selvotia.OSX{
 			if(_terminated) return; //すでに終結している
 			
 			Close();
-			if(_dialogStyle==Style.Sheet)
+			if(_dialogStyle==Style.Sheet) {
+				NSApplication.SharedApplication.StopModal(); //ShowDialogのRunModalForWindowを終える
 				NSApplication.SharedApplication.EndSheet(this);
+			}
 			
 			_terminated = true;
 		}

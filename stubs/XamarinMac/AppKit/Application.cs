@@ -88,6 +88,9 @@ namespace AppKit
 			return -1000; // NSModalResponseStop
 		}
 
+		// Ends the modal run: here it has already returned once its line was answered, and no window stays modal.
+		public void StopModal() { ModalWindow = null; }
+
 		public void EndSheet(NSWindow sheet) { }
 
 		public void SetAutomaticCustomizeTouchBarMenuItemEnabled(bool enabled) { }
