@@ -109,8 +109,9 @@ namespace Selvotia.OSX
                 {
                     dg.DynamicInvoke(args);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    RuntimeUtil.ReportException(ex);
                 }
             });
 		}
@@ -125,6 +126,8 @@ namespace Selvotia.OSX
 			else {
                 player = AVFoundation.AVAudioPlayer.FromUrl(NSUrl.FromFilename(resource_or_file));
 			}
+			if (player == null) //no such file, or not a playable one
+				return;
 			player.PrepareToPlay();
 			player.Play();
             _player = player;
