@@ -1,6 +1,6 @@
 /*
  * Supplies the operating-system service for the Mac. Clipboard copy goes through the general
- * pasteboard, and the rendering and start times are both read from the clock at each access.
+ * pasteboard; the rendering time is read from the clock at each access, the start time once at start.
  * DivDPI scales points by a fixed ratio, and the remaining members return at once with null or
  * false results.
  */
@@ -39,9 +39,10 @@ namespace Selvotia.ClientOSX
 			}
 		}
 
+		private static readonly DateTime _appStart = DateTime.Now;
 		public DateTime AppStartTime {
 			get {
-				return DateTime.Now;
+				return _appStart;
 			}
 		}
 		public PointD DivDPI(PointD pt)

@@ -236,7 +236,7 @@ namespace Selvotia.OSX {
 
 
         public override NSDragOperation DraggingEntered(NSDraggingInfo sender) {
-            base.DraggingEnded(sender);
+            base.DraggingEntered(sender);
 
             return NSDragOperation.Move;
         }
@@ -297,27 +297,29 @@ namespace Selvotia.OSX {
 
         private void DrawView() {
             openGLContext.CGLContext.Lock(); //Lock the OpenGL Context
+            try {
+                if (this != openGLContext.View)
+                    openGLContext.View = this;
 
-            if (this != openGLContext.View)
-                openGLContext.View = this;
+                openGLContext.MakeCurrentContext();
 
-            openGLContext.MakeCurrentContext();
+                SelvotiaGraphics pg = new SelvotiaGraphics();
+                CGSize sz = this.Bounds.Size;
+                pg.surfaceWidth = (int)((double)sz.Width / SelvotiaRoot.Preferences.Fixed.dpiXRatio);
+                pg.surfaceHeight = (int)((double)sz.Height / SelvotiaRoot.Preferences.Fixed.dpiYRatio);
+                pg.now = SelvotiaRoot.RenderingConsecutiveWorkEngine.Now;
 
-            SelvotiaGraphics pg = new SelvotiaGraphics();
-            CGSize sz = this.Bounds.Size;
-            pg.surfaceWidth = (int)((double)sz.Width / SelvotiaRoot.Preferences.Fixed.dpiXRatio);
-            pg.surfaceHeight = (int)((double)sz.Height / SelvotiaRoot.Preferences.Fixed.dpiYRatio);
-            pg.now = SelvotiaRoot.RenderingConsecutiveWorkEngine.Now;
+                GL.Viewport(0, 0, (int)sz.Width, (int)sz.Height);
+                GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
+                GL.LoadIdentity();
 
-            GL.Viewport(0, 0, (int)sz.Width, (int)sz.Height);
-            GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
-            GL.LoadIdentity();
+                RenderRoot(pg);
 
-            RenderRoot(pg);
-
-            openGLContext.FlushBuffer(); //Flush Buffer to the back => The Token Flys
-
-            openGLContext.CGLContext.Unlock();
+                openGLContext.FlushBuffer(); //Flush Buffer to the back => The Token Flys
+            }
+            finally {
+                openGLContext.CGLContext.Unlock();
+            }
         }
 
         //From DisplayLink Sample
@@ -342,14 +344,15 @@ namespace Selvotia.OSX {
             // Add a mutex around to avoid the threads accessing the context simultaneously when resizing
 
             openGLContext.CGLContext.Lock();
+            try {
+                ResizeGL(Bounds);
 
-            ResizeGL(Bounds);
-
-            //Update the OpenGL Context
-            openGLContext.Update();
-
-
-            openGLContext.CGLContext.Unlock();
+                //Update the OpenGL Context
+                openGLContext.Update();
+            }
+            finally {
+                openGLContext.CGLContext.Unlock();
+            }
 
         }
 

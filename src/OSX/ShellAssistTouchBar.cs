@@ -88,7 +88,8 @@ namespace Selvotia.OSX {
             try {
                 _session.TrySendShellAssistCommand(_item);
             }
-            catch (Exception) {
+            catch (Exception ex) {
+                RuntimeUtil.ReportException(ex);
             }
         }
     }
@@ -192,7 +193,7 @@ namespace Selvotia.OSX {
 
         public override void MouseDown(NSEvent theEvent) {
             base.MouseDown(theEvent);
-            if (Activated != null) Activated(this, new EventArgs());
+            if (_enable && Activated != null) Activated(this, new EventArgs());
         }
 
         public override void MouseEntered(NSEvent theEvent) {

@@ -46,6 +46,10 @@ namespace Selvotia.OSX {
                     }
                     _hovering_standby = sb;
                 }
+                else if (_hovering_standby) { //接続したら形状を戻す
+                    NSCursor.PointingHandCursor.Pop();
+                    _hovering_standby = false;
+                }
             }
             return TerminalEmulator.UIHandleResult.Pass;
         }
