@@ -23,7 +23,7 @@ namespace Selvotia {
             }
         }
         public override int GetHashCode() {
-            return fontType.GetHashCode() + size.GetHashCode() + ID.GetHashCode();
+            return fontType.GetHashCode() + (fontType == FontType.Resource ? 0 : size.GetHashCode()) + ID.GetHashCode(); //size does not tell resource fonts apart, as in Equals
         }
 
         public void WriteToJSONWriter(JSONWriter wr) {

@@ -77,8 +77,7 @@ namespace Selvotia {
 			_privateKeyFile.SelectionChanged += OnKeyFileBoxChanged;
 
 			_useHopServerBox.Activated += (object sender, EventArgs args) => {
-				_hopServerList.Enabled = true;
-				_useHopServerBox.State = NSCellStateValue.On;
+				_hopServerList.Enabled = _useHopServerBox.State == NSCellStateValue.On; //bind the "checked" state to the list's "enabled"
 			};
 
 			//List for hop servers and instantiate another New Dialog when user click the editable item "add hop server..."
@@ -282,7 +281,7 @@ namespace Selvotia {
 				if (_hopServerList.Hidden) {
 					sshlogin.FirstCommandOnHop = _tagBox.StringValue;
 				}
-				else if (_hopServerList.SelectedIndex >= 0) {  //i.e. Hop Server combo row is selected
+				else if (_useHopServerBox.State == NSCellStateValue.On && _hopServerList.SelectedIndex >= 0) {  //i.e. hopping is on and a Hop Server combo row is selected
 					sshlogin.HopServer = _hopList[(int)_hopServerList.SelectedIndex];
 				}
 

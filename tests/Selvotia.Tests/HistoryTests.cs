@@ -60,6 +60,14 @@ namespace Selvotia.Tests {
 			});
 		}
 
+		// A click on a check box turns it over, then runs its action.
+		private static void Check(object owner, string box, NSCellStateValue state) {
+			OnMain(() => {
+				Outlet<NSButton>(owner, box).State = state;
+				Outlet<NSButton>(owner, box).PerformClick(null);
+			});
+		}
+
 		// A first start writes the preferences; the test then puts the key file in their key list.
 		private static ProgramRun RunWithKey() {
 			ProgramRun run = new ProgramRun();
@@ -88,7 +96,7 @@ namespace Selvotia.Tests {
 				NewConnectionDialog dlg = NewConnectionDialog.instance;
 				Fill(dlg, "localhost", "2222", user, "_usePrivateKeyButton");
 				OnMain(() => Outlet<NSComboBox>(dlg, "_privateKeyFile").ChooseItem(0));
-				Click(dlg, "_useHopServerBox");
+				Check(dlg, "_useHopServerBox", NSCellStateValue.On);
 				NSComboBox hops = Outlet<NSComboBox>(dlg, "_hopServerList");
 				OnMain(() => hops.ChooseItem(hops.Count - 1));
 				NewConnectionDialog hop = NewConnectionDialog.instance;
@@ -110,6 +118,30 @@ namespace Selvotia.Tests {
 			Assert.Contains("\"knownHostHash\":\"" + ServerFingerprint() + "\"", saved);
 			Assert.Contains("\"hopServer\":\"127.0.0.1\"", saved);
 			Assert.Contains("alert: " + String.Format(Properties.SR.HostKeyVirifier_RegisterKnownHost, "127.0.0.1", ServerFingerprint()), run.Messages);
+		}
+
+		// J14: "via hopping" turned on, a hop server from the history chosen, then hopping turned off again: the list is
+		// disabled and the login goes straight to the server.
+		[Fact]
+		public void HoppingTurnedOffAgainConnectsDirectly() {
+			ProgramRun run = RunWithHistory(Login("localhost", 2222, "Password", DateTime.Now, ",\"hopServer\":\"127.0.0.1\""));
+			Start(run, window => {
+				Menu("_openNewConnectionCommand:");
+				NewConnectionDialog dlg = NewConnectionDialog.instance;
+				Fill(dlg, "127.0.0.1", "2222", Setting("user"), "_usePasswordButton");
+				OnMain(() => Outlet<NSSecureTextField>(dlg, "_passwordBox").StringValue = Setting("password"));
+				NSComboBox hops = Outlet<NSComboBox>(dlg, "_hopServerList");
+				Check(dlg, "_useHopServerBox", NSCellStateValue.On);
+				OnMain(() => hops.ChooseItem(0));
+				Assert.Equal("127.0.0.1", hops.StringValue);
+				Check(dlg, "_useHopServerBox", NSCellStateValue.Off);
+				Assert.Equal(NSCellStateValue.Off, Outlet<NSButton>(dlg, "_useHopServerBox").State);
+				Assert.False(hops.Enabled);
+				Click(dlg, "_okButton");
+				TerminalSession session = WaitForSession(1);
+				Assert.True(String.IsNullOrEmpty(session.ConnectionParameter.HopServer));
+				RunsCommand(session);
+			});
 		}
 
 		// J21 (changed key) and J15 for a hop entry: the history knows another key for the hop server; a click on the target's

@@ -94,6 +94,16 @@ namespace Selvotia.Tests {
 			Assert.Equal(w, fb.PitchW);
 			Assert.Equal(h, fb.PitchH);
 		}
+
+		// A built-in font's key read with another size (a profile saved with size 14, the editor's with none) is the same
+		// font: the platform's font cache answers it with the same bitmap.
+		[Fact]
+		public void BuiltInFontKeysOfOneIDShareTheirBitmap() {
+			if (GEnv.Platform == null)
+				GEnv.Platform = new Selvotia.OSX.OSXPlatform();
+			var a = GEnv.Platform.CreateFontBitmap(new FontKey { ID = "Font_inconsolata_S", size = 14, fontType = FontKey.FontType.Resource }, false);
+			Assert.Same(a, GEnv.Platform.CreateFontBitmap(new FontKey { ID = "Font_inconsolata_S", fontType = FontKey.FontType.Resource }, false));
+		}
 	
 		// the message tables that the connection and transmission code reads
 		[Fact]
