@@ -67,7 +67,7 @@ namespace Selvotia
 			//BackgroundBox
 			_backgroundPictureTagList = CreateBackgroundList ();
 			_fontKeyList = CreateFontKeyList ();
-			FillComboBox (_fontBox, _fontKeyList, current.FontBitmap.Key.ID);
+			FillComboBox (_fontBox, _fontKeyList, current == null ? string.Empty : current.FontBitmap.Key.ID);
 			if (_fontBox.SelectedIndex == -1)
 				_fontBox.SelectItem (0);
 			_fontBox.Add (new NSString (SR.RenderProfileEditor_SelectFont));
@@ -302,6 +302,7 @@ namespace Selvotia
 
 		public void SelvotiaDispose ()
 		{
+			_timer.Invalidate (); //the run loop keeps a scheduled timer until it is invalidated
 			_timer.Dispose ();
 			_previewTerminal.DetachRenderingEvent ();
 		}

@@ -69,6 +69,7 @@ namespace Selvotia
             _logBox.Enabled = has_conn;
             _terminalSettingsButton.Enabled = has_conn;
 
+            _blockUI = true; //the selections below are not the user's: the change handlers must not reset the session
             if (has_conn)
             {
                 //_encodingBox
@@ -79,6 +80,7 @@ namespace Selvotia
                 //_logBox
                 _logBox.SelectItem((int)settings.LogType);
             }
+            _blockUI = false;
 
             _enableShellAssist.Enabled = has_conn && sess.ConnectionParameter.ShellAssistConfigurable;
             _enableShellAssist.State = (settings != null && settings.EnableShellAssist) ? NSCellStateValue.On : NSCellStateValue.Off;

@@ -45,6 +45,12 @@ namespace Selvotia
 			this.ApplyText();
 		}
 
+		public override void TerminateModal()
+		{
+			base.TerminateModal();
+			NSEvent.RemoveMonitor(_mouseDownEventKey);
+		}
+
 		private void ApplyText()
 		{
 			this._splitLabel.StringValue = SR.WindowMenu_Split;

@@ -109,6 +109,22 @@ namespace Selvotia.Tests {
 			Assert.DoesNotContain("Selvotia: ", run.Messages);
 		}
 
+		// An open menu watches for clicks outside it; a closed one no longer does.
+		[Fact]
+		public void ClosedMenusStopWatchingForClicks() {
+			System.Collections.IList monitors = (System.Collections.IList)typeof(NSEvent).GetField("_monitors", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			Assert.False(Run(new ProgramRun(), window => {
+				int before = monitors.Count;
+				for(int i = 0; i < 2; i++) {
+					WindowMenuButton(window, "_layoutButton_11");
+					Click(window.WindowButton);
+					Click(window.StartButton); // closes the Window menu
+					OnMain(() => StartMenu.instance.KeyDown(new NSEvent { KeyCode = 53 }));
+				}
+				Assert.Equal(before, monitors.Count);
+			}));
+		}
+
 		[Fact]
 		public void TabsShowEverySessionAndAClickActivatesOrClosesIt() {
 			ProgramRun run = new ProgramRun();
