@@ -288,7 +288,7 @@ namespace Selvotia {
 
 			NetworkPreference net = pref.Network;
 			net.ipVersionPriority = (IPVersionPriority)(int)_ipVersionPriorityBox.SelectedIndex;
-			net.timeToShowConnectionDelayBox = int.Parse(_timeToShowConnectionDelayBox.StringValue);
+			net.timeToShowConnectionDelayBox = ParseUtil.ParseInt(_timeToShowConnectionDelayBox.StringValue, net.timeToShowConnectionDelayBox);
 			net.useSocks = _useSocksBox.State == NSCellStateValue.On;
 			net.proxyType = _proxyTypeBox.SelectedIndex==0 ? ProxyType.HTTP : ProxyType.Socks;
 			net.socksServer = _socksServerBox.StringValue;
@@ -298,24 +298,24 @@ namespace Selvotia {
 			net.socksNANetworks = _socksNANetworkBox.StringValue;
 
 			pref.Effects.AppModeSwitchTime = _useAppModeEffectBox.State== NSCellStateValue.On ? 200 : 0;
-			pref.Effects.LinefeedAnimationUnitTime = ComboBoxToMS(_lineFeedEffectIntervalBox);
+			pref.Effects.LinefeedAnimationUnitTime = ComboBoxToMS(_lineFeedEffectIntervalBox, pref.Effects.LinefeedAnimationUnitTime);
 
 			pref.Terminal.SaveSessionList = _saveSessionBox.State == NSCellStateValue.On;
 			pref.Terminal.NonAsciiCharacterFontName = _nonAsciiCharacterFont.StringValue;
-			pref.Terminal.CaretInterval = ComboBoxToMS(_caretIntervalBox);
+			pref.Terminal.CaretInterval = ComboBoxToMS(_caretIntervalBox, pref.Terminal.CaretInterval);
 			pref.Terminal.LogDirectory = _logDirectoryBox.StringValue;
 			pref.Terminal.IMEKeyModifier = _imeBoxModifier.SelectedIndex == 2 ? "Shift" :_imeBoxModifier.SelectedIndex == 1 ? "Ctrl" : "Alt";
 			pref.Terminal.IMEKeyBody = _imeKeyChars[_imeBoxKey.SelectedIndex];
 			pref.Terminal.WheelAmount = (int)_wheelAmountBox.SelectedIndex + 1;
 			pref.Terminal.InitialEnableShellAssist = _enableShellAssist.State == NSCellStateValue.On;
 
-			pref.SSH.KeepAliveInterval = int.Parse(_keepAliveInternalBox.StringValue);
+			pref.SSH.KeepAliveInterval = ParseUtil.ParseInt(_keepAliveInternalBox.StringValue, pref.SSH.KeepAliveInterval);
 			pref.SSH.ShowKnownHostMessage = _showKnownHostMessageBox.State == NSCellStateValue.On;
-			pref.SSH.privateKeyRetainCount = int.Parse(_privateKeyRetainCountBox.StringValue);
+			pref.SSH.privateKeyRetainCount = ParseUtil.ParseInt(_privateKeyRetainCountBox.StringValue, pref.SSH.privateKeyRetainCount);
 			pref.SSH.enableECDH = _enableECDHBox.State == NSCellStateValue.On;
 
-			pref.MRU.MaxSize = int.Parse(_mruMaxSize.StringValue);
-			pref.MRU.StartMenuSize = int.Parse(_mruStartMenuSize.StringValue);
+			pref.MRU.MaxSize = ParseUtil.ParseInt(_mruMaxSize.StringValue, pref.MRU.MaxSize);
+			pref.MRU.StartMenuSize = ParseUtil.ParseInt(_mruStartMenuSize.StringValue, pref.MRU.StartMenuSize);
 
 			pref.CopyToRuntimeOpts();
 
@@ -328,9 +328,10 @@ namespace Selvotia {
 			TerminateModal();
 		}
 
-		private int ComboBoxToMS(NSComboBox cb) {
-			double v = Double.Parse(cb.StringValue);
-			return (int)(v*1000);
+		//text that is no number answers def, the value before
+		private int ComboBoxToMS(NSComboBox cb, int def) {
+			double v;
+			return Double.TryParse(cb.StringValue, out v) ? (int)(v*1000) : def;
 		}
 
 		private static void FillComboBox(NSComboBox c, params string[] items) {

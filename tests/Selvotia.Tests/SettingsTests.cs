@@ -293,5 +293,29 @@ namespace Selvotia.Tests {
 			});
 			Assert.DoesNotContain("Selvotia: ", run.Messages);
 		}
+
+		// An editable box holding text that is no number keeps its setting as it was; OK saves the others and closes.
+		[Fact]
+		public void PreferencesOKKeepsTheSettingOfABoxWithNoNumber() {
+			ProgramRun run = new ProgramRun();
+			Directory.CreateDirectory(Path.Combine(run.ConfigHome, "logs"));
+			Assert.False(run.Run(window => {
+				Menu("_openPreferenceEditorCommand:");
+				PreferenceEditor dlg = PreferenceEditor.instance;
+				Selvotia.OSX.Preferences p = SelvotiaRoot.Preferences;
+				int keep_alive = p.SSH.KeepAliveInterval, caret = p.Terminal.CaretInterval;
+				OnMain(() => {
+					Outlet<NSTextField>(dlg, "_logDirectoryBox").StringValue = Path.Combine(run.ConfigHome, "logs");
+					Outlet<NSComboBox>(dlg, "_keepAliveInternalBox").StringValue = "ten";
+					Outlet<NSComboBox>(dlg, "_caretIntervalBox").StringValue = "slow";
+				});
+				Choose(dlg, "_wheelAmountBox", "5");
+				Click(dlg, "_okButton");
+				Assert.True(dlg.Terminated);
+				Assert.Equal(5, p.Terminal.WheelAmount);
+				Assert.Equal(keep_alive, p.SSH.KeepAliveInterval);
+				Assert.Equal(caret, p.Terminal.CaretInterval);
+			}));
+		}
 	}
 }
