@@ -21,7 +21,8 @@ namespace Selvotia
                 SelvotiaRoot.Init ();
 
 				NSApplication.Main (args);
-			} catch (Exception) {
+			} catch (Exception ex) {
+				RuntimeUtil.ReportException(ex);
 			}
 		}
 	}
@@ -190,7 +191,9 @@ namespace Selvotia
                 });
                 
 			}
-			catch (Exception) {
+			catch (Exception ex) {
+				instances.Remove(this); //a window that did not load is no window of the program's
+				RuntimeUtil.ReportException(ex);
 			}
 		}
 
