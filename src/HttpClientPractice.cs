@@ -12,16 +12,16 @@ namespace Selvotia
         }
         public static void test(){
             HttpWebRequest objHttp = (HttpWebRequest)WebRequest.Create("https://www.google.com/");
-            HttpWebResponse res = (HttpWebResponse)objHttp.GetResponse();
-
-            Stream resSt = res.GetResponseStream();
-            StreamReader sr = new StreamReader(resSt, Encoding.UTF8);
-
-            string line=sr.ReadLine();
-            while(line!=null){
-                line=sr.ReadLine();
+            using(HttpWebResponse res = (HttpWebResponse)objHttp.GetResponse()){
+                Stream resSt = res.GetResponseStream();
+                using(StreamReader sr = new StreamReader(resSt, Encoding.UTF8)){
+                    string line=sr.ReadLine();
+                    while(line!=null){
+                        line=sr.ReadLine();
+                    }
+                    sr.Close();
+                }
             }
-            sr.Close();
         }
     }
 }

@@ -303,17 +303,19 @@ namespace Selvotia {
 		private void AsyncDownloadNewMSI(object filename_) {
 			try {
 				HttpWebRequest req = CreateHttpRequest(DOWNLOAD_PLACE + LatestMSIFile());
-				Stream reader = req.GetResponse().GetResponseStream();
-				FileStream writer = new FileStream((String)filename_, FileMode.Create, FileAccess.Write);
-				byte[] buff = new byte[1024 * 1024];
-				int r = 0;
-				do {
-					r = reader.Read(buff, 0, buff.Length);
-					if(r > 0)
-						writer.Write(buff, 0, r);
+				using(WebResponse res = req.GetResponse())
+				using(Stream reader = res.GetResponseStream())
+				using(FileStream writer = new FileStream((String)filename_, FileMode.Create, FileAccess.Write)) {
+					byte[] buff = new byte[1024 * 1024];
+					int r = 0;
+					do {
+						r = reader.Read(buff, 0, buff.Length);
+						if(r > 0)
+							writer.Write(buff, 0, r);
+					}
+					while(r > 0);
+					writer.Close();
 				}
-				while(r > 0);
-				writer.Close();
 				GEnv.Platform.MessageBox.ShowInformationMessageBox(SR.StartMenu_DownloadOK);
 			}
 			catch(Exception ex) {

@@ -212,7 +212,7 @@ namespace Selvotia{
 			
 			int fi = RenderingResource.IndexOfID(_soundFileList, t.id);
 			if(fi!=-1) {
-				cb.SelectItem(RenderingResource.IndexOfDescription(_soundFileList, t.description));
+				cb.SelectItem(fi);
 				return;
 			}
 			
