@@ -159,6 +159,9 @@ namespace Selvotia.ShellAssist {
                 if (child == null) {
                     child = new WordTreeTerminator(elem, this); //終端はTerminatorノード
                 }
+                else if (!(child is WordTreeTerminator)) {
+                    child = child.ReplaceByTerminator(); //より長いコマンドの途中だったノードも終端にする
+                }
                 return child;
             }
             else {
@@ -217,6 +220,20 @@ namespace Selvotia.ShellAssist {
 
         }
 
+        //子供を引き継いだTerminatorノードに同じ位置で置き換える
+        private WordTreeTerminator ReplaceByTerminator() {
+            WordTreeTerminator t = new WordTreeTerminator(_word, null);
+            ((WordTreeNode)t)._parent = _parent;
+            _parent._children.Find(this).Value = t;
+            ((WordTreeNode)t)._children = _children;
+            if (_children != null) {
+                foreach (WordTreeNode n in _children) {
+                    n._parent = t;
+                }
+            }
+            return t;
+        }
+
         public bool EqualsContents(WordTreeNode n) {
             if (_word != n._word) {
                 return false;
@@ -270,6 +287,20 @@ namespace Selvotia.ShellAssist {
                 c = reader.Peek();
             }
             reader.Read(); //']', '\n'を食う
+
+            //Terminatorノードはタイムスタンプのブロックが続く
+            if (reader.Peek() == (mode == SerializeMode.Compact ? '[' : '\t')) {
+                reader.Read();
+                WordTreeTerminator t = result.ReplaceByTerminator();
+                bld.Remove(0, bld.Length);
+                for (c = reader.Read(); c != (mode == SerializeMode.Compact ? ']' : '\n') && c != -1; c = reader.Read()) {
+                    bld.Append((char)c);
+                }
+                foreach (string ticks in bld.ToString().Split(',', StringSplitOptions.RemoveEmptyEntries)) {
+                    t.MarkTime(new DateTime(long.Parse(ticks)));
+                }
+                result = t;
+            }
 
             return result;
         }
@@ -340,7 +371,8 @@ namespace Selvotia.ShellAssist {
                     else {
                         int s1 = CalcSimilarity(n1, n2.CutHead());
                         int s2 = CalcSimilarity(n1.CutHead(), n2);
-                        return Math.Min(s1, s2) + 1;
+                        int s3 = CalcSimilarity(n1.CutHead(), n2.CutHead());
+                        return Math.Min(Math.Min(s1, s2), s3) + 1;
                     }
                 }
             }
@@ -395,6 +427,7 @@ namespace Selvotia.ShellAssist {
             if (_timestamps != null) {
                 foreach (DateTime tm in _timestamps) {
                     writer.Write(tm.Ticks);
+                    writer.Write(','); //区切り
                 }
             }
             writer.Write(mode == SerializeMode.Compact ? ']' : '\n');
@@ -425,7 +458,9 @@ namespace Selvotia.ShellAssist {
         }
 
         public override void MarkLatestTimeStamp() {
-            _latestTimeStamp = _timestamps.Count == 0 ? DateTime.MinValue : this.LastTime;
+            base.MarkLatestTimeStamp(); //子供のタイムスタンプも見る
+            if (_timestamps.Count > 0 && this.LastTime > _latestTimeStamp)
+                _latestTimeStamp = this.LastTime;
         }
     }
 
@@ -475,7 +510,7 @@ namespace Selvotia.ShellAssist {
         }
 
         private void ConstructTimeTagArray(WordTreeNode node) {
-            if (node.IsTail) {
+            if (node is WordTreeTerminator) { //子供のあるTerminatorノードもタイムスタンプを持つ
                 WordTreeTerminator tag = node as WordTreeTerminator;
                 if (tag != null) {
                     foreach (DateTime t in tag.TimeList) {
@@ -483,7 +518,7 @@ namespace Selvotia.ShellAssist {
                     }
                 }
             }
-            else if (node.ChildCount > 0) {
+            if (node.ChildCount > 0) {
                 foreach (WordTreeNode n in node.Children) {
                     ConstructTimeTagArray(n);
                 }
@@ -499,11 +534,11 @@ namespace Selvotia.ShellAssist {
             int i = (begin + end) / 2;
             int r = _timeTagArray[i].time.CompareTo(tm);
             if (r == 0) return i;
-            else if (r > 0) {
-                return SearchByTime(begin, i, tm);
+            else if (r > 0) { //新しい順なので、より古いものは後半にある
+                return SearchByTime(i, end, tm);
             }
             else {
-                return SearchByTime(i, end, tm);
+                return SearchByTime(begin, i, tm);
             }
         }
 
@@ -518,6 +553,7 @@ namespace Selvotia.ShellAssist {
         public static WordTree Deserialize(TextReader reader, SerializeMode mode) {
             WordTree result = new WordTree();
             result._root = WordTreeNode.Deserialize(reader, mode);
+            result.ConstructTimeTagArray();
             return result;
         }
 
@@ -601,7 +637,7 @@ namespace Selvotia.ShellAssist {
             if (tn is WordTreeTerminator) { //found
                 result.Add(new AssistCandidate(text, inputLen));
             }
-            else { //再帰検索
+            else if (tn.ChildCount > 0) { //再帰検索
                 foreach (WordTreeNode child in tn.Children) {
                     CollectWordTreeTerminator(child, text, result, inputLen);
                 }

@@ -122,5 +122,57 @@ namespace Selvotia.Tests {
 				}
 			});
 		}
+
+		private static DateTime At(int minute) {
+			return new DateTime(2026, 12, 18, 10, minute, 0);
+		}
+
+		// The word tree of the learned commands: a saved tree reads back with its terminators and their times, in both forms;
+		// a command that begins a longer one is learned too; the time order is searched newest first.
+		[Fact]
+		public void WordTreeKeepsCommandsAndTheirTimes() {
+			WordTree tree = new WordTree();
+			((WordTreeTerminator)tree.FindOrUpdate(new string[] { "ls" })).MarkTime(At(1));
+			((WordTreeTerminator)tree.FindOrUpdate(new string[] { "ls", "-l" })).MarkTime(At(2));
+			((WordTreeTerminator)tree.FindOrUpdate(new string[] { "ls" })).MarkTime(At(3));
+			foreach (SerializeMode mode in new SerializeMode[] { SerializeMode.Compact, SerializeMode.Text }) {
+				System.IO.StringWriter saved = new System.IO.StringWriter();
+				tree.Serialize(saved, mode);
+				WordTree loaded = WordTree.Deserialize(new System.IO.StringReader(saved.ToString()), mode);
+				Assert.Equal(new DateTime[] { At(1), At(3) }, ((WordTreeTerminator)loaded.Find(new string[] { "ls" })).TimeList);
+				Assert.Equal(new DateTime[] { At(2) }, ((WordTreeTerminator)loaded.Find(new string[] { "ls", "-l" })).TimeList);
+				Assert.Equal(new List<string> { "ls" }, loaded.Root.ChildWords());
+				Assert.Equal(3, loaded.TimeTagCount);
+				System.IO.StringWriter again = new System.IO.StringWriter();
+				loaded.Serialize(again, mode);
+				Assert.Equal(saved.ToString(), again.ToString());
+			}
+
+			// "git" after "git status": both are learned, each with its time
+			((WordTreeTerminator)tree.FindOrUpdate(new string[] { "git", "status" })).MarkTime(At(4));
+			WordTreeTerminator git = tree.FindOrUpdate(new string[] { "git" }) as WordTreeTerminator;
+			Assert.NotNull(git);
+			git.MarkTime(At(5));
+			Assert.Equal(new DateTime[] { At(4) }, ((WordTreeTerminator)tree.Find(new string[] { "git", "status" })).TimeList);
+			tree.ConstructTimeTagArray();
+			Assert.Equal(5, tree.TimeTagCount);
+			for (int i = 0; i < 5; i++)
+				Assert.Equal(i, tree.SearchByTime(At(5 - i)));
+		}
+
+		// Offered commands: the most recently used first, a command counting the uses of the longer ones it begins; a tree
+		// built of plain words (no times) offers its words.
+		[Fact]
+		public void WordTreeOffersTheLatestUsedFirst() {
+			WordTree tree = new WordTree();
+			((WordTreeTerminator)tree.FindOrUpdate(new string[] { "ls" })).MarkTime(At(1));
+			((WordTreeTerminator)tree.FindOrUpdate(new string[] { "lsof" })).MarkTime(At(2));
+			((WordTreeTerminator)tree.FindOrUpdate(new string[] { "ls", "-l" })).MarkTime(At(3));
+			Assert.Equal("ls/1|lsof/1", Texts(tree.SelectWordTreeList(80, new string[] { "l" })));
+
+			WordTree plain = new WordTree();
+			new WordTreeNode("-l", new WordTreeNode("ls", plain.Root));
+			Assert.Equal("ls/1", Texts(plain.SelectWordTreeList(80, new string[] { "l" })));
+		}
 	}
 }
