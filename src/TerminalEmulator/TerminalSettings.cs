@@ -252,6 +252,12 @@ namespace Selvotia.TerminalEmulator
             if (_encoding != EncodingType.UTF8) {
                 jw.key("encoding").value(_encoding.ToString());
             }
+            if (_terminalType != TerminalType.XTerm) {
+                jw.key("terminalType").value(_terminalType.ToString());
+            }
+            if (_transmitnl != NewLine.CR) {
+                jw.key("transmitNL").value(_transmitnl.ToString());
+            }
             if (_lineFeedRule != LineFeedRule.Normal) {
                 jw.key("lineFeedRule").value(_lineFeedRule.ToString());
             }
@@ -292,6 +298,8 @@ namespace Selvotia.TerminalEmulator
             if (_encoding == EncodingType.UTF8) {
                 _encoding = EncodingType.UTF8_Latin;
             }
+            _terminalType = ParseUtil.ParseEnum<TerminalType>(jo.optString("terminalType"), TerminalType.XTerm);
+            _transmitnl = ParseUtil.ParseEnum<NewLine>(jo.optString("transmitNL"), NewLine.CR);
             _lineFeedRule = ParseUtil.ParseEnum<LineFeedRule>(jo.optString("lineFeedRule"), LineFeedRule.Normal);
             _localecho = jo.optbool("localEcho", false);
             _logType = ParseUtil.ParseEnum<LogType>(jo.optString("logType"), LogType.None);
@@ -299,7 +307,7 @@ namespace Selvotia.TerminalEmulator
             _rightAltKey = ParseUtil.ParseEnum<AltKeyAction>(jo.optString("rightAltKey"), AltKeyAction.Menu);
             _connectSound = jo.optString("connectSound");
             _bellSound = jo.optString("bellSound");
-            _enableShellAssist = jo.optbool("enableShellAssist", true);
+            _enableShellAssist = jo.optbool("enableShellAssist", false);
         }
         /// <summary>
         /// Deserialize terminal settings.
