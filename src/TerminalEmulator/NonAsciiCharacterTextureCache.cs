@@ -82,6 +82,10 @@ namespace Selvotia.TerminalEmulator {
                 GEnv.Platform.GL.DeleteTexture(t.textureID);
             }
             _data.Clear();
+            foreach (NonAsciiCharacterTextureCache.TexData t in _boldData.Values) {
+                GEnv.Platform.GL.DeleteTexture(t.textureID);
+            }
+            _boldData.Clear();
         }
     }
 

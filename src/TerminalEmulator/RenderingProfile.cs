@@ -50,6 +50,7 @@ namespace Selvotia.TerminalEmulator {
             _internalCaretParameter = _caretProfile.ParseParameter(_caretParemeter);
             _transitionName = src._transitionName;
             _transitionDelegate = src._transitionDelegate;
+            _initialTerminalSize = src._initialTerminalSize;
         }
 
         public RenderProfile(FontKey fontKey, string caretName) {
@@ -84,7 +85,7 @@ namespace Selvotia.TerminalEmulator {
             _nonAsciiCharacterTextureCache = GEnv.Platform.CreateCharacterTextureCache(String.Empty, _pitch);
         }
 
-        public RenderProfile Clone() {
+        public virtual RenderProfile Clone() {
             return new RenderProfile(this);
         }
         #endregion
@@ -275,6 +276,8 @@ namespace Selvotia.TerminalEmulator {
                     if (p.Length < _colors.Length)
                         SetDefault();
                     else {
+                        for (int i = 0; i < _colors.Length; i++)
+                            _colors[i] = Color.TryParseHexColor(p[i], GetDefaultColor(i));
                         _isDefault = false;
                     }
                 }
@@ -418,6 +421,8 @@ namespace Selvotia.TerminalEmulator {
                 return;
             if (textureID == 0)
                 SafeLoad();
+            if (image == null)
+                return;
 
             IOpenTK gl = GEnv.Platform.GL;
 
@@ -467,6 +472,12 @@ namespace Selvotia.TerminalEmulator {
         }
         public StarWarsRenderProfile(FontKey fontKey, string caret) : base(fontKey, caret) {
             _forecolor = new Color(0.882f, 0.749f, 0.243f);
+        }
+        public StarWarsRenderProfile(StarWarsRenderProfile src) : base(src) {
+        }
+
+        public override RenderProfile Clone() {
+            return new StarWarsRenderProfile(this);
         }
 
         public override CharacterRenderingDestination CharPositionToGLRect(SelvotiaGraphics g, float x, float y, float charwidth, float charheight, RenderingEffectInfo rei) {

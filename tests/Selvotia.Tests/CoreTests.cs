@@ -149,5 +149,39 @@ namespace Selvotia.Tests {
 				File.Delete(path);
 			}
 		}
+
+		[Fact]
+		public void TerminalSettingsAndRenderProfilesKeepWhatWasChosen() {
+			InitEnv();
+			TerminalSettings ts = new TerminalSettings();
+			ts.TerminalType = TerminalType.VT100;
+			ts.TransmitNL = NewLine.CRLF;
+			ts.EnableShellAssist = false;
+			StringWriter sw = new StringWriter();
+			ts.WriteTo(new JSONWriter(sw));
+			TerminalSettings back = TerminalSettings.Deserialize(new JSONObject(sw.ToString()));
+			Assert.Equal(TerminalType.VT100, back.TerminalType);
+			Assert.Equal(NewLine.CRLF, back.TransmitNL);
+			Assert.False(back.EnableShellAssist);
+
+			RenderProfile.EscapesequenceColorSet colors = new RenderProfile.EscapesequenceColorSet();
+			colors[1] = Colors.Magenta;
+			RenderProfile.EscapesequenceColorSet loaded = RenderProfile.EscapesequenceColorSet.Parse(colors.Format());
+			Assert.Equal(Colors.Magenta, loaded[1]);
+			Assert.Equal(colors[4], loaded[4]);
+
+			// the duplicate of a StarWars session
+			StarWarsRenderProfile starWars = new StarWarsRenderProfile(new JSONObject(GEnv.DefaultRenderProfileSource));
+			starWars.InitialTerminalSize = new SizeI(80, 24);
+			RenderProfile copy = starWars.Clone();
+			Assert.IsType<StarWarsRenderProfile>(copy);
+			Assert.Equal(0, copy.OpeningEffectDuration);
+			Assert.Equal(24, copy.InitialTerminalSize.Height);
+
+			// a saved background picture deleted since
+			BackgroundImage picture = new BackgroundImage { name = Path.Combine(Path.GetTempPath(), "selvotia-gone.png"), imageStyle = ImageStyle.Center };
+			picture.Render(new SelvotiaGraphics { surfaceWidth = 800, surfaceHeight = 600 }, 1);
+			Assert.Equal("", picture.name);
+		}
 	}
 }
