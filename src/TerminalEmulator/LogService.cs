@@ -35,7 +35,8 @@ namespace Selvotia.TerminalEmulator {
                     ApplyCharLogSettings(sl);
                 else if (sl.LogType == LogType.XML) {
                     ApplyCharLogSettings(sl);
-                    _charLogger.Write("<?xml version=\"1.1\" encoding=\"utf-8\" ?>\r\n<log>");
+                    if (_charLogger != null)
+                        _charLogger.Write("<?xml version=\"1.1\" encoding=\"utf-8\" ?>\r\n<log>");
                 }
             }
             catch (IOException ex) {
@@ -58,7 +59,7 @@ namespace Selvotia.TerminalEmulator {
             if (_charLogger != null && _logSettings.LogType == LogType.XML) {
                 if (ch == 0)
                     return;
-                else if (ch < 0x20 || ch >= 0x7f && ch < 0x100) {
+                else if (ch < 0x20 || ch >= 0x7f && ch < 0x100 || ch == '&' || ch == '<' || ch == '>') {
                     if (ch == 0x0d || ch == 0x0a || ch == 0x09)
                         _charLogger.Write(ch);
                     else {

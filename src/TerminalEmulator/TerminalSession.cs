@@ -219,7 +219,8 @@ namespace Selvotia.TerminalEmulator {
             // effect notified on the calling thread.
             GEnv.Platform.OS.InvokeOnUIThread(new VoidVoidDelegate(this.DisableScrollBar), null);
             _connection = null;
-            _openCloseEffect.OnDisconnect();
+            if (_openCloseEffect != null)
+                _openCloseEffect.OnDisconnect();
         }
 
         #region 端末からの出力
@@ -368,7 +369,7 @@ namespace Selvotia.TerminalEmulator {
 
         //Restartで使うのでcontrol;session両方からアクセスできるようにしておく
         public void InternalDisconnect() {
-            // Unlike Cleanup, this tolerates a missing render profile or effect.
+            // Unlike Cleanup, this tolerates a missing render profile.
             if (_renderProfile != null)
                 _statusInfo.MarkConnectionEndTime(DateTime.Now, _renderProfile.ClosingEffectDuration);
             if (_openCloseEffect != null)
@@ -378,7 +379,8 @@ namespace Selvotia.TerminalEmulator {
             // Scroll values are cleared and pushed to the view directly, not through the UI
             // thread.
             this._terminal.ScrollBarValues.Reset();
-            this.AdjustScrollBarMT();
+            if (this._terminalControl != null)
+                this._terminalControl.SetScrollBarStatus(this._terminal.ScrollBarValues);
 
             if (this._transientDocumentList.DumpStream != null) {
                 // workaround due to a difference of type TextWriter

@@ -443,8 +443,10 @@ namespace Selvotia.TerminalEmulator {
         }
 
         /// <summary>
-        /// Compares each row with the row at the same index of prev_frame and picks one pattern per
-        /// row: appended text, inserted middle, truncated text, removed middle, or else all stable.
+        /// A row identical to a not yet matched row of prev_frame, at the same index or up to five
+        /// below, moves from there. Any other row is compared with the row at the same index of
+        /// prev_frame and takes one pattern: appended text, inserted middle, truncated text,
+        /// removed middle, or else all stable.
         /// Clearing lineFeedEffect makes drawing use the default character animation time.
         /// </summary>
         private void CompareAndBuildAnimation_SimpleCompare(TransientDocument prev_frame) {
@@ -459,7 +461,7 @@ namespace Selvotia.TerminalEmulator {
                 int prev_y;
                 if (this.FindYMove(l, cur_index, prev_frame, marked_prev_frame_y, out prev_y)) {
                     this.MarkYMove(l, prev_y);
-                    marked_prev_frame_y = prev_y;
+                    marked_prev_frame_y = prev_y + this._yMargin;
                     continue;
                 }
 
@@ -520,11 +522,11 @@ namespace Selvotia.TerminalEmulator {
         }
 
         private bool FindYMove(Line l, int index, TransientDocument prev_frame, int marked_prev_frame_y, out int result) {
-            if (this.FindIdenticalLine(l, index, prev_frame, out result) && result >= marked_prev_frame_y) {
+            if (!this.FindIdenticalLine(l, index, prev_frame, out result) || result + this._yMargin < marked_prev_frame_y) {
                 result = 0;
                 return false;
             }
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -662,7 +664,7 @@ namespace Selvotia.TerminalEmulator {
                 this._frameID, RuntimeUtil.HHMMSSMMM(this._timeStamp), comp_id,
                 this._updateNote == null ? String.Empty : this._updateNote.LogText));
 
-            int y = 0;
+            int y = -this._yMargin;
             int x = 0;
             // Any exception while writing is swallowed, and the writer is still flushed afterward.
             try {

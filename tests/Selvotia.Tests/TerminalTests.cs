@@ -259,5 +259,61 @@ namespace Selvotia.Tests {
 			string log = File.ReadAllText(Directory.GetFiles(dir).Single());
 			Assert.Equal("bold\r\nnext", log.TrimStart('\uFEFF'));
 		}
+
+		[Fact]
+		public void XmlLogEscapesMarkupAndAMissingLogFolderOnlyWarns() {
+			string dir = Path.Combine(Path.GetTempPath(), "selvotia-terminal-log-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			StartProgram();
+			GEnv.Platform.Preferences.Terminal.LogDirectory = dir;
+			Connect(20, 5, ts => ts.LogType = LogType.XML);
+			_connection.Receive("a<b & c>d");
+			_session.InternalDisconnect();
+			Assert.Contains("/>a&#x3C;b &#x26; c&#x3E;d</log>", File.ReadAllText(Directory.GetFiles(dir).Single()));
+
+			GEnv.Platform.Preferences.Terminal.LogDirectory = Path.Combine(dir, "gone");
+			try {
+				Connect(20, 5, ts => ts.LogType = LogType.XML);
+				_connection.Receive("text");
+				Assert.Equal("text", Row(0));
+			}
+			finally {
+				GEnv.Platform.Preferences.Terminal.LogDirectory = dir;
+			}
+		}
+
+		[Fact]
+		public void DisconnectAndServerCloseResetTheSession() {
+			Connect(20, 3);
+			_connection.Receive("1\r\n2\r\n3\r\n4");
+			Assert.True(_session.Terminal.ScrollBarValues.Enabled);
+			_session.InternalDisconnect();
+			Assert.False(_view.LastScrollBar.Enabled);
+
+			// a session in a tab that is not shown
+			Connect(20, 3);
+			_session.InternalDetachView(_view);
+			_session.InternalDisconnect();
+			Assert.Null(_session.TerminalConnection);
+
+			// the server closes a session that has no open/close effect
+			Connect(20, 3);
+			_session.SetRenderProfile(GEnv.DefaultRenderProfile);
+			_session.Terminal.OnNormalTermination();
+			Assert.Null(_session.TerminalConnection);
+		}
+
+		[Fact]
+		public void ARowThatMovedUpAfterAClearScreenComesFromItsOldRow() {
+			Connect(20, 5);
+			_connection.Receive("a\r\nb\r\nc");
+			System.Threading.Thread.Sleep(50);
+			_connection.Receive("\u001b[2J\u001b[Hb\r\nc");
+
+			TransientDocument doc = _session.TransientDocumentList.LastDocument;
+			Assert.NotNull(doc.ComparedTarget);
+			Assert.Equal(1, doc.CharAtOrNull(0, 0).sourceY);
+			Assert.Equal(2, doc.CharAtOrNull(0, 1).sourceY);
+		}
 	}
 }
