@@ -148,10 +148,9 @@ namespace Selvotia.Tests {
 				string prompt = "ab" + Setting("user") + "@";
 				Assert.True(Draw(window, () => Snapshot(s).Contains("MARK42\n" + prompt)), Snapshot(s));
 				TerminalDocument doc = s.Terminal.GetDocument();
-				CaretPos caret = c.CommonPart.Viewer.Caret;
-				Assert.Equal(doc.CaretColumn, caret.X);
-				Assert.Equal(RowOf(s, prompt), caret.Y);
-				Assert.Equal(doc.FindLine(doc.CurrentLineNumber).ToNormalString().Length, caret.X);
+				// the caret is taken when the frame is drawn, which may follow the snapshot
+				Assert.True(Draw(window, () => c.CommonPart.Viewer.Caret.X == doc.CaretColumn && c.CommonPart.Viewer.Caret.Y == RowOf(s, prompt)));
+				Assert.Equal(doc.FindLine(doc.CurrentLineNumber).ToNormalString().Length, c.CommonPart.Viewer.Caret.X);
 
 				Type(c, "exit\r");
 				Assert.True(Draw(window, () => s.StatusInfo.currentStatus == SessionStatus.Standby && s.TerminalConnection == null));
