@@ -149,7 +149,7 @@ namespace Selvotia.Application {
 
         public class WindowInfo {
             /// <summary>
-            /// Key that ResetWindowNumbers, FindByWindowNumber and RemoveByWindowNumber match on.
+            /// Key that ResetWindowNumbers renumbers and FindByWindowNumber and RemoveByWindowNumber match on.
             /// </summary>
             public int windowNumber;
 
@@ -267,7 +267,7 @@ namespace Selvotia.Application {
 
             /// <summary>
             /// The rect is stored as its ToString text and parsed back with ParseUtil.ParseRect.
-            /// The grid layouts are read by the same r{row}{col} keys WriteTo produced.
+            /// The grid and T layouts are read by the same r{row}{col} and T_ keys WriteTo produced.
             /// </summary>
             public void Load(JSONObject jo) {
                 this.windowNumber = jo.getInt("number");
@@ -280,6 +280,9 @@ namespace Selvotia.Application {
                         JSONArray split = arr.getJSONArray(string.Format("r{0}{1}", (object)i, (object)j));
                         this.splitInfo[this.ToSplitInfoIndex(i, j)].Load(split);
                     }
+                }
+                for (T_SplitStyle ts = T_SplitStyle.Top; ts <= T_SplitStyle.Right; ts++) {
+                    this.splitInfo[this.ToSplitInfoIndex(ts)].Load(arr.getJSONArray("T_" + ts.ToString()));
                 }
             }
         }
@@ -322,7 +325,7 @@ namespace Selvotia.Application {
         /// ウィンドウの番号を順序数に再計算する
         /// </summary>
         public Dictionary<int, int> ResetWindowNumbers() {
-            // Maps each stored number to its position in list order without changing the records.
+            // Maps each stored number to its position in list order and renumbers the records to it.
             // For windows numbered 5, 2 and 9 the map is {5:0, 2:1, 9:2}; if a number repeats, its
             // later position wins.
             int id = 0;
@@ -330,6 +333,7 @@ namespace Selvotia.Application {
             foreach (WindowInfo w in _windows) {
                 var next = id++;
                 ret[w.windowNumber] = next;
+                w.windowNumber = next;
             }
             return ret;
         }
