@@ -51,13 +51,15 @@ namespace Selvotia.Core {
             // Set before flushing, so reservations made afterwards, including any from inside a
             // flushed task, are dropped.
             _shutdownFlag = true;
-            if (flush_tasks) {
-                foreach (Element e in _tasks) {
-                    if (!e.cancelled)
-                        e.task();
+            lock (this) {
+                if (flush_tasks) {
+                    foreach (Element e in _tasks) {
+                        if (!e.cancelled)
+                            e.task();
+                    }
                 }
+                _tasks.Clear();
             }
-            _tasks.Clear();
             _timer.Dispose();
         }
 

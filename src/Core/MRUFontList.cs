@@ -44,7 +44,7 @@ namespace Selvotia.Core {
 
 		public static MRUFontList Deserialize(JSONArray ja) {
 			MRUFontList m = new MRUFontList();
-			for (int i = 0; i < ja.length(); i++) {
+			for (int i = ja.length() - 1; i >= 0; i--) { //WriteToは新しい順、Addは先頭へ
 				m.Add(FontKey.Deserialize(ja.getJSONObject(i)));
 			}
 			return m;

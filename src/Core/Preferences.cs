@@ -440,6 +440,7 @@ namespace Selvotia.Core {
 
 		public NetworkPreference() {
 			ipVersionPriority = IPVersionPriority.Both;
+			timeToShowConnectionDelayBox = 3;
 			socksServer = string.Empty;
 			socksAccount = string.Empty;
 			socksPassword = string.Empty;
