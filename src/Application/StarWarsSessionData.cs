@@ -40,7 +40,7 @@ namespace Selvotia.Application {
 
 			//1. 通常のくらい画面が明らくなっていく
 			if (second <= effect1) {
-				float progress = (float)(second / OpeningEffectTimeSec);
+				float progress = (float)(second / effect1);
 				RenderOpenOrCloseEffect(pg, progress);
 				return;
 			}

@@ -240,6 +240,8 @@ namespace Selvotia.Application {
 		public void CreateSessionWithNewConnection(ITerminalConnection con, RenderProfile rp, TerminalSettings settings) {
 			try {
 				TerminalSession newsession = CreateDisconnectedSession(con.Destination, rp, settings, _window.CompartmentPointerForNewConnection());
+				if (newsession == null)
+					return; //CreateDisconnectedSessionが報告済み
 				//接続の開始
 				ISelvotiaCompartment cp = _window.FindCompartment(newsession.CurrentCompartmentPtr);
 				SizeI terminalSize = rp.CalcTerminalSize((int)cp.Terminal.ActualWidth, (int)cp.Terminal.ActualHeight);
