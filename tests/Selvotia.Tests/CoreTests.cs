@@ -50,6 +50,7 @@ namespace Selvotia.Tests {
 				Assert.Equal(3, jo.optInt("launchCount", 0));
 				MRUFontList back = MRUFontList.Deserialize(jo.optJSONArray("fonts"));
 				Assert.Equal(2, back.Count);
+				Assert.Equal(list.Keys, back.Keys); // the most recent stays first
 				Assert.True(back.Contains(FontKey.Default()));
 				FontKey menlo = Array.Find(back.Keys, k => k.ID == "Menlo Regular");
 				Assert.Equal(13.5f, menlo.size);
@@ -95,6 +96,33 @@ namespace Selvotia.Tests {
 			Assert.Null(jo.optJSONArray("fonts"));
 			Assert.Throws<JSONException>(() => FontKey.Deserialize(new JSONObject("{\"size\":12}")));
 		}
+
+		// ShutDown(true) while the timer thread runs a due task: the task runs once and nothing fails.
+		[Fact]
+		public void ShutDownWaitsForATaskTheTimerIsRunning() {
+			int runs = 0;
+			ManualResetEventSlim started = new ManualResetEventSlim(), release = new ManualResetEventSlim();
+			DelayedEventTask t = new DelayedEventTask();
+			t.CancelPreviousAndReserve(0, () => {
+				if (Interlocked.Increment(ref runs) == 1) {
+					started.Set();
+					release.Wait();
+				}
+				else {
+					release.Set();
+					Thread.Sleep(300);
+				}
+			});
+			Assert.True(started.Wait(5000));
+			Exception error = null;
+			Thread shut = new Thread(() => { try { t.ShutDown(true); } catch (Exception ex) { error = ex; } });
+			shut.Start();
+			release.Wait(500);
+			release.Set();
+			shut.Join();
+			Assert.Null(error);
+			Assert.Equal(1, runs);
+		}
 	}
 
 	// The whole preference file as the program saves it (Preferences.SavePreference) and loads it.
@@ -115,6 +143,7 @@ namespace Selvotia.Tests {
 			try {
 				Preferences p = new Preferences();
 				p.ResetForFirstLaunch();
+				Assert.Equal(3, SelvotiaRuntimeOpts.ConnectionInterruptDialogShowTimeSec);
 				p.Terminal.CaretInterval = 777;
 				p.Network.socksServer = "127.0.0.1";
 				p.Network.socksPort = 1080;
@@ -126,7 +155,11 @@ namespace Selvotia.Tests {
 				ssh.Port = 2222;
 				ssh.Account = "tester";
 				p.MRU.Add(new MRUItem(ssh, GEnv.DefaultRenderProfile.ToJSONString(), new TerminalSettings()));
-				RectD rect = System.Linq.Enumerable.First(p.WindowLayout.Windows).rect;
+				Selvotia.Application.WindowLayout.WindowInfo w = System.Linq.Enumerable.First(p.WindowLayout.Windows);
+				RectD rect = w.rect;
+				w.windowNumber = 4; // the window left after others were closed
+				int left = w.ToSplitInfoIndex(Selvotia.Application.WindowLayout.T_SplitStyle.Left);
+				w.splitInfo[left].rows[1].widths[1] = 321;
 				p.SavePreference(path);
 
 				Preferences q = new Preferences();
@@ -138,7 +171,11 @@ namespace Selvotia.Tests {
 				Assert.Equal("access", q.AWS.accessKey);
 				Assert.Equal("secret", q.AWS.secretKey);
 				Assert.Equal("/tmp/a.png", q.backgroundPictureFileHistory[0]);
-				Assert.Equal(rect, System.Linq.Enumerable.First(q.WindowLayout.Windows).rect);
+				Selvotia.Application.WindowLayout.WindowInfo qw = System.Linq.Enumerable.First(q.WindowLayout.Windows);
+				Assert.Equal(rect, qw.rect);
+				Assert.Equal(321, qw.splitInfo[left].rows[1].widths[1]);
+				int number = qw.windowNumber; // 4, or already 0 where the save wrote sessions
+				Assert.Same(qw, q.WindowLayout.FindByWindowNumber(q.WindowLayout.ResetWindowNumbers()[number]));
 				MRUItem item = q.MRU.FindByDestination("127.0.0.1");
 				Assert.NotNull(item);
 				SSHLoginParameter back = (SSHLoginParameter)item.connectionParameter;
