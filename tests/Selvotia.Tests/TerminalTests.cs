@@ -247,7 +247,7 @@ namespace Selvotia.Tests {
 		}
 
 		[Fact]
-		public void TextLogHoldsThePrintedText() {
+		public void TextAndXmlLogsHoldThePrintedTextAndAMissingLogFolderOnlyWarns() {
 			string dir = Path.Combine(Path.GetTempPath(), "selvotia-terminal-log-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			StartProgram();
@@ -256,20 +256,13 @@ namespace Selvotia.Tests {
 			_connection.Receive("\u001b[1mbold\u001b[0m\r\nnext");
 			_session.InternalDisconnect();
 
-			string log = File.ReadAllText(Directory.GetFiles(dir).Single());
+			string log = File.ReadAllText(Directory.GetFiles(dir, "*.log").Single());
 			Assert.Equal("bold\r\nnext", log.TrimStart('\uFEFF'));
-		}
 
-		[Fact]
-		public void XmlLogEscapesMarkupAndAMissingLogFolderOnlyWarns() {
-			string dir = Path.Combine(Path.GetTempPath(), "selvotia-terminal-log-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(dir);
-			StartProgram();
-			GEnv.Platform.Preferences.Terminal.LogDirectory = dir;
 			Connect(20, 5, ts => ts.LogType = LogType.XML);
 			_connection.Receive("a<b & c>d");
 			_session.InternalDisconnect();
-			Assert.Contains("/>a&#x3C;b &#x26; c&#x3E;d</log>", File.ReadAllText(Directory.GetFiles(dir).Single()));
+			Assert.Contains("/>a&#x3C;b &#x26; c&#x3E;d</log>", File.ReadAllText(Directory.GetFiles(dir, "*.xml").Single()));
 
 			GEnv.Platform.Preferences.Terminal.LogDirectory = Path.Combine(dir, "gone");
 			try {
