@@ -59,7 +59,7 @@ namespace Selvotia
 		private void OnSend(object sender, EventArgs args)
 		{
 			StringBuilder sb = new StringBuilder();
-			sb.Append("5.4.1").Append("\n");
+			sb.Append(GConst.VersionString).Append("\n");
 			sb.Append(this._error.GetType().Name).Append("\n");
 			sb.Append(this._error.Message).Append("\n");
 			sb.Append(this._error.StackTrace);

@@ -100,7 +100,7 @@ namespace Selvotia
 
 			LastActivatedWindow = this;
 
-            Title = "Selvotia Terminal";
+            Title = GConst.MainTitle;
 			_windowNumber = wi.windowNumber;
 			_lastFocusedCompartment = new CompartmentPointer(wi.windowNumber, 0, 0);
 			_command = new WindowCommand(this);

@@ -135,7 +135,7 @@ namespace Selvotia {
 			//お知らせ欄
 			_moreHistoryButton.Activated += OnOpenMRUWindow;
 			_licenseButton.Activated += OnInputLicenseButton;
-			bool has_new_version = SelvotiaRoot.Preferences.UserInfo.ServerResponseOK && "2017/06/02".CompareTo(SelvotiaRoot.Preferences.UserInfo.LatestVersionDate) < 0;
+			bool has_new_version = SelvotiaRoot.Preferences.UserInfo.ServerResponseOK && GConst.VersionDate.CompareTo(SelvotiaRoot.Preferences.UserInfo.LatestVersionDate) < 0;
 			int newsstart = 0;
 			if(has_new_version)
 				_newsLabel1.AttributedStringValue = CreateNewVersionContent();
