@@ -65,21 +65,21 @@ namespace Selvotia
 				list.Sort (NameComparison);
 			}
 
-			float W = 40;
-			float H = 312;
+			float itemHeight = 40;
+			float itemWidth = 312;
 
-			NSView view = new NSView (new CGRect (0,0, H ,W * list.Count));
+			NSView view = new NSView (new CGRect (0,0, itemWidth ,itemHeight * list.Count));
 			for (int i = 0; i < list.Count; i++) {
 				MRUItemPanel panel = new MRUItemPanel ();
 				panel.AdjustCaption (i, list [i]);
 				panel.MRUOpenEvent = new System.EventHandler (this.OnClick);
-				panel.Frame = new CGRect (0, (list.Count - i - 1) * W, H, W);
+				panel.Frame = new CGRect (0, (list.Count - i - 1) * itemHeight, itemWidth, itemHeight);
 				view.AddSubview (panel);
 			}
 			this._mruItemPanel.DocumentView = view;
 			view.ScrollPoint (new CGPoint (0, view.Bounds.Height));
 
-			CGSize size = new CGSize (H + 8, W * list.Count + 28);
+			CGSize size = new CGSize (itemWidth + 8, itemHeight * list.Count + 28);
 			this.ContentMaxSize = size;
 			SetContentSize (size);
 		}
@@ -93,16 +93,16 @@ namespace Selvotia
 
 				//まずコネクションを作る
 
-				RenderProfile rpofile = null;
+				RenderProfile profile = null;
 				try {
-					rpofile = RenderingResource.CreateRenderProfile(item.GetRenderProfileJSON());
+					profile = RenderingResource.CreateRenderProfile(item.GetRenderProfileJSON());
 				}
 				catch (Exception) {
-					rpofile = GEnv.DefaultRenderProfile;
+					profile = GEnv.DefaultRenderProfile;
 				}
 				MainWindow mw = MainWindow.LastActivatedWindow;
 				if (mw != null && mw.IsVisible)
-					mw.Command.CreateSessionAndConnect(item.connectionParameter, rpofile, item.terminalSettings);
+					mw.Command.CreateSessionAndConnect(item.connectionParameter, profile, item.terminalSettings);
 			}
 			catch(Exception ex) {
 				RuntimeUtil.ReportException(ex);

@@ -144,14 +144,14 @@ namespace Selvotia {
 		}
 
 		private void AdjustAuthTypeUI(object sender, EventArgs args) {
-			bool f, pub;
-			f = _usePrivateKeyButton.State == NSCellStateValue.On;
-			pub = _usePasswordButton.State == NSCellStateValue.On;
-			_passwordBox.Enabled = pub;
-			_privateKeyFile.Enabled = f;
-			_usePrivateKeyButton.State = f ? NSCellStateValue.On : NSCellStateValue.Off;
-			_usePasswordButton.State = pub ? NSCellStateValue.On : NSCellStateValue.Off;
-			_useKeyboardInteractiveButton.State = (!f && !pub) ? NSCellStateValue.On : NSCellStateValue.Off;
+			bool use_key, use_password;
+			use_key = _usePrivateKeyButton.State == NSCellStateValue.On;
+			use_password = _usePasswordButton.State == NSCellStateValue.On;
+			_passwordBox.Enabled = use_password;
+			_privateKeyFile.Enabled = use_key;
+			_usePrivateKeyButton.State = use_key ? NSCellStateValue.On : NSCellStateValue.Off;
+			_usePasswordButton.State = use_password ? NSCellStateValue.On : NSCellStateValue.Off;
+			_useKeyboardInteractiveButton.State = (!use_key && !use_password) ? NSCellStateValue.On : NSCellStateValue.Off;
 		}
 
 		//cb.Check/Unchecked -> true/false of portBox
@@ -196,8 +196,8 @@ namespace Selvotia {
 		}
 
 		private void FillHostNameList() {
-			List<string> tlist = new List<string>();
-			List<string> slist = new List<string>();
+			List<string> ssh_list = new List<string>();
+			List<string> telnet_list = new List<string>();
 			List<string> user_list = new List<string>();
 			_hopList = new List<string>();
 
@@ -206,22 +206,22 @@ namespace Selvotia {
 				MRUItem item = mru.FindOrNull(i);
 				SSHLoginParameter slogin = item.connectionParameter as SSHLoginParameter;
 				if (slogin != null) {
-					tlist.Add(slogin.Destination);
+					ssh_list.Add(slogin.Destination);
 					if (!user_list.Contains(slogin.Account))
 						user_list.Add(slogin.Account);
 				}
 				if (item.connectionParameter is TelnetLoginParameter)
-					slist.Add(item.connectionParameter.Destination);
+					telnet_list.Add(item.connectionParameter.Destination);
 				string via = item.connectionParameter.HopServer;
 				if (!string.IsNullOrEmpty(via))
 					_hopList.Add(via);
 			}
-			tlist.Sort();
-			slist.Sort();
+			ssh_list.Sort();
+			telnet_list.Sort();
 			user_list.Sort();
 
 
-			foreach (string s in tlist)
+			foreach (string s in ssh_list)
 				_hostNameBox.Add(new NSString(s));
 			foreach (string u in user_list)
 				_accountBox.Add(new NSString(u));
@@ -249,7 +249,7 @@ namespace Selvotia {
 
 			if (_method == ConnectionMethod.SSH2) {
 				//hostname
-				string ipstr; 
+				string msg; 
 				string dest = _ec2LoginParameter != null ? _ec2LoginParameter.Destination : _hostNameBox.StringValue;
 
 				if (!silent) { 
@@ -257,8 +257,8 @@ namespace Selvotia {
 						GEnv.Platform.MessageBox.ShowWarningMessageBox(this, SR.NewConnectionDialog_MsgHostIsEmpty);
 						return false;
 					}
-					if (_useHopServerBox.State == NSCellStateValue.Off && !TryResolveName(dest, out  ipstr)) { //lookup the host if not hop
-						GEnv.Platform.MessageBox.ShowWarningMessageBox(this, ipstr); //"msg" is returned as "ipstr" here
+					if (_useHopServerBox.State == NSCellStateValue.Off && !TryResolveName(dest, out  msg)) { //lookup the host if not hop
+						GEnv.Platform.MessageBox.ShowWarningMessageBox(this, msg); //the reason the name did not resolve
 						return false;
 					}
 					//account
