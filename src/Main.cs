@@ -589,8 +589,8 @@ namespace Selvotia
 			}
 			//disable all terminals
 			foreach(Compartment c in _compartments) {
-				TerminalSession ok = c.Terminal.CurrentSession;
-				if(ok!=null)
+				TerminalSession session = c.Terminal.CurrentSession;
+				if(session!=null)
 					c.Terminal.DetachSession();
 			}
 			_compartments.Clear();

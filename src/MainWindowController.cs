@@ -62,13 +62,13 @@ namespace Selvotia
 		{
             SelvotiaRuntimeOpts.TouchBarAvailable = true;
 			ShellAssistTouchBar shellTouchBar = new ShellAssistTouchBar ();
-            TerminalSession _session = MainWindow.LastActivatedWindow.LastFocusedSession();
-            if (_session != null) {
-                shellTouchBar.FillForSession(_session);
+            TerminalSession session = MainWindow.LastActivatedWindow.LastFocusedSession();
+            if (session != null) {
+                shellTouchBar.FillForSession(session);
             }
-            NSTouchBar _touchBar = new NSTouchBar (){Delegate = shellTouchBar};
-			_touchBar.DefaultItemIdentifiers = shellTouchBar.GetIDList ();
-			return _touchBar;
+            NSTouchBar touchBar = new NSTouchBar (){Delegate = shellTouchBar};
+			touchBar.DefaultItemIdentifiers = shellTouchBar.GetIDList ();
+			return touchBar;
 		}
 
 		public void RefreshTouchBar()

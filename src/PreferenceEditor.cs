@@ -159,9 +159,9 @@ namespace Selvotia {
 			//RenderProfile
 			RenderProfileEditor ed = new RenderProfileEditorController().View;
 			ed.Init(this, pref.InitialRenderProfile);
-			var oldsize = _renderProfileEditor.Frame;
+			var oldframe = _renderProfileEditor.Frame;
 			_renderProfileEditor.Superview.ReplaceSubviewWith(_renderProfileEditor, ed);
-			ed.Frame = oldsize;
+			ed.Frame = oldframe;
 			_renderProfileEditor = ed;
 			
 			//Terminal

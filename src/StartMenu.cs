@@ -100,8 +100,8 @@ namespace Selvotia {
 			_openPreferenceDialogButton.Activated += OnOpenPreferenceEditorButton;
 			MRUList mru = SelvotiaRoot.Preferences.MRU;
 			//下方サイズ調整
-			float historyi = 40;
-			float extend = historyi * mru.StartMenuSize;
+			float history_item_height = 40;
+			float extend = history_item_height * mru.StartMenuSize;
 			foreach(NSView v in new NSView[]{_moreHistoryButton, _infoLabel, _feedbackButton, _openPreferenceDialogButton, _licenseButton, _newsBox }) {
 				OSXUtil.MoveBottom(v, extend);
 			}
@@ -112,15 +112,15 @@ namespace Selvotia {
 			SetFrame(new CGRect(origin, new_size), true);
 
 			//mruボタン
-			float y = (float)_historyLabel.Frame.Y - historyi;
+			float y = (float)_historyLabel.Frame.Y - history_item_height;
 			for(int i = 0; i < mru.StartMenuSize; i++) {
 				MRUItemPanel mrupanel = new MRUItemPanel();
-				CGRect rect = new CGRect(8, y, 312, historyi);
+				CGRect rect = new CGRect(8, y, 312, history_item_height);
 				mrupanel.SetFrameOrigin(rect.Location);
 				mrupanel.SetFrameSize(rect.Size);
 				mrupanel.MRUOpenEvent = CreateMRUEventHandler(i);
 				mrupanel.AdjustCaption(i, mru.FindOrNull(i));
-				y -= historyi;
+				y -= history_item_height;
 				ContentView.AddSubview(mrupanel);
 			}
 			//情報欄
