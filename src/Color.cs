@@ -63,7 +63,7 @@ namespace Selvotia {
                 if (g == -1) return false;
                 int b = TryParseColorElement(text, start + 4);
                 if (b == -1) return false;
-                result = new Color(r / 255f, (float)g / 255f, (float)b / 255f, alpha / 255f);
+                result = new Color(r / 255f, g / 255f, b / 255f, alpha / 255f);
                 return true;
             }
             catch (Exception) {

@@ -9,7 +9,6 @@ namespace Selvotia
 		}
 		public static void SHA2Test()
 		{
-			SHA256 sha = new SHA256Managed();
 			StringBuilder builder = new StringBuilder();
 			byte[] Text = Encoding.UTF8.GetBytes("Helloはなこ");
             SHA256 sha256=new SHA256Managed();

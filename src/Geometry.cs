@@ -18,8 +18,7 @@ namespace Selvotia{
         }
 
         public override int GetHashCode() {
-            int h = X.GetHashCode() ^ Y.GetHashCode();
-            return h;
+            return X.GetHashCode() ^ Y.GetHashCode();
         }
 
         public static PointD operator +(PointD p, SizeD s) {

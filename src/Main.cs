@@ -341,8 +341,7 @@ namespace Selvotia
 
 		List<ISelvotiaCompartment> ISelvotiaMainWindow.CompartmentList {
 			get {
-				IEnumerable<Compartment> c = _compartments.ToArray();
-				return new List<ISelvotiaCompartment>(c);
+				return new List<ISelvotiaCompartment>(_compartments);
 			}
 		}
 

@@ -200,7 +200,6 @@ namespace Selvotia {
 			_mruStartMenuSize.SelectItem(FindIndex(_mruStartMenuSize, pref.MRU.StartMenuSize.ToString(), 0));
 
 			//IME Control
-			string kmod = pref.Terminal.IMEKeyModifier;
 			_imeBoxModifier.SelectItem(0); //Command is only choice
 			int kidx = 0;
 			for(int i = 0; i < _imeKeyChars.Length; i++) {

@@ -86,7 +86,7 @@ namespace Selvotia
 			FillComboBox (this._backgroundAlphaBox, Alpha_Descs, Alphas, current == null || current.Background == null ? 1 : current.Background.alpha);
 			//BackgroundImageLocation
 			FillComboBox (this._imageStyleBox, ImageStyle_Descs, string.Empty);
-			_imageStyleBox.SelectItem ((int)(current == null || current.Background == null ? 0 : (int)current.Background.imageStyle));
+			_imageStyleBox.SelectItem (current == null || current.Background == null ? 0 : (int)current.Background.imageStyle);
 
 			//Preview
 			_previewTerminal = new OSXTerminalControl (new CGRect (_previewLabel.Frame.X, _previewLabel.Frame.Y - 150, 200, 150));

@@ -166,10 +166,7 @@ namespace Selvotia
 
         private NSImage CreateFontSample(FontKey k, CGSize picsize)
         {
-            double w = (int)picsize.Width;
-            double h = (int)picsize.Height;
-
-            var f = NSFont.FromFontName(k.ID, (float)k.size);
+            var f = NSFont.FromFontName(k.ID, k.size);
             NSDictionary d = NSDictionary.FromObjectsAndKeys(
                 new NSObject[] { f, NSColor.White, NSColor.Black },
                 new NSObject[] { NSStringAttributeKey.Font, NSStringAttributeKey.ForegroundColor, NSStringAttributeKey.BackgroundColor });
@@ -177,8 +174,6 @@ namespace Selvotia
             string str = "ABCDEFGHIJ\n1234567890\n!@#$%^&*()";
 
             var textsize = str.StringSize(d);
-            w /= SelvotiaRoot.Preferences.Fixed.dpiXRatio;
-            h /= SelvotiaRoot.Preferences.Fixed.dpiYRatio;
 
             var im = new NSImage(picsize);
             im.LockFocus();

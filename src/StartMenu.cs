@@ -184,8 +184,7 @@ namespace Selvotia {
 		private EventHandler CreateMRUEventHandler(int index) {
 			return (sender, args) => {
 				try {
-					int i = index;
-					MRUItem mi = SelvotiaRoot.Preferences.MRU.FindOrNull(i);
+					MRUItem mi = SelvotiaRoot.Preferences.MRU.FindOrNull(index);
 					if(mi == null)
 						return;
 					TerminateModal();
@@ -207,8 +206,7 @@ namespace Selvotia {
 			//OpenNewSessionと相当部分を実装
 			TerminalSession ses = _window.Command.CreateDisconnectedSession(tp, rp, settings, _window.CompartmentPointerForNewConnection());
 			if(ses != null) {
-				var sp = tp as SSHLoginParameter;
-				if(sp != null && from_mru && !GEnv.GlobalCommands.CheckPasswordOrPassphrase(_window, ses)) {
+				if(tp is SSHLoginParameter && from_mru && !GEnv.GlobalCommands.CheckPasswordOrPassphrase(_window, ses)) {
 					return;
 				}
 				ses.SetRenderProfile(rp);
