@@ -7,11 +7,11 @@ namespace Selvotia
 {
     public class SSLSocket : PSocket
     {
-        private SslStream _socket;
+        private SslStream _stream;
         private IPAddress _endPoint;
         public SSLSocket(SslStream s, IPAddress a)
         {
-            _socket = s;
+            _stream = s;
             _endPoint = a;
         }
 
@@ -19,7 +19,7 @@ namespace Selvotia
         {
             get
             {
-                return _socket.CanRead;
+                return _stream.CanRead;
             }
         }
 
@@ -42,27 +42,27 @@ namespace Selvotia
 
         public override IAsyncResult BeginReceive(byte[] buf, int offset, int len, AsyncCallback cb, object key)
         {
-            return _socket.BeginRead(buf, offset, len, cb, key);
+            return _stream.BeginRead(buf, offset, len, cb, key);
         }
 
         public override void Close()
         {
-            _socket.Close();
+            _stream.Close();
         }
 
         public override int EndReceive(IAsyncResult ar)
         {
-            return _socket.EndRead(ar);
+            return _stream.EndRead(ar);
         }
 
         public override int Receive(byte[] buf, int offset, int len)
         {
-            return _socket.Read(buf, offset, len);
+            return _stream.Read(buf, offset, len);
         }
 
         public override void Send(byte[] buf, int offset, int len)
         {
-            _socket.Write(buf, offset, len);
+            _stream.Write(buf, offset, len);
         }
     }
 }
