@@ -39,10 +39,10 @@ namespace Selvotia.Application
             session_data.RenderBackground(pg);
 
             Size iniBmpSize = session_data.InitialBitmapSize();
-            RectD initial_rect = new RectD((pg.surfaceWidth - iniBmpSize.Width) / 2, (pg.surfaceHeight - iniBmpSize.Height) / 2, (double)iniBmpSize.Width, (double)iniBmpSize.Height);
+            RectD initial_rect = new RectD((pg.surfaceWidth - iniBmpSize.Width) / 2, (pg.surfaceHeight - iniBmpSize.Height) / 2, iniBmpSize.Width, iniBmpSize.Height);
 
             //マウスフォーカス判定領域
-            RectD rect = new RectD((pg.surfaceWidth - iniBmpSize.Width * hover_ext_ratio) / 2, (pg.surfaceHeight - iniBmpSize.Height * hover_ext_ratio) / 2, (double)(iniBmpSize.Width * hover_ext_ratio), (double)(iniBmpSize.Height * hover_ext_ratio));
+            RectD rect = new RectD((pg.surfaceWidth - iniBmpSize.Width * hover_ext_ratio) / 2, (pg.surfaceHeight - iniBmpSize.Height * hover_ext_ratio) / 2, iniBmpSize.Width * hover_ext_ratio, iniBmpSize.Height * hover_ext_ratio);
 
             //出現演出
             DateTime rendering_now = GEnv.Platform.OS.RenderingNow;
@@ -96,7 +96,7 @@ namespace Selvotia.Application
             // range
             double tex_adder = (hover_ext_ratio - 1.0) * rate;
             // A rate of 1 scales the texture by 1.05 and 0.5 by 1.025, always kept centered.
-            rect = new RectD((pg.surfaceWidth - iniBmpSize.Width * (1.0 + tex_adder)) / 2.0, (pg.surfaceHeight - iniBmpSize.Height * (1.0 + tex_adder)) / 2.0, (double)(iniBmpSize.Width * (1.0 + tex_adder)), (double)(iniBmpSize.Height * (1.0 + tex_adder)));
+            rect = new RectD((pg.surfaceWidth - iniBmpSize.Width * (1.0 + tex_adder)) / 2.0, (pg.surfaceHeight - iniBmpSize.Height * (1.0 + tex_adder)) / 2.0, iniBmpSize.Width * (1.0 + tex_adder), iniBmpSize.Height * (1.0 + tex_adder));
             //color
             GEnv.Platform.GL.Color4(1, 1, 1, Math.Max(0.7f + appearance_ratio * 0.3f, rate));
 

@@ -277,7 +277,7 @@ namespace Selvotia.Application {
                 JSONObject arr = jo.getJSONObject("splitInfo");
                 for (int i = 1; i <= MAX_ROW; i++) {
                     for (int j = 1; j <= MAX_COL; j++) {
-                        JSONArray split = arr.getJSONArray(string.Format("r{0}{1}", (object)i, (object)j));
+                        JSONArray split = arr.getJSONArray(string.Format("r{0}{1}", i, j));
                         this.splitInfo[this.ToSplitInfoIndex(i, j)].Load(split);
                     }
                 }
