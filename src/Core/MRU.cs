@@ -93,7 +93,7 @@ namespace Selvotia.Core {
 
             //重複排除
             for (int i = 0; i < _items.Count; i++) {
-                MRUItem ce = (MRUItem)_items[i];
+                MRUItem ce = _items[i];
                 if (ce.connectionParameter.Destination == cp.Destination && ce.connectionParameter.Port == cp.Port) {
                     _items.RemoveAt(i);
                     break;

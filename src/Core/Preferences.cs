@@ -373,7 +373,7 @@ namespace Selvotia.Core {
 		//設定の読込み、書出しはプロセス内で不変なので、ロード後Selvotia.Runtime.Optionsを最新化する仕組みが必要。
 		public void CopyToRuntimeOpts() {
 			SelvotiaRuntimeOpts.DefaultNonAsciiCharacterFontName = NonAsciiCharacterFontName;
-			SelvotiaRuntimeOpts.CaretIntervalSec = (double)CaretInterval * 0.001; //ms -> sec
+			SelvotiaRuntimeOpts.CaretIntervalSec = CaretInterval * 0.001; //ms -> sec
 
 			//ログ保存フォルダが無かったら作って置こう
 			GEnv.Platform.OS.EnsureDirectory(LogDirectory);
@@ -490,7 +490,7 @@ namespace Selvotia.Core {
 			opt.socksAccount = socksAccount;
 			opt.socksPassword = socksPassword;
 			opt.socksNANetworks = socksNANetworks;
-			SelvotiaRuntimeOpts.ConnectionInterruptDialogShowTimeSec = (double)timeToShowConnectionDelayBox;
+			SelvotiaRuntimeOpts.ConnectionInterruptDialogShowTimeSec = timeToShowConnectionDelayBox;
 		}
 	}
 
