@@ -18,8 +18,7 @@ namespace Selvotia.Application {
 				TerminalSession old = cp0.Terminal.DetachSession();
 
 				if (string.IsNullOrEmpty(settings.Caption) && string.IsNullOrEmpty(tp.HopServer)) {
-					String caption = tp.Destination;
-					settings.Caption = caption;
+					settings.Caption = tp.Destination;
 				}
 
 				TerminalSession newsession = new TerminalSession(tp, settings);
@@ -167,8 +166,7 @@ namespace Selvotia.Application {
 				renderProfile.FontBitmap.Load();
 
 				//At First "StartConnecting" sequence
-				TerminalSessionOpenCloseEffect effect = session.OpenCloseEffect;
-				session.StatusInfo.MarkConnectionStartTime(GEnv.Platform.OS.RenderingNow, effect.OpeningEffectTimeSec);
+				session.StatusInfo.MarkConnectionStartTime(GEnv.Platform.OS.RenderingNow, session.OpenCloseEffect.OpeningEffectTimeSec);
 				session.OpenCloseEffect.OnConnectionStart();
 
 				if (!string.IsNullOrEmpty(session.ConnectionParameter.HopServer)) {
@@ -251,8 +249,7 @@ namespace Selvotia.Application {
 				rp.FontBitmap.Load();
 
 				//At First "StartConnecting" sequence
-				TerminalSessionOpenCloseEffect effect = newsession.OpenCloseEffect;
-				newsession.StatusInfo.MarkConnectionStartTime(GEnv.Platform.OS.RenderingNow, effect.OpeningEffectTimeSec);
+				newsession.StatusInfo.MarkConnectionStartTime(GEnv.Platform.OS.RenderingNow, newsession.OpenCloseEffect.OpeningEffectTimeSec);
 				newsession.OpenCloseEffect.OnConnectionStart();
 
 				GEnv.Platform.Preferences.MRU.Update(con.Destination, newsession.RenderProfile.ToJSONString() ,settings);

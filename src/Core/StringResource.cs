@@ -36,8 +36,7 @@ namespace Selvotia.Core {
 		}
 
 		private void LoadResourceManager() {
-			var culture = Thread.CurrentThread.CurrentUICulture;
-			OnCultureChanged(culture);
+			OnCultureChanged(Thread.CurrentThread.CurrentUICulture);
 		}
 		
 		
