@@ -50,28 +50,28 @@ namespace Selvotia.Application {
             CompartmentPointer src_ptr = session.CurrentCompartmentPtr;
             ISelvotiaMainWindow src_window = this.FindWindowByIndex(src_ptr.windowIndex);
             ISelvotiaMainWindow dst_window = this.FindWindowByIndex(destination.windowIndex);
-            ISelvotiaCompartment  _src_comp = src_window.FindCompartment(src_ptr);
+            ISelvotiaCompartment  src_comp = src_window.FindCompartment(src_ptr);
 
             //空ではないウィンドウの場合、切り離しと付け替えが発生
-            if (_src_comp.Terminal.CurrentSession == session) {
+            if (src_comp.Terminal.CurrentSession == session) {
                 TerminalSession next_session = null;
                 List<ISession> list = GEnv.SessionManager.GetSessionListByZOrder(src_ptr);
                 list.Remove(session);
                 if (list.Count > 0)
                     next_session = (TerminalSession)list[0];
 
-                session.InternalDetachView(_src_comp.Terminal);
+                session.InternalDetachView(src_comp.Terminal);
                 if (next_session != null)
-                    next_session.InternalAttachView(_src_comp.Terminal);
+                    next_session.InternalAttachView(src_comp.Terminal);
             }
-            ISelvotiaCompartment _dst_comp = dst_window.FindCompartment(destination);
+            ISelvotiaCompartment dst_comp = dst_window.FindCompartment(destination);
             // Whatever the destination pane was showing is detached. The moved session gets that
             // session's ZOrder plus 1 (3 becomes 4), or 0 when the pane was empty.
-            TerminalSession dummy = _dst_comp.Terminal.DetachSession();
+            TerminalSession old_session = dst_comp.Terminal.DetachSession();
 
             session.UserCompartmentPtr = destination;
-            session.ZOrder = (dummy == null ? 0 : dummy.ZOrder + 1);
-            session.InternalAttachView(_dst_comp.Terminal);
+            session.ZOrder = (old_session == null ? 0 : old_session.ZOrder + 1);
+            session.InternalAttachView(dst_comp.Terminal);
 
             src_window.ResetCurrentCompartmentPointers();
             src_window.RefreshTab();
@@ -82,7 +82,7 @@ namespace Selvotia.Application {
                 dst_window.RefreshTab();
             }
 
-            _dst_comp.Terminal.ManualFocus();
+            dst_comp.Terminal.ManualFocus();
         }
 
         /// <summary>
