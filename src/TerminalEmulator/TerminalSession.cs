@@ -316,7 +316,7 @@ namespace Selvotia.TerminalEmulator {
 
             //アニメーションを開始した時点ではこっちの文字を表示し
             //時間経過に合わせて前後の文字を透過して重ね合わさるようなイメージ
-            bool inTcl = update_note.ContainsEnterAppMode || update_note.ContainsExitAppMode || (_terminal.TerminalMode == TerminalMode.Application);
+            bool appModeInvolved = update_note.ContainsEnterAppMode || update_note.ContainsExitAppMode || (_terminal.TerminalMode == TerminalMode.Application);
 
             if (update_note.ContainsEnterAppMode)
                 _transientDocumentList.MarkEnterAppMode(last, current.TimeStamp);
@@ -327,7 +327,7 @@ namespace Selvotia.TerminalEmulator {
             lock (_transientDocumentList) {
                 DocumentUpdateNote note = update_note.Clone();
                 TransientDocument previous = _transientDocumentList.FindLastValidDocument(current.TimeStamp, 30.0, note);
-                if (previous != null && !inTcl) {
+                if (previous != null && !appModeInvolved) {
                     current.CompareAndBuildAnimation(previous, note);
                 }
                 _transientDocumentList.AppendFrame(current);
@@ -342,8 +342,7 @@ namespace Selvotia.TerminalEmulator {
         public string Caption {
             get {
                 // Comes straight from the terminal settings with no session-specific additions.
-                string s = _terminalSettings.Caption;
-                return s;
+                return _terminalSettings.Caption;
             }
         }
 
@@ -383,8 +382,7 @@ namespace Selvotia.TerminalEmulator {
                 this._terminalControl.SetScrollBarStatus(this._terminal.ScrollBarValues);
 
             if (this._transientDocumentList.DumpStream != null) {
-                // workaround due to a difference of type TextWriter
-                ((System.IO.TextWriter)this._transientDocumentList.DumpStream).Close();
+                this._transientDocumentList.DumpStream.Close();
             }
             // Exceptions from closing are swallowed, so the connection is always set to null
             // afterwards.
