@@ -364,9 +364,9 @@ namespace Selvotia.TerminalEmulator {
                 return ((float)linefeed_count) * 300;
 
             if (linefeed_count <= 3) //3行送りまでは急激に進行度合いが大きくなるように感じるように
-                return SelvotiaRuntimeOpts.LINEFEED_ANIMATION_UNIT_TIME * (0.8f + (float)linefeed_count * 0.2f);
+                return SelvotiaRuntimeOpts.LINEFEED_ANIMATION_UNIT_TIME * (0.8f + linefeed_count * 0.2f);
             else if (linefeed_count <= 7)
-                return SelvotiaRuntimeOpts.LINEFEED_ANIMATION_UNIT_TIME * (1.1f + (float)linefeed_count * 0.1f);
+                return SelvotiaRuntimeOpts.LINEFEED_ANIMATION_UNIT_TIME * (1.1f + linefeed_count * 0.1f);
             else
                 return SelvotiaRuntimeOpts.LINEFEED_ANIMATION_UNIT_TIME * (1.8f);
         }
@@ -900,12 +900,12 @@ namespace Selvotia.TerminalEmulator {
             float t = SelvotiaRuntimeOpts.DEFAULT_CHARACTER_ANIMATION_TIME * this._characterAnimationTimeMultiplier;
             float animation_time = (e == null) ? t : latest_doc.LineFeedAnimationTotalTime;
 
-            float alpha_progress = (e == null) ? 0 : e.alphaWaitTime;
-            float animation_rate = (float)Math.Max(0, Math.Min(1, (latest_doc.ElapsedMilliSeconds - alpha_progress) / animation_time));
-            float animation_time2 = (e == null) ? 0 : e.yMoveWaitTime;
-            float animation_rate2 = (float)Math.Max(0, Math.Min(1, (latest_doc.ElapsedMilliSeconds - animation_time2) / animation_time));
+            float alpha_wait_time = (e == null) ? 0 : e.alphaWaitTime;
+            float alpha_rate = Math.Max(0, Math.Min(1, (latest_doc.ElapsedMilliSeconds - alpha_wait_time) / animation_time));
+            float move_wait_time = (e == null) ? 0 : e.yMoveWaitTime;
+            float move_rate = Math.Max(0, Math.Min(1, (latest_doc.ElapsedMilliSeconds - move_wait_time) / animation_time));
             if (ch.effect == TransientDocument.Effect.Appear) {
-                ri.transitionProgress = (float)animation_rate;
+                ri.transitionProgress = alpha_rate;
                 ri.decoration = ch.decoration;
             }
             else if (ch.effect == TransientDocument.Effect.Disappear) {
@@ -916,7 +916,7 @@ namespace Selvotia.TerminalEmulator {
                     src_ch = ch;
                 // A fading-out cell shows the previous character kept in sourceValue, and its
                 // progress uses the same rate as a fade-in.
-                ri.transitionProgress = animation_rate;
+                ri.transitionProgress = alpha_rate;
                 ri.character = ch.sourceValue;
                 ri.decoration = ch.decoration;
             }
@@ -927,8 +927,8 @@ namespace Selvotia.TerminalEmulator {
             // Movement is interpolated only for rows with a line-feed or scroll effect; sourceY 3,
             // y 1 and rate 0.25 place the character at row 2.5.
             if (e != null && (ch.sourceX != x || ch.sourceY != y)) {
-                ri.moveX = ch.sourceX + animation_rate2 * (x - ch.sourceX);
-                ri.moveY = ch.sourceY + animation_rate2 * (y - ch.sourceY);
+                ri.moveX = ch.sourceX + move_rate * (x - ch.sourceX);
+                ri.moveY = ch.sourceY + move_rate * (y - ch.sourceY);
                 ri.decoration = ch.decoration;
             }
             else {
