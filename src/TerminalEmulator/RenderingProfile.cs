@@ -316,7 +316,7 @@ namespace Selvotia.TerminalEmulator {
             PointF[] ret = new PointF[pt.Length];
 
             if (rei.useEnterAppEffect || rei.useExitAppEffect) {
-                float vx = rei.currentEnterOrExitAppProgress < 0.5f ? -2.0f * (float)rei.currentEnterOrExitAppProgress + 1.0f : 2.0f * (float)rei.currentEnterOrExitAppProgress - 1.0f;
+                float vx = rei.currentEnterOrExitAppProgress < 0.5f ? -2.0f * rei.currentEnterOrExitAppProgress + 1.0f : 2.0f * rei.currentEnterOrExitAppProgress - 1.0f;
 
                 float center = (pt[0].X + pt[1].X) * 0.5f;
                 float size = (pt[1].X - pt[0].X) * vx * 0.5f;
@@ -326,7 +326,7 @@ namespace Selvotia.TerminalEmulator {
                 ret[3] = new PointF(center - size, pt[3].Y);
             }
             else {
-                float vy = rei.useOpeningEffect ? (float)rei.currentOpenOrCloseProgress : rei.useClosingEffect ? 1.0f - (float)rei.currentOpenOrCloseProgress : 1.0f;
+                float vy = rei.useOpeningEffect ? rei.currentOpenOrCloseProgress : rei.useClosingEffect ? 1.0f - rei.currentOpenOrCloseProgress : 1.0f;
                 for (int i = 0; i < pt.Length; i++)
                     ret[i] = new PointF(pt[i].X, pt[i].Y + (vy - 1.0f) * 0.1f);
             }
@@ -336,12 +336,12 @@ namespace Selvotia.TerminalEmulator {
 
         public void ApplyScreenEffect(RenderingEffectInfo rei) {
             if (rei.useEnterAppEffect || rei.useExitAppEffect) {
-                float vx = rei.currentEnterOrExitAppProgress < 0.5f ? -2.0f * (float)rei.currentEnterOrExitAppProgress + 1.0f : 2.0f * (float)rei.currentEnterOrExitAppProgress - 1.0f;
+                float vx = rei.currentEnterOrExitAppProgress < 0.5f ? -2.0f * rei.currentEnterOrExitAppProgress + 1.0f : 2.0f * rei.currentEnterOrExitAppProgress - 1.0f;
 
                 rei.alpha = vx;
             }
             else {
-                rei.alpha = rei.useOpeningEffect ? (float)rei.currentOpenOrCloseProgress : rei.useClosingEffect ? 1.0f - (float)rei.currentOpenOrCloseProgress : 1.0f;
+                rei.alpha = rei.useOpeningEffect ? rei.currentOpenOrCloseProgress : rei.useClosingEffect ? 1.0f - rei.currentOpenOrCloseProgress : 1.0f;
             }
         }
 
@@ -504,7 +504,7 @@ namespace Selvotia.TerminalEmulator {
             y += (float)ct;
 
             float zoomky = charheight * (1.9f / starwars_char_height_data[Math.Min(starwars_char_height_data.Length - 1, g.terminalHeight)]);
-            float charpitch_x = 2.0f / (float)g.terminalWidth;
+            float charpitch_x = 2.0f / g.terminalWidth;
 
             float toppos = -1 + Starwars_CalcY(g, y) * zoomky;
             float bottompos = -1 + Starwars_CalcY(g, y + 1) * zoomky;
