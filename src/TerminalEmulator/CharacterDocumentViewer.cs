@@ -248,8 +248,9 @@ namespace Selvotia.TerminalEmulator {
                     continue;
                 for (int j = 0; j < _document.TerminalWidth; j++) {
                     session.TransientDocumentList.GetCharacterRenderingInfo(last_doc, j, i, effect_info, ri);
-                    // Cells holding character 0 or 65535 are not drawn at all.
-                    if (ri.character != 0 && ri.character != 65535) {
+                    // Cells holding character 0 or the right half of a wide character are not
+                    // drawn at all.
+                    if (ri.character != 0 && ri.character != GLine.WIDECHAR_PAD) {
                         // Selection is tested in document coordinates, TopLineNumber plus the
                         // screen row. The decoration is cloned first so the shared or default
                         // decoration is not changed.
@@ -304,8 +305,7 @@ namespace Selvotia.TerminalEmulator {
             // Only characters from '!' to 126, or 129 and above, get a glyph. Space, control
             // codes, 127 and 128 leave at most their background.
             if ((c >= '!' && c < 127) || c >= 129) {
-                PointF[] tex;
-                tex = GLUtil.FullTextureRect();
+                PointF[] tex = GLUtil.FullTextureRect();
                 rp.CharacterTransition.Invoke(dest, ri);
                 ApplyTextColor(GL, ri, dest, effect_info);
                 PointF[] rect = dest.position;
@@ -350,8 +350,7 @@ namespace Selvotia.TerminalEmulator {
         }
 
         private void ApplyTextColor(IOpenTK tk, CharacterRenderingInfo ri, CharacterRenderingDestination dest, RenderingEffectInfo rei) {
-            Color c = null;
-            c = _privateRenderProfile.CalcTextColor(ri.decoration);
+            Color c = _privateRenderProfile.CalcTextColor(ri.decoration);
 
             // Alpha multiplies step by step: destination alpha 1, low intensity 0.7, effect alpha
             // 0.5 gives 0.35.
@@ -363,8 +362,7 @@ namespace Selvotia.TerminalEmulator {
             tk.Color4(c.r, c.g, c.b, a);
         }
         private void ApplyBackColor(IOpenTK tk, CharacterRenderingDestination dest, CharacterRenderingInfo ri) {
-            Color c = null;
-            c = _privateRenderProfile.CalcBackColor(ri.decoration);
+            Color c = _privateRenderProfile.CalcBackColor(ri.decoration);
             // Background alpha is the colour's own alpha times the cell's alpha and the
             // destination alpha.
             tk.Color4(c.r, c.g, c.b, c.a * ri.alpha * dest.alpha);
@@ -372,7 +370,6 @@ namespace Selvotia.TerminalEmulator {
         private void DrawHalfCaret(SelvotiaGraphics g, RenderProfile rp, CaretPos caret, RenderingEffectInfo rei) {
             IOpenTK tk = GEnv.Platform.GL;
 
-            Size s = rp.Pitch;
             tk.Color4(1f, 1f, 1f, 1f);
             // A one-column quad at the caret's rendering position is drawn as a white line loop,
             // an unfilled box.
