@@ -164,7 +164,7 @@ namespace Selvotia.TerminalEmulator {
 
                 // The full animated caret is drawn in preview mode or when the control has focus;
                 // otherwise only an outline is drawn.
-                bool preview = session.IsPreviewMode || _container.Selvotia_IsFocused;
+                bool full_caret = session.IsPreviewMode || _container.Selvotia_IsFocused;
 
                 RenderLines(g, rinfo, tdoc);
 
@@ -199,7 +199,7 @@ namespace Selvotia.TerminalEmulator {
                         _caret.RenderingY = _caret.Y;
 
                     _caret.RenderingX = _caret.X;
-                    if (preview)
+                    if (full_caret)
                         rp.CaretProfile.DrawCaret(g, rp, _caret, (g.now - session.StatusInfo.lastUserInputTime).TotalSeconds, rinfo);
                     else
                         DrawHalfCaret(g, rp, _caret, rinfo);
