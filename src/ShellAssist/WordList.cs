@@ -223,9 +223,9 @@ namespace Selvotia.ShellAssist {
         //子供を引き継いだTerminatorノードに同じ位置で置き換える
         private WordTreeTerminator ReplaceByTerminator() {
             WordTreeTerminator t = new WordTreeTerminator(_word, null);
-            ((WordTreeNode)t)._parent = _parent;
+            t._parent = _parent;
             _parent._children.Find(this).Value = t;
-            ((WordTreeNode)t)._children = _children;
+            t._children = _children;
             if (_children != null) {
                 foreach (WordTreeNode n in _children) {
                     n._parent = t;
@@ -274,8 +274,7 @@ namespace Selvotia.ShellAssist {
 
         public static WordTreeNode Deserialize(TextReader reader, SerializeMode mode) {
             StringBuilder bld = new StringBuilder();
-            WordTreeNode result = Deserialize(reader, mode, bld, null);
-            return result;
+            return Deserialize(reader, mode, bld, null);
         }
         private static WordTreeNode Deserialize(TextReader reader, SerializeMode mode, StringBuilder bld, WordTreeNode parent) {
             WordTreeNode result = new WordTreeNode(ReadWord(reader, mode, bld), parent);
