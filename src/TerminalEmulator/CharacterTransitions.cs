@@ -61,14 +61,14 @@ public class CharacterTransitions
 		if (ri.effect == TransientDocument.Effect.Appear)
 		{
 			// 1.7f -> 1.0f
-			dest.position = GLUtil.ScaleRect(dest.position, 1.7f - ri.transitionProgress * (1.7f - 1l));
+			dest.position = GLUtil.ScaleRect(dest.position, 1.7f - ri.transitionProgress * (1.7f - 1f));
 			// transparent -> opaque
 			dest.alpha = ri.transitionProgress;
 		}
 		else if (ri.effect == TransientDocument.Effect.Disappear)
 		{
 			// 1.0f -> 1.7f
-			dest.position = GLUtil.ScaleRect(dest.position, 1 + ri.transitionProgress * (1.7f - 1l));
+			dest.position = GLUtil.ScaleRect(dest.position, 1 + ri.transitionProgress * (1.7f - 1f));
 			// opaque -> transparent
 			dest.alpha = 1.0f - ri.transitionProgress;
 		}
