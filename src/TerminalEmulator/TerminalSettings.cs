@@ -315,7 +315,7 @@ namespace Selvotia.TerminalEmulator
         /// <param name="jo">JSON object</param>
         /// <returns>A deserialized instance</returns>
         public static TerminalSettings Deserialize(JSONObject jo) {
-            TerminalSettings ts = new TerminalSettings();
+            TerminalSettings ts;
             // A baudRate key marks a serial-line setting, so SerialTerminalSettings is created and
             // the virtual Parse call below dispatches to it.
             if (jo != null && jo.has("baudRate")) {
