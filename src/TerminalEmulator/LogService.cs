@@ -126,8 +126,7 @@ namespace Selvotia.TerminalEmulator {
         }
         private static string CreateLogFileName(ConnectionParameter param, TerminalSettings settings) {
             DateTime now = DateTime.Now;
-            char tw = '/';
-            string lead = String.Format("{0}{1}{2}_{3}{4,2:D2}{5,2:D2}", GEnv.Platform.Preferences.Terminal.LogDirectory, tw, ReplaceCharForLogFile(param.Destination), now.Year, now.Month, now.Day);
+            string lead = String.Format("{0}{1}{2}_{3}{4,2:D2}{5,2:D2}", GEnv.Platform.Preferences.Terminal.LogDirectory, '/', ReplaceCharForLogFile(param.Destination), now.Year, now.Month, now.Day);
             string ext = settings.LogType == LogType.XML ? "xml" : settings.LogType == LogType.Binary ? "bin" : "log";
             int serial = 1;
             while (true) {
