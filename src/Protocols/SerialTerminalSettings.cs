@@ -66,7 +66,7 @@ namespace Selvotia.Protocols {
         protected override void WriteTo_Content(JSONWriter jw) {
             base.WriteTo_Content(jw);
             jw.key("baudRate").value(_baudRate);
-            jw.key("byteSize").value((int)_byteSize);
+            jw.key("byteSize").value(_byteSize);
             jw.key("parity").value(_parity.ToString());
             jw.key("stopBits").value(_stopBits.ToString());
             jw.key("flowControl").value(_flowControl.ToString());
