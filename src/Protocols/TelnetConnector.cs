@@ -19,9 +19,7 @@ namespace Selvotia.Protocols {
         }
 
         protected override void Negotiate() {
-            ConnectionParameter param = _destination;
-
-            TelnetNegotiator negotiator = new TelnetNegotiator(param.TerminalType, param.InitialWidth, param.InitialHeight);
+            TelnetNegotiator negotiator = new TelnetNegotiator(_destination.TerminalType, _destination.InitialWidth, _destination.InitialHeight);
             _result = new TelnetTerminalConnection(_destination, negotiator, new SelvotiaStream(_socket));
         }
 
