@@ -20,7 +20,7 @@ namespace Granados {
         }
 
         // length in bits
-        public int bitCount() {
+        public int bitLength() {
             return (int)_value.GetBitLength();
         }
 

@@ -15,7 +15,7 @@ namespace Granados {
         }
 
         public override void Init(Random rnd, SSH2DataWriter wr) {
-            int len = (_prime.bitCount() - 2) / 8;
+            int len = (_prime.bitLength() - 2) / 8;
 
             using (RandomNumberGenerator rng = RandomNumberGenerator.Create()) {
                 do {
