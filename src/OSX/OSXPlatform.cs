@@ -197,27 +197,27 @@ namespace Selvotia.OSX
 
 			string text = (string.IsNullOrEmpty(s) ? string.Empty : s);
 			CGSize size = NSStringDrawing.StringSize(text, attrs);
-			int évaluation_largeur = (int)(size.Width) + 3;
-			int évaluation_hauteur = (int)(size.Height);
-			int largeur = évaluation_largeur + 20;
-			int hauteur = évaluation_hauteur + 10;
-			int actualWidth = (int)(largeur * SelvotiaRoot.Preferences.Fixed.dpiXRatio);
-			int actualHeight = (int)(hauteur * SelvotiaRoot.Preferences.Fixed.dpiYRatio);
+			int textWidth = (int)(size.Width) + 3;
+			int textHeight = (int)(size.Height);
+			int width = textWidth + 20;
+			int height = textHeight + 10;
+			int actualWidth = (int)(width * SelvotiaRoot.Preferences.Fixed.dpiXRatio);
+			int actualHeight = (int)(height * SelvotiaRoot.Preferences.Fixed.dpiYRatio);
 
 			NSImage image = new NSImage(new CoreGraphics.CGSize(actualWidth, actualHeight));
 			image.LockFocus();
-			CGContext gInstance = NSGraphicsContext.CurrentContext.CGContext;
+			CGContext ctx = NSGraphicsContext.CurrentContext.CGContext;
 
-			NSBezierPath path = NSBezierPath.FromRoundedRect(new CGRect(1.0f, 1.0f, largeur - 2, hauteur - 2),8,8);
+			NSBezierPath path = NSBezierPath.FromRoundedRect(new CGRect(1.0f, 1.0f, width - 2, height - 2),8,8);
 
-			gInstance.SetFillColor(NSColor.FromRgb(0, 0, 139).CGColor);
+			ctx.SetFillColor(NSColor.FromRgb(0, 0, 139).CGColor);
 			path.Fill();
 			path.LineWidth=1.5f;
-			gInstance.SetStrokeColor(NSColor.FromRgb(173, 216, 230).CGColor);
+			ctx.SetStrokeColor(NSColor.FromRgb(173, 216, 230).CGColor);
 			path.Stroke();
 
 
-			NSStringDrawing.DrawInRect(text, new CGRect(10, 5, évaluation_largeur, évaluation_hauteur), attrs);
+			NSStringDrawing.DrawInRect(text, new CGRect(10, 5, textWidth, textHeight), attrs);
 
             image.UnlockFocus();
 
