@@ -210,11 +210,11 @@ namespace Selvotia.OSX {
 
         //return value : whether event was actually processed
         bool ProcessActivateSessionByAltKeyShortcut(List<Core.ISession> sl, ushort keycode) {
-            MainWindow _window = _compartment.SelvotiaWindow;
+            MainWindow window = _compartment.SelvotiaWindow;
             int n;
             if (KeyboardSupport.IsNumericKey(keycode, out n)) {
                 if (n > 0 && n <= sl.Count) {
-                    _window.Command.ActivateSession((TerminalEmulator.TerminalSession)sl[n - 1]);
+                    window.Command.ActivateSession((TerminalEmulator.TerminalSession)sl[n - 1]);
                     return true;
                 }
             }

@@ -195,8 +195,8 @@ namespace Selvotia.OSX {
 
         // open IME-Alternative window
         private void OpenIMEAlternative() {
-            MainWindow _window = MainWindow.FindSelvotiaWindow(_compartment.CompartmentPointer.windowIndex);
-            _window.Command.OpenIMEAlternativeWindow(this);
+            MainWindow window = MainWindow.FindSelvotiaWindow(_compartment.CompartmentPointer.windowIndex);
+            window.Command.OpenIMEAlternativeWindow(this);
         }
 
         public override void MouseDown(NSEvent theEvent) {

@@ -9,9 +9,9 @@ namespace Selvotia.OSX {
 
         bool _hovering_standby;
 
-        public TerminalEmulatorMouseHandler(OSXTerminalControl wpf, Application.CommonTerminalControl control)
+        public TerminalEmulatorMouseHandler(OSXTerminalControl osx, Application.CommonTerminalControl control)
             : base("terminal") {
-            _osx = wpf;
+            _osx = osx;
             _control = control;
         }
 

@@ -60,8 +60,8 @@ namespace Selvotia.OSX
                         newrange = RangeType.Char;
                     else
                         newrange = selection.PivotType == RangeType.Char ? RangeType.Word : selection.PivotType == RangeType.Word ? RangeType.Line : RangeType.Char;
-                    GLine paivot = doc.FindLine(lineno);
-                    selection.StartSelection(paivot, textX, newrange, (int)pos.X, (int)pos.Y);
+                    GLine pivot = doc.FindLine(lineno);
+                    selection.StartSelection(pivot, textX, newrange, (int)pos.X, (int)pos.Y);
                 }
 
                 return UIHandleResult.Capture;
