@@ -58,7 +58,7 @@ namespace Selvotia.OSX
 	protected override int CreateCharacterTexture(char ch, CharGroup grp)
 	{  
 		int n = (grp == CharGroup.CJKZenkaku) ? 2 : 1;
-		int w =(int)_pitch.Width*n;
+		int w =_pitch.Width*n;
 		int h = _pitch.Height;
 		
 		var image=new NSImage(new CoreGraphics.CGSize(w,h));
@@ -66,7 +66,7 @@ namespace Selvotia.OSX
         string strChar = new string(ch, 1);
         
 		CGSize sz=NSStringDrawing.StringSize(strChar,_drawTextAttr);
-		NSStringDrawing.DrawAtPoint(strChar,new CoreGraphics.CGPoint(((nfloat)w - sz.Width)/2, ((nfloat)h - sz.Height)/2),_drawTextAttr);
+		NSStringDrawing.DrawAtPoint(strChar,new CoreGraphics.CGPoint((w - sz.Width)/2, (h - sz.Height)/2),_drawTextAttr);
 		image.UnlockFocus();
 		
 		var tid=OpenTKWrapper.NSImageToTexture(image);
@@ -85,7 +85,7 @@ namespace Selvotia.OSX
         string strChar = new string(ch, 1);
 
         var theFont=NSFontManager.SharedFontManager.FontWithFamily(font.ID,NSFontTraitMask.Bold,0,font.size);
-        if(theFont==null) theFont=NSFont.FromFontName(font.ID,(float)font.size);
+        if(theFont==null) theFont=NSFont.FromFontName(font.ID,font.size);
         var attr=NSDictionary.FromObjectsAndKeys(new NSObject[] {theFont,
             NSColor.White
         },new NSObject[] {      NSStringAttributeKey.Font,
@@ -93,7 +93,7 @@ namespace Selvotia.OSX
         });
         
         CGSize sz=NSStringDrawing.StringSize(strChar,attr);
-		NSStringDrawing.DrawAtPoint(strChar,new CoreGraphics.CGPoint(((nfloat)w - sz.Width)/2, ((nfloat)h - sz.Height)/2),attr);
+		NSStringDrawing.DrawAtPoint(strChar,new CoreGraphics.CGPoint((w - sz.Width)/2, (h - sz.Height)/2),attr);
 		image.UnlockFocus();
 		theFont.Dispose();
 		var tid=OpenTKWrapper.NSImageToTexture(image);

@@ -235,7 +235,7 @@ namespace Selvotia.OSX {
             }
             else if (vals != null && vals.Enabled) {
                 double d_delta = (double)delta * wheel_scroll_amount;
-                double step = _VScrollBar.DoubleValue + (double)d_delta / (double)(vals.Maximum - vals.LargeChange);
+                double step = _VScrollBar.DoubleValue + d_delta / (double)(vals.Maximum - vals.LargeChange);
                 if (step < 0)
                     step = 0;
                 if (step > 1)

@@ -323,7 +323,7 @@ namespace Selvotia.OSX
                 }
                 else if (_kind == Kind.HalfAlpha)
                     a = 0.5f;
-                a = (float)Math.Max(Math.Min(a, 1f), 0f);
+                a = Math.Max(Math.Min(a, 1f), 0f);
 
                 GL.Color4(1.0f, 1.0f, 1.0f, a);
                 CharacterRenderingDestination rq = rp.CharPositionToGLRect(g, caret.RenderingX, caret.RenderingY, 1f, 1f, rei);
@@ -406,7 +406,7 @@ namespace Selvotia.OSX
                     else
                         a = 1.0f;
                 }
-                a = (float)Math.Max(Math.Min(a, 1f), 0f);
+                a = Math.Max(Math.Min(a, 1f), 0f);
 
                 GL.Color4(1.0f, 1.0f, 1.0f, a);
                 CharacterRenderingDestination rq = rp.CharPositionToGLRect(g, caret.RenderingX, caret.RenderingY, 1f, 1f, rei);

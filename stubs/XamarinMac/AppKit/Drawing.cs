@@ -110,10 +110,10 @@ namespace AppKit
 		}
 
 		public CGSize Size { get; set; }
-		public CGImage CGImage { get { return new CGImage((nint)(double)Size.Width, (nint)(double)Size.Height); } }
+		public CGImage CGImage { get { return new CGImage((nint)Size.Width, (nint)Size.Height); } }
 
 		public NSImageRep[] Representations() {
-			return new[] { new NSImageRep((nint)(double)Size.Width, (nint)(double)Size.Height) };
+			return new[] { new NSImageRep((nint)Size.Width, (nint)Size.Height) };
 		}
 
 		public CGImage AsCGImage(ref CGRect proposedDestRect, NSGraphicsContext referenceContext, NSDictionary hints) { return CGImage; }
