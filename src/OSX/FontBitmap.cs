@@ -46,7 +46,7 @@ namespace Selvotia.OSX {
 			}
 			if (_rawBitmap == null) {
 				_rawBitmap = new NSImage(NSBundle.MainBundle.PathForResource("Inconsolata_M","png"));
-				charsPerCol = 6;
+				charsPerCol = CHARS_PER_COL;
 			}
 			
 			
