@@ -81,8 +81,7 @@ namespace Selvotia.OSX {
             ApplyRenderProfile(GetRenderProfile());
         }
         public TerminalSession DetachSession() {
-            TerminalSession detached = _impl.DetachSession();
-            return detached;
+            return _impl.DetachSession();
         }
         public void StopRendering() {
             _impl.SetRenderingFlag(false);

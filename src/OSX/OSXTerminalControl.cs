@@ -171,7 +171,6 @@ namespace Selvotia.OSX {
             if (!IsAcceptableUserInput())
                 return;
 
-            TerminalEmulator.TerminalSession current = _impl.CurrentSession;
             if (key == Key.None) {
                 foreach (char ch in content)
                     _impl.KeyDownMain(Key.None, mk, ch, alt_action);
@@ -324,9 +323,7 @@ namespace Selvotia.OSX {
 
         //From DisplayLink Sample
         public CVReturn MyDisplayLinkOutputCallback(CVDisplayLink displayLink, ref CVTimeStamp inNow, ref CVTimeStamp inOutputTime, CVOptionFlags flagsIn, ref CVOptionFlags flagsOut) {
-            CVReturn result = GetFrameForTime(inOutputTime);
-
-            return result;
+            return GetFrameForTime(inOutputTime);
         }
 
         CVReturn GetFrameForTime(CVTimeStamp outputTime) {

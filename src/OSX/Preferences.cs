@@ -309,8 +309,6 @@ namespace Selvotia.OSX
 
             if (visible)
             {
-                Size Pitch = rp.Pitch;
-
                 float a = 1.0f;
                 if (_kind == Kind.SmoothBlink)
                 {
@@ -394,8 +392,6 @@ namespace Selvotia.OSX
 
             if (visible)
             {
-                Size Pitch = rp.Pitch;
-
                 float a = 1.0f;
                 if (_kind == Kind.SmoothBlink)
                 {

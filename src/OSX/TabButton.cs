@@ -69,13 +69,11 @@ namespace Selvotia.OSX {
         private NSTrackingArea _trackingArea;
         private CGPoint _mouseDownPoint;
         private CGRect GetLabelRect() {
-            CGRect rect = new CGRect(labelAreaX, (_controlHeight - _textSize.Height) / 2, _textSize.Width, _textSize.Height);
-            return rect;
+            return new CGRect(labelAreaX, (_controlHeight - _textSize.Height) / 2, _textSize.Width, _textSize.Height);
         }
 
         private CGRect GetCloseButtonRect() {
-            CGRect rect = new CGRect(labelAreaX + _textSize.Width + closeButtonMargin / 2, (_controlHeight - closeButtonSize) / 2, closeButtonSize, closeButtonSize);
-            return rect;
+            return new CGRect(labelAreaX + _textSize.Width + closeButtonMargin / 2, (_controlHeight - closeButtonSize) / 2, closeButtonSize, closeButtonSize);
         }
 
         public override void DrawRect(CGRect dirtyRect) {

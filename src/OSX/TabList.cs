@@ -49,8 +49,7 @@ namespace Selvotia.OSX {
             }
         }
         private TabButton CreateTabButton() {
-            TabButton ret = new TabButton(_window, this);
-            return ret;
+            return new TabButton(_window, this);
         }
     }
 }

@@ -34,7 +34,6 @@ namespace Selvotia.OSX {
         public override Selvotia.TerminalEmulator.UIHandleResult OnMouseMove(MouseOrTouchEventBase args) {
             TerminalEmulator.TerminalSession current = _control.CurrentSession;
             if (current != null) {
-                Application.TerminalSessionOpenCloseEffect open_close_effect = _control.CurrentSession.OpenCloseEffect;
                 if (current.StatusInfo.currentStatus == TerminalEmulator.SessionStatus.NoConnection) {
                     bool sb = _control.DisconnectedSessionRendering.LastRenderMouseHover;
                     if (sb != _hovering_standby) {
@@ -63,7 +62,7 @@ namespace Selvotia.OSX {
                 if (mba != TerminalEmulator.MouseButtonAction.Nothing) {
                     CGPoint pt = new CGPoint(args.X, args.Y);
                     if (mba == TerminalEmulator.MouseButtonAction.ContextMenu)
-                        ShowContextMenu(new CGPoint(pt.X, pt.Y));
+                        ShowContextMenu(pt);
                     else {
                         if (!_osx.AcceptsFirstResponder())
                             _osx.ManualFocus();
