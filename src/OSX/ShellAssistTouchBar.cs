@@ -75,9 +75,9 @@ namespace Selvotia.OSX {
 
             NSMutableAttributedString attr = new NSMutableAttributedString(_item.text);
             if (_item.inputLen > 0) {
-                attr.SetAttributes((NSDictionary)NSMutableDictionary.FromObjectsAndKeys(new NSObject[] { _font, NSColor.LightGray }, new NSObject[] { NSStringAttributeKey.Font, NSStringAttributeKey.ForegroundColor }), new NSRange(0, _item.inputLen));
+                attr.SetAttributes(NSMutableDictionary.FromObjectsAndKeys(new NSObject[] { _font, NSColor.LightGray }, new NSObject[] { NSStringAttributeKey.Font, NSStringAttributeKey.ForegroundColor }), new NSRange(0, _item.inputLen));
             }
-            attr.SetAttributes((NSDictionary)NSMutableDictionary.FromObjectsAndKeys(new NSObject[] { _font, NSColor.White }, new NSObject[] { NSStringAttributeKey.Font, NSStringAttributeKey.ForegroundColor }), new NSRange(_item.inputLen, _item.text.Length - _item.inputLen));
+            attr.SetAttributes(NSMutableDictionary.FromObjectsAndKeys(new NSObject[] { _font, NSColor.White }, new NSObject[] { NSStringAttributeKey.Font, NSStringAttributeKey.ForegroundColor }), new NSRange(_item.inputLen, _item.text.Length - _item.inputLen));
 
             CGRect rect = this.Bounds;
             CGSize size = _item.text.StringSize(_normalTextDic);
