@@ -145,7 +145,7 @@ namespace Selvotia.OSX
         }
         public void ReserveSavePreference(string path)
         {
-            _savePreferenceTask.CancelPreviousAndReserve(1000, delegate()
+            _savePreferenceTask.CancelPreviousAndReserve(GConst.SAVE_PREFERENCE_DELAY_TIME, delegate()
                 {
                     try
                     {
